@@ -1,0 +1,780 @@
+using System;
+using System.Collections.Generic;
+using SpiffyBit.Localization;
+using TMPro;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+public partial class Control : MonoBehaviour
+{
+	/// <summary>
+	/// Rebuilds the build bar: one round button per visible category, then square buttons for
+	/// uncategorised buildings and for the selected category's buildings. With obligado false it
+	/// exits early when the visible building count has not changed since the last build.
+	/// </summary>
+	public void ActualizaBotones(bool obligado = true)
+	{
+		// Cleared before the early return, so a skipped rebuild still leaves the position map
+		// empty until the next full rebuild.
+		this.botonPosicion = new Dictionary<string, Vector3>();
+		if (this.edificiosDesbloqueados == this.MotorSc.construsVisibles.Count && !obligado)
+		{
+			return;
+		}
+		this.listaTodosBotonesCuadrados = new List<Button>();
+		this.edificiosDesbloqueados = this.MotorSc.construsVisibles.Count;
+		Button button = null;
+		float num2 = 0f;
+		int num3 = 12;
+		this.botonesDeConstru = new List<GameObject>();
+		// Old buttons are found by tag, so every button created here must get the "botonConstru"
+		// tag or it survives the next rebuild as a duplicate.
+		GameObject[] array = GameObject.FindGameObjectsWithTag("botonConstru");
+		for (int i = 0; i < array.Length; i++)
+		{
+			UnityEngine.Object.Destroy(array[i]);
+		}
+		bool flag = false;
+		// When exactly one building has been marked as seen, every building walked below is added
+		// to construsHechas, so no red dot appears on the first build.
+		if (this.MotorSc.construsHechas.Count == 1)
+		{
+			flag = true;
+		}
+		int num4 = 0;
+		int num5 = 0;
+		bool flag2 = true;
+		// Collects categories that contain a buildable building not yet seen. The category loop
+		// runs before this list is filled, so during that loop it is always empty and category
+		// buttons never get the red-dot branch.
+		List<Motor.TiposConstrusClass> list = new List<Motor.TiposConstrusClass>();
+		if (this.MotorSc.construsVisibles != null)
+		{
+			foreach (Motor.TiposConstrusClass tipoc in this.MotorSc.TiposConstrusX)
+			{
+				// Categories go leftwards from x = -200 in steps of 58: the first at -200, the
+				// second at -258, the third at -316. num2 keeps the x of the last category for the
+				// panel width below.
+				num2 = -200f - (float)(num4 * 58);
+				bool flag3 = false;
+				// A category is shown if it is either possible or only visible; both give the same
+				// round button, the difference is not shown here.
+				if (this.MotorSc.tiposPosibles.Contains(tipoc))
+				{
+					button = UnityEngine.Object.Instantiate<Button>(this.elBotonRedondo, new Vector3(num2, 75f, 0f), Quaternion.identity);
+					flag3 = true;
+				}
+				else if (this.MotorSc.tiposVisibles.Contains(tipoc))
+				{
+					button = UnityEngine.Object.Instantiate<Button>(this.elBotonRedondo, new Vector3(num2, 75f, 0f), Quaternion.identity);
+					flag3 = true;
+				}
+				if (flag3)
+				{
+					button.GetComponent<Image>().sprite = tipoc.icono;
+					button.transform.SetParent(this.fondoConstrus.transform, false);
+					button.transform.tag = "botonConstru";
+					button.GetComponent<TooltipTrigger>().header = "";
+					if (tipoc.atajo.Length > 0)
+					{
+						button.GetComponent<TooltipTrigger>().content = Localization.Get("bg_" + tipoc.nombreCodificado, null, null) + " <b><color=#55BB55>[" + this.Atajo2atajo(tipoc.atajo) + "]</color></b>";
+					}
+					else
+					{
+						button.GetComponent<TooltipTrigger>().content = Localization.Get("bg_" + tipoc.nombreCodificado, null, null);
+					}
+					// tipoc is the foreach variable, captured per iteration, so each button
+					// selects its own category.
+					button.GetComponent<Button>().onClick.AddListener(delegate ()
+					{
+						this.ApretarBotonCategoria(tipoc);
+					});
+					Text componentInChildren = button.GetComponentInChildren<Text>();
+					if (!list.Contains(tipoc))
+					{
+						componentInChildren.text = "";
+					}
+					else
+					{
+						componentInChildren.text = "";
+						ColorBlock colors = button.GetComponent<Button>().colors;
+						this.PonerPuntoRojo(button);
+						button.GetComponent<Button>().colors = colors;
+					}
+					if (this.tipoSeleccionado != null && this.tipoSeleccionado.nombreCodificado == tipoc.nombreCodificado)
+					{
+						this.PonercolorSeleccionado(button, true);
+					}
+					if (this.botonPosicion.ContainsKey("bg_" + tipoc.nombreCodificado))
+					{
+						this.botonPosicion["bg_" + tipoc.nombreCodificado] = button.transform.position;
+					}
+					else
+					{
+						this.botonPosicion.Add("bg_" + tipoc.nombreCodificado, button.transform.position);
+					}
+					num4++;
+				}
+			}
+			float num6 = 0f;
+			// Shifts the panel right for large font scales on screens narrower than 2:1. For
+			// example tailleFuente 1.4 gives (1.4 - 1.2) * 500 = 100.
+			if (this.tailleFuente > 1.2f && (float)Screen.width / (float)Screen.height < 2f)
+			{
+				num6 = (this.tailleFuente - 1.2f) * 500f;
+			}
+			// Width spans from the last category's x back to the origin. With three categories
+			// num2 = -316, so width = 316 - 44 = 272.
+			this.fondoConstrus.GetComponent<RectTransform>().sizeDelta = new Vector2(-num2 - 44f, 50f);
+			this.fondoConstrus.GetComponent<RectTransform>().anchoredPosition = new Vector2(-60f + num6, this.fondoConstrus.GetComponent<RectTransform>().anchoredPosition.y);
+			// num7 keeps the leftmost category x as the reference for square buttons.
+			float num7 = num2;
+			foreach (Motor.ConstruClass con in this.MotorSc.construsVisibles)
+			{
+				Button elbor = null;
+				bool flag4 = false;
+				bool flag5 = false;
+				// Buildings without a category sit in the top row, continuing the count num4 used
+				// by the category buttons.
+				if (con.tipo == null)
+				{
+					// num7 is negative, so subtracting it pushes these buttons right by the
+					// category row width. For example num4 = 3, num7 = -316 gives 58 * 4 + 316 =
+					// 548.
+					num2 = 58f * ((float)num4 + 1f) - num7;
+					if (this.MotorSc.construsPosibles.Contains(con))
+					{
+						elbor = UnityEngine.Object.Instantiate<Button>(this.elBoton, new Vector3(num2, 133f, 0f), Quaternion.identity);
+						flag5 = true;
+					}
+					else
+					{
+						elbor = UnityEngine.Object.Instantiate<Button>(this.elBotonDesactivado, new Vector3(num2, 133f, 0f), Quaternion.identity);
+					}
+					flag4 = true;
+					num4++;
+				}
+				else if (this.tipoSeleccionado != null && con.tipo == this.tipoSeleccionado)
+				{
+					// Category buildings wrap every num3 (12) buttons into a new row 58 higher.
+					// The fourteenth button (num5 = 13) is row 1, column 1, at x = 58 * 2 + num7.
+					int num9 = num5 / num3;
+					num2 = 58f * ((float)(num5 % num3) + 1f) + num7;
+					elbor = UnityEngine.Object.Instantiate<Button>(this.elBoton, new Vector3(num2, 133f + 58f * (float)num9, 0f), Quaternion.identity);
+					if (con.preview != null)
+					{
+						elbor.GetComponent<Image>().sprite = con.preview;
+					}
+					if (!this.MotorSc.construsPosibles.Contains(con))
+					{
+						elbor.interactable = false;
+					}
+					EventTrigger eventTrigger = elbor.GetComponent<EventTrigger>();
+					EventTrigger.Entry entry = new EventTrigger.Entry();
+					entry.eventID = EventTriggerType.PointerEnter;
+					// ploc is copied into a local so each hover handler keeps its own 1-based slot
+					// instead of the final num5.
+					int ploc = num5 + 1;
+					// On hover, shows the preview panel and advances the tutorial steps tied to
+					// particular buildings by their code name.
+					entry.callback.AddListener(delegate (BaseEventData a)
+					{
+						this.MostrarPrePreConstru(con.cid, elbor.gameObject, ploc);
+						if (con.noCod == "casaDeCampo")
+						{
+							this.PasaTutorial("farmhouse");
+						}
+						if (con.noCod == "multicancha")
+						{
+							this.PasaTutorial("multicancha");
+						}
+						if (con.noCod == "barAnarquista")
+						{
+							this.PasaTutorial("anarquista");
+						}
+						if (con.noCod == "minaCarbonAbierta")
+						{
+							this.PasaTutorial("openHierro");
+						}
+						if (con.noCod == "acopioCarbon")
+						{
+							this.PasaTutorial("acopioCarbon");
+						}
+						if (con.noCod == "plantaComida")
+						{
+							this.PasaTutorial("plantaComida");
+						}
+						if (con.noCod == "mall")
+						{
+							this.PasaTutorial("mall");
+						}
+						if (con.noCod == "quemador")
+						{
+							this.PasaTutorial("quemador");
+						}
+					});
+					eventTrigger.triggers.Add(entry);
+					EventTrigger.Entry entry2 = new EventTrigger.Entry();
+					entry2.eventID = EventTriggerType.PointerExit;
+					entry2.callback.AddListener(delegate (BaseEventData a)
+					{
+						this.EsconderPrePreConstru();
+					});
+					eventTrigger.triggers.Add(entry2);
+					if (this.botonPosicion.ContainsKey("b_" + con.noCod))
+					{
+						this.botonPosicion["b_" + con.noCod] = elbor.transform.position;
+					}
+					else
+					{
+						this.botonPosicion.Add("b_" + con.noCod, elbor.transform.position);
+					}
+					flag4 = true;
+					num5++;
+				}
+				if (flag)
+				{
+					this.MotorSc.construsHechas.Add(con);
+				}
+				// A building counts toward a category red dot only while buildable and not yet
+				// seen.
+				if (!this.MotorSc.construsHechas.Contains(con) && this.MotorSc.construsPosibles.Contains(con) && !list.Contains(con.tipo))
+				{
+					list.Add(con.tipo);
+				}
+				if (flag4)
+				{
+					this.listaTodosBotonesCuadrados.Add(elbor);
+					elbor.transform.SetParent(this.fondoConstrus.transform, false);
+					elbor.transform.tag = "botonConstru";
+					int cid = con.cid;
+					// Only the first square button may pick the default selection, and only when
+					// nothing is selected (-2).
+					if (flag2)
+					{
+						flag2 = false;
+						if (this.whichBuilding == -2)
+						{
+							this.whichBuilding = cid;
+						}
+					}
+					// eliminaTipoSeleccionado2 is true only for buildable uncategorised buildings;
+					// clicking them clears the selected category and rebuilds the bar.
+					bool eliminaTipoSeleccionado2 = flag5;
+					elbor.GetComponent<Button>().onClick.AddListener(delegate ()
+					{
+						this.ApretarBoton(cid, eliminaTipoSeleccionado2, elbor);
+					});
+					TextMeshProUGUI componentInChildren2 = elbor.GetComponentInChildren<TextMeshProUGUI>();
+					if (this.MotorSc.construsHechas.Contains(con) | flag || !this.MotorSc.construsPosibles.Contains(con))
+					{
+						componentInChildren2.text = this.NombreConstru(con.noCod);
+					}
+					else
+					{
+						componentInChildren2.text = this.NombreConstru(con.noCod);
+						this.PonerPuntoRojo(elbor);
+					}
+					// With a preview sprite the image stands in for the name, so the label is
+					// blanked.
+					if (con.preview != null)
+					{
+						componentInChildren2.text = "";
+					}
+					if (con.cid == this.whichBuilding)
+					{
+						this.PonercolorSeleccionado(elbor, true);
+					}
+					else
+					{
+						this.PonercolorSeleccionado(elbor, false);
+					}
+				}
+			}
+		}
+	}
+	public void PonerPuntoRojo(Button elboc)
+	{
+	}
+
+	public void ApretarBotonExterno(int cual)
+	{
+		this.ApretarBoton(cual, true, null);
+	}
+
+	/// <summary>
+	/// Selects building cual. Negative values are special: -2 is nothing selected, which also keeps
+	/// the info panel up for 7 seconds, and -2 and -3 both clear the inspected building and
+	/// resource.
+	/// </summary>
+	public void ApretarBoton(int cual, bool elimina, Button elbos = null)
+	{
+		this.MataCubosAlcance();
+		this.whichBuilding = cual;
+		// -1 means no rotation. Only non-square footprints, whose two size values differ, start at
+		// rotation 0.
+		this.rotalo = -1;
+		if (cual >= 0 && this.MotorSc.cid2size(this.MotorSc.ConstruccionesTodas[cual].noCod)[0] != this.MotorSc.cid2size(this.MotorSc.ConstruccionesTodas[cual].noCod)[1])
+		{
+			this.rotalo = 0;
+		}
+		// A full rebuild after elimina resets category state; otherwise only colours are
+		// repainted.
+		if (elimina)
+		{
+			this.tipoSeleccionado = null;
+			this.ActualizaBotones(true);
+		}
+		else
+		{
+			this.PintaTodosLosBotones(cual);
+		}
+		if (cual == -2)
+		{
+			this.tiempoMuestraInfo = Time.time + 7f;
+		}
+		if (cual == -2 || cual == -3)
+		{
+			this.cidInforma = -1;
+			this.recInforma = -1;
+		}
+		if (cual >= 0)
+		{
+			this.textoInfo.text = this.TextoInformativoAntes(this.whichBuilding, false);
+		}
+		this.fondoInfo.SetActive(false);
+		this.fondoInfoValtavel.SetActive(false);
+		if (elbos != null)
+		{
+			elbos.GetComponent<Image>().color = this.amarillito;
+		}
+		this.Sonar(1);
+	}
+	/// <summary>
+	/// Shows the pre-build panel for building cual at a clamped tile (i, j). Negative cual shows
+	/// nothing.
+	/// </summary>
+	public void MuestraCuadroPreConstruir(int cual, int i, int j)
+	{
+		i = this.MotorSc.Limites(i);
+		j = this.MotorSc.Limites(j);
+		if (cual < 0)
+		{
+			return;
+		}
+		Motor.ConstruClass construClass = this.MotorSc.ConstruccionesTodas[cual];
+		// muestraConstruible redirects the preview to another building's sprite. If that one has
+		// no preview, the current prevInfo state is left unchanged.
+		if (construClass.muestraConstruible != null)
+		{
+			if (this.MotorSc.ConstruccionesTodas[this.MotorSc.cidString2int(construClass.muestraConstruible)].preview != null)
+			{
+				this.prevInfo.sprite = this.MotorSc.ConstruccionesTodas[this.MotorSc.cidString2int(construClass.muestraConstruible)].preview;
+				this.prevInfo.gameObject.SetActive(true);
+			}
+		}
+		else if (this.MotorSc.ConstruccionesTodas[cual].preview != null)
+		{
+			this.prevInfo.sprite = this.MotorSc.ConstruccionesTodas[cual].preview;
+			this.prevInfo.gameObject.SetActive(true);
+		}
+		else
+		{
+			this.prevInfo.gameObject.SetActive(false);
+		}
+		this.TextoInformativoValtavel(i, j, false, cual, true);
+		this.fondoInfoValtavel.SetActive(true);
+		this.fondoInfoNatruaValtavel.SetActive(false);
+		this.textoHistoricoAtras.SetActive(false);
+	}
+	public void ApretarBotonCategoria(Motor.TiposConstrusClass tipoc)
+	{
+		this.MataCubosAlcance();
+		// Resets to -2 before rebuilding so ActualizaBotones picks the first button of the new
+		// category as the selection.
+		this.whichBuilding = -2;
+		this.cidInforma = -1;
+		this.recInforma = -1;
+		this.tipoSeleccionado = tipoc;
+		this.ActualizaBotones(true);
+		if (this.whichBuilding >= 0)
+		{
+			this.textoInfo.text = this.TextoInformativoAntes(this.whichBuilding, false);
+		}
+		this.fondoInfoValtavel.SetActive(false);
+		this.fondoInfoNatruaValtavel.SetActive(false);
+		this.Sonar(0);
+	}
+
+	/// <summary>
+	/// Fills resource rows in order, skipping any resource with zero storage and zero rate. Row
+	/// index num only advances for shown resources, so listaCadaRecursoSlike needs at least as many
+	/// rows as shown resources.
+	/// </summary>
+	public void TextoRecursos2()
+	{
+		int num = 0;
+		// Shown rates come from AgregaTrabajoMinimo's adjusted copy, while the skip test above
+		// uses the raw rates.
+		Dictionary<Motor.RecursosAcumulablesClass, float> dictionary = this.MotorSc.AgregaTrabajoMinimo(this.MotorSc.misRecursosAcumulablesTasaX);
+		foreach (Motor.RecursosAcumulablesClass recursosAcumulablesClass in this.MotorSc.RecursosAcumulablesX)
+		{
+			if (this.MotorSc.misStorage[recursosAcumulablesClass] != 0f || (this.MotorSc.misRecursosAcumulablesTasaX.ContainsKey(recursosAcumulablesClass) && this.MotorSc.misRecursosAcumulablesTasaX[recursosAcumulablesClass] != 0f))
+			{
+				float num2;
+				if (dictionary.ContainsKey(recursosAcumulablesClass))
+				{
+					num2 = dictionary[recursosAcumulablesClass];
+				}
+				else
+				{
+					num2 = 0f;
+				}
+				this.listaCadaRecursoSlike[num].transform.GetChild(0).GetComponent<TMP_Text>().text = this.Float2KM(this.MotorSc.misRecursosAcumulablesX[recursosAcumulablesClass], false);
+				this.listaCadaRecursoSlike[num].transform.GetChild(1).GetComponent<TMP_Text>().text = this.Float2KM(this.MotorSc.misStorage[recursosAcumulablesClass], false);
+				if (this.MotorSc.misStorage[recursosAcumulablesClass] == 0f)
+				{
+					this.listaCadaRecursoSlike[num].transform.GetChild(1).GetComponent<TMP_Text>().text = "<color=red><b>" + this.Float2KM(this.MotorSc.misStorage[recursosAcumulablesClass], false) + "</b></color>";
+				}
+				// A row is flagged red for a negative rate, zero storage, or a "trabajo0" rate of
+				// 5 or less.
+				if (num2 < 0f || (num2 <= 5f && recursosAcumulablesClass.nombreCodificado == "trabajo0") || this.MotorSc.misStorage[recursosAcumulablesClass] == 0f)
+				{
+					this.listaCadaRecursoSlike[num].transform.GetChild(3).GetComponent<Image>().sprite = this.cuadroRojo;
+					this.listaCadaRecursoSlike[num].transform.GetChild(4).GetComponent<TMP_Text>().color = new Color(1f, 0.49019608f, 0.29411766f);
+				}
+				else
+				{
+					this.listaCadaRecursoSlike[num].transform.GetChild(3).GetComponent<Image>().sprite = this.cuadroVerde;
+					this.listaCadaRecursoSlike[num].transform.GetChild(4).GetComponent<TMP_Text>().color = new Color(0.87058824f, 0.9647059f, 0.20392157f);
+				}
+				this.listaCadaRecursoSlike[num].transform.GetChild(4).GetComponent<TMP_Text>().text = this.Float2KM(num2, true);
+				num++;
+			}
+		}
+	}
+	public string TextoVariables()
+	{
+		string result = "";
+		foreach (KeyValuePair<Motor.VariableGlobalClass, float> keyValuePair in this.MotorSc.misVariablesGlobales)
+		{
+			result = result + keyValuePair.Key.nombre + ": " + this.Float2KMComas(keyValuePair.Value, false, false) + "\n";
+		}
+		return result;
+	}
+	/// <summary>
+	/// Builds the rich-text description. When muestraConstruible is set, construClass2 keeps the
+	/// real building for its text and cost, while construClass points to the shown building for
+	/// everything else.
+	/// </summary>
+	public string TextoInformativoAntes(int cualCidInforma, bool infoPost = false)
+	{
+		Motor.ConstruClass construClass;
+		if (this.whichBuilding == -2)
+		{
+			construClass = this.MotorSc.ConstruccionesTodas[cualCidInforma];
+		}
+		else
+		{
+			construClass = this.MotorSc.ConstruccionesTodas[cualCidInforma];
+		}
+		Motor.ConstruClass construClass2;
+		if (construClass.muestraConstruible == null)
+		{
+			construClass2 = construClass;
+		}
+		else
+		{
+			construClass2 = construClass;
+			construClass = this.MotorSc.ConstruccionesTodas[this.MotorSc.cidString2int(construClass.muestraConstruible)];
+		}
+		string text = "";
+		if (infoPost)
+		{
+			text = text + "<b>" + construClass.noCod + "</b>\n";
+		}
+		if (construClass.noDisponible)
+		{
+			return text + "<color=red>" + Localization.Get("52", null, null) + "</color>";
+		}
+		text = text + "<size=15>" + construClass2.texto + "</size>" + "\n";
+		float num;
+		// Lists each unlock requirement as current / required, red while not met. Requirements
+		// with no matching global variable are left out.
+		if (this.MotorSc.Bloqueado(construClass.desbloquea, construClass.cid, false))
+		{
+			text += " <color=red>Locked</color>\nUnlocked requirements:\n";
+			foreach (KeyValuePair<string, float> keyValuePair in construClass.desbloquea)
+			{
+				foreach (KeyValuePair<Motor.VariableGlobalClass, float> keyValuePair2 in this.MotorSc.misVariablesGlobales)
+				{
+					if (keyValuePair2.Key.nombreCodificado == keyValuePair.Key)
+					{
+						if (keyValuePair2.Value < keyValuePair.Value)
+						{
+							string[] array = new string[8];
+							array[0] = text;
+							array[1] = " <color=red>";
+							int num2 = 2;
+							num = keyValuePair2.Value;
+							array[num2] = num.ToString();
+							array[3] = " / ";
+							int num3 = 4;
+							num = keyValuePair.Value;
+							array[num3] = num.ToString();
+							array[5] = " ";
+							array[6] = keyValuePair2.Key.nombre;
+							array[7] = "</color>\n";
+							text = string.Concat(array);
+						}
+						else
+						{
+							string[] array2 = new string[8];
+							array2[0] = text;
+							array2[1] = " ";
+							int num4 = 2;
+							num = keyValuePair2.Value;
+							array2[num4] = num.ToString();
+							array2[3] = " / ";
+							int num5 = 4;
+							num = keyValuePair.Value;
+							array2[num5] = num.ToString();
+							array2[5] = " ";
+							array2[6] = keyValuePair2.Key.nombre;
+							array2[7] = "\n";
+							text = string.Concat(array2);
+						}
+					}
+				}
+			}
+		}
+		if (construClass2.pre.Count > 0)
+		{
+			text += "Cost: ";
+			foreach (KeyValuePair<Motor.RecursosAcumulablesClass, float> keyValuePair3 in construClass2.pre)
+			{
+				string[] array3 = new string[5];
+				array3[0] = text;
+				int num6 = 1;
+				num = keyValuePair3.Value;
+				array3[num6] = num.ToString();
+				array3[2] = " <sprite name=\"";
+				array3[3] = keyValuePair3.Key.nombreIcono;
+				array3[4] = "\"> ";
+				text = string.Concat(array3);
+			}
+		}
+		// Consumption lists negative entries of proAc as positive numbers; Production lists
+		// positive ones. Zero entries appear in neither, yet the headers print whenever proAc is
+		// not empty.
+		if (construClass.proAc.Count > 0)
+		{
+			text += "\nConsumption: ";
+			foreach (KeyValuePair<Motor.RecursosAcumulablesClass, float> keyValuePair4 in construClass.proAc)
+			{
+				if (keyValuePair4.Value < 0f)
+				{
+					string[] array4 = new string[5];
+					array4[0] = text;
+					int num7 = 1;
+					num = -keyValuePair4.Value;
+					array4[num7] = num.ToString();
+					array4[2] = " <sprite name=\"";
+					array4[3] = keyValuePair4.Key.nombreIcono;
+					array4[4] = "\"> ";
+					text = string.Concat(array4);
+				}
+			}
+		}
+		if (construClass.proAc.Count > 0)
+		{
+			text += "\nProduction: ";
+			foreach (KeyValuePair<Motor.RecursosAcumulablesClass, float> keyValuePair5 in construClass.proAc)
+			{
+				if (keyValuePair5.Value > 0f)
+				{
+					string[] array5 = new string[5];
+					array5[0] = text;
+					int num8 = 1;
+					num = keyValuePair5.Value;
+					array5[num8] = num.ToString();
+					array5[2] = "<sprite name=\"";
+					array5[3] = keyValuePair5.Key.nombreIcono;
+					array5[4] = "\"> ";
+					text = string.Concat(array5);
+				}
+			}
+		}
+		if (construClass.guarda.Count > 0)
+		{
+			text += "\nStorage: ";
+			foreach (KeyValuePair<Motor.RecursosAcumulablesClass, float> keyValuePair6 in construClass.guarda)
+			{
+				string[] array6 = new string[5];
+				array6[0] = text;
+				int num9 = 1;
+				num = keyValuePair6.Value;
+				array6[num9] = num.ToString();
+				array6[2] = "<sprite name=\"";
+				array6[3] = keyValuePair6.Key.nombreIcono;
+				array6[4] = "\"> ";
+				text = string.Concat(array6);
+			}
+		}
+		if (construClass.proVa.Count > 0)
+		{
+			text += "\nHas: ";
+			foreach (KeyValuePair<Motor.VariablesLocalesClass, float> keyValuePair7 in construClass.proVa)
+			{
+				string[] array7 = new string[5];
+				array7[0] = text;
+				int num10 = 1;
+				num = keyValuePair7.Value;
+				array7[num10] = num.ToString();
+				array7[2] = " ";
+				array7[3] = keyValuePair7.Key.nombre;
+				array7[4] = ", ";
+				text = string.Concat(array7);
+			}
+			// Drops the trailing ", " from the last entry.
+			text = text.Substring(0, text.Length - 2);
+		}
+		if (construClass.necVa.Count > 0)
+		{
+			text += "\nNeeds: \n";
+			foreach (KeyValuePair<Motor.VariablesLocalesClass, Motor.RadioClass> keyValuePair8 in construClass.necVa)
+			{
+				string str;
+				if (keyValuePair8.Value.masQue)
+				{
+					str = "at least ";
+				}
+				else
+				{
+					str = "at most ";
+				}
+				// A positive umbral counts squares that reach that level; otherwise the amount
+				// itself is stated.
+				if (keyValuePair8.Value.umbral > 0f)
+				{
+					text = string.Concat(new string[]
+					{
+						text,
+						str,
+						" ",
+						keyValuePair8.Value.cuanto.ToString(),
+						" squares with at least ",
+						keyValuePair8.Value.umbral.ToString(),
+						" ",
+						keyValuePair8.Key.nombre,
+						" in a ",
+						keyValuePair8.Value.radio.ToString(),
+						" radius\n"
+					});
+				}
+				else
+				{
+					text = string.Concat(new string[]
+					{
+						text,
+						str,
+						" ",
+						keyValuePair8.Value.cuanto.ToString(),
+						" ",
+						keyValuePair8.Key.nombre,
+						" in a ",
+						keyValuePair8.Value.radio.ToString(),
+						" radius\n"
+					});
+				}
+			}
+		}
+		if (construClass.extrae != null)
+		{
+			text = string.Concat(new string[]
+			{
+				text,
+				"\nExtracts: ",
+				construClass.extrae.nombre
+			});
+		}
+		if (construClass.conexion > 0 || construClass.construRadio.Count > 0)
+		{
+			text += "\n<b>Needs:</b> ";
+		}
+		if (construClass.conexion > 0)
+		{
+			text = text + "\nRoad within " + construClass.conexion.ToString() + " squares";
+		}
+		if (construClass.construRadio.Count > 0)
+		{
+			foreach (KeyValuePair<string, Motor.RadioClass> keyValuePair9 in construClass.construRadio)
+			{
+				// A limit of at most 0 reads as "No X in a radius".
+				if (keyValuePair9.Value.cuanto == 0f && !keyValuePair9.Value.masQue)
+				{
+					text = string.Concat(new string[]
+					{
+						text,
+						"\nNo <b>",
+						this.NombreConstru(this.MotorSc.ConstruccionesTodas[this.MotorSc.cidString2int(keyValuePair9.Key)].noCod),
+						"</b> in a ",
+						keyValuePair9.Value.radio.ToString(),
+						" radius"
+					});
+				}
+				else
+				{
+					string str;
+					if (keyValuePair9.Value.masQue)
+					{
+						str = "At least ";
+					}
+					else
+					{
+						str = "At most ";
+					}
+					text = string.Concat(new string[]
+					{
+						text,
+						"\n",
+						str,
+						" ",
+						keyValuePair9.Value.cuanto.ToString(),
+						" <b>",
+						this.NombreConstru(this.MotorSc.ConstruccionesTodas[this.MotorSc.cidString2int(keyValuePair9.Key)].noCod),
+						"</b> in a ",
+						keyValuePair9.Value.radio.ToString(),
+						" radius"
+					});
+				}
+			}
+		}
+		if (construClass.evoluciona.Count > 0)
+		{
+			text += "\nUpgrades to:\n";
+			// Copied before Reverse so the building's own evolucionaVisual list keeps its order.
+			List<string> list = new List<string>(construClass.evolucionaVisual);
+			list.Reverse();
+			foreach (string noCod in list)
+			{
+				this.MotorSc.Bloqueado(this.MotorSc.cidString2Constru(noCod, true).preDesbloquea, this.MotorSc.cidString2Constru(noCod, true).cid, true);
+				if (infoPost)
+				{
+					// In the post-build view each upgrade is a TMP link keyed by its code name.
+					text = text + "<u><b><color=#807060><LINK=" + this.MotorSc.cidString2Constru(noCod, true).noCod + ">" + this.MotorSc.cidString2Constru(noCod, true).no + "</LINK></color></b></u>\n";
+				}
+				else
+				{
+					text = text + "- <b>" + this.MotorSc.cidString2Constru(noCod, true).no + "</b>\n";
+				}
+			}
+		}
+		return text;
+	}
+
+	public void AjustarMaskValtavel()
+	{
+	}
+}
