@@ -344,7 +344,7 @@ public partial class Control : MonoBehaviour
 			this.textoInfo.text = this.TextoInformativoAntes(this.whichBuilding, false);
 		}
 		this.fondoInfo.SetActive(false);
-		this.fondoInfoValtavel.SetActive(false);
+		this.fondoInfoYeyuna.SetActive(false);
 		if (elbos != null)
 		{
 			elbos.GetComponent<Image>().color = this.amarillito;
@@ -383,9 +383,9 @@ public partial class Control : MonoBehaviour
 		{
 			this.prevInfo.gameObject.SetActive(false);
 		}
-		this.TextoInformativoValtavel(i, j, false, cual, true);
-		this.fondoInfoValtavel.SetActive(true);
-		this.fondoInfoNatruaValtavel.SetActive(false);
+		this.TextoInformativoYeyuna(i, j, false, cual, true);
+		this.fondoInfoYeyuna.SetActive(true);
+		this.fondoInfoNatruaYeyuna.SetActive(false);
 		this.textoHistoricoAtras.SetActive(false);
 	}
 	public void ApretarBotonCategoria(Motor.TiposConstrusClass tipoc)
@@ -402,8 +402,8 @@ public partial class Control : MonoBehaviour
 		{
 			this.textoInfo.text = this.TextoInformativoAntes(this.whichBuilding, false);
 		}
-		this.fondoInfoValtavel.SetActive(false);
-		this.fondoInfoNatruaValtavel.SetActive(false);
+		this.fondoInfoYeyuna.SetActive(false);
+		this.fondoInfoNatruaYeyuna.SetActive(false);
 		this.Sonar(0);
 	}
 
@@ -774,7 +774,7 @@ public partial class Control : MonoBehaviour
 		return text;
 	}
 
-	public void AjustarMaskValtavel()
+	public void AjustarMaskYeyuna()
 	{
 	}
 }

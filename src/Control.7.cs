@@ -1,4 +1,4 @@
-using Motor;
+using static Motor;
 using System.Collections;
 using System.Collections.Generic;
 using TMPro;

@@ -1,4 +1,4 @@
-using Motor;
+using static Motor;
 using System;
 using System.Collections.Generic;
 using TMPro;
@@ -7,9 +7,6 @@ using UnityEngine.UI;
 using UnityEngine.EventSystems;
 
 using SpiffyBit.Localization;
-using static Motor.Motor;
-using static MotorSc;
-using static InicSc;
 
 public partial class Control : MonoBehaviour
 {
@@ -28,7 +25,7 @@ public partial class Control : MonoBehaviour
                 pathIsOK[pathName] = true;
             }
         }
-        foreach(InicSc.logritoClass lo in InicSc.Logros){
+        foreach(logritoClass lo in InicSc.Logros){
             // An empty pathTipo means no path has been chosen yet, so the achievements of all
             // paths are evaluated.
             if(MotorSc.pathTipo=="" || lo.path == MotorSc.pathTipo){
@@ -75,9 +72,9 @@ public partial class Control : MonoBehaviour
                             necesitoCuanto = lon.n;
                         }else if(lon.isProduction){  // tasa de produccion
                             int queRecurso = MotorSc.recursoAcumulableString2int(lon.what);
-                            string nombreRec = Remplazador(SpiffyBit.Localization.Localization.Get("iprod"), SpiffyBit.Localization.Localization.Get("resources_" + RecursosAcumulablesX[queRecurso].nombreCodificado), "", "", "", "");
-                            if(MotorSc.misRecursosAcumulablesTasaBruta.ContainsKey(RecursosAcumulablesX[queRecurso])){
-                                hayCuanto = Mathf.Floor(MotorSc.misRecursosAcumulablesTasaBruta[RecursosAcumulablesX[queRecurso]]);
+                            string nombreRec = Remplazador(SpiffyBit.Localization.Localization.Get("iprod"), SpiffyBit.Localization.Localization.Get("resources_" + MotorSc.RecursosAcumulablesX[queRecurso].nombreCodificado), "", "", "", "");
+                            if(MotorSc.misRecursosAcumulablesTasaBruta.ContainsKey(MotorSc.RecursosAcumulablesX[queRecurso])){
+                                hayCuanto = Mathf.Floor(MotorSc.misRecursosAcumulablesTasaBruta[MotorSc.RecursosAcumulablesX[queRecurso]]);
                             }else{
                                 hayCuanto = 0;
                             }
@@ -151,17 +148,17 @@ public partial class Control : MonoBehaviour
                     GuardarLogrito(DatosEternos.Instance.biomaElecto,MotorSc.pathTipo,MotorSc.pathEstrellas);
                     if(!menuLogros.activeSelf){
                         MotorSc.DesbloqueaPorEstrellitas(false);
-                        string queDesbloquea2 = MotorSc.QueDesbloqueaPorEstrellitas(pathTipo,MotorSc.pathEstrellas);
+                        string queDesbloquea2 = MotorSc.QueDesbloqueaPorEstrellitas(MotorSc.pathTipo,MotorSc.pathEstrellas);
                         if(queDesbloquea2.Length>0){
                             queDesbloquea2 = SpiffyBit.Localization.Localization.Get("iunlockModels") + " " + queDesbloquea2;
                         }
                         // When no achievements exist for the next level, the path is finished, so
                         // the game moves to the victory screen instead of showing a level notice.
-                        bool hayLogrosProximoNivel = hayLogro(pathTipo,MotorSc.pathEstrellas+1);
+                        bool hayLogrosProximoNivel = hayLogro(MotorSc.pathTipo,MotorSc.pathEstrellas+1);
                         if(hayLogrosProximoNivel){
                             if(queDesbloquea2.Length>0){queDesbloquea2="\n"+queDesbloquea2;}
                             AgregaPaths();
-                            AvisarLogrado("(" + MotorSc.pathEstrellas.ToString() + "/" + 8.ToString() + ") " + Remplazador(SpiffyBit.Localization.Localization.Get("ireachedLevel"),MotorSc.pathEstrellas.ToString(),"<b>" + Mayuscula(SpiffyBit.Localization.Localization.Get("path_name_" + pathTipo)) + "</b>","","",""));
+                            AvisarLogrado("(" + MotorSc.pathEstrellas.ToString() + "/" + 8.ToString() + ") " + Remplazador(SpiffyBit.Localization.Localization.Get("ireachedLevel"),MotorSc.pathEstrellas.ToString(),"<b>" + Mayuscula(SpiffyBit.Localization.Localization.Get("path_name_" + MotorSc.pathTipo)) + "</b>","","",""));
                             Sonar(7);
                         }else{
                             if(queDesbloquea2.Length>0){
@@ -258,13 +255,13 @@ public partial class Control : MonoBehaviour
         if(!finPrologue){
             // colorPath must hold a key for every path name. An unknown pathTipo raises an
             // exception here, not in the print branch.
-            if (ColorUtility.TryParseHtmlString("#" + colorPath[MotorSc.pathTipo], out Color newColor))
+            if (ColorUtility.TryParseHtmlString("#" + MotorSc.colorPath[MotorSc.pathTipo], out Color newColor))
             {
                 logrosEstrella1.GetComponent<Image>().color = newColor;
             }
             else
             {
-                print("ERROR: no se encontró el color: #" + colorPath[MotorSc.pathTipo] + " " + MotorSc.pathTipo);
+                print("ERROR: no se encontró el color: #" + MotorSc.colorPath[MotorSc.pathTipo] + " " + MotorSc.pathTipo);
             }
             int bioma = DatosEternos.Instance.biomaElecto;
             // Stars and points per biome keep only the best value. The time record keeps the
