@@ -778,7 +778,7 @@ public partial class Control : MonoBehaviour
                                     {
                                         if (DondeVoyTutorial().aKey == "destruir")
                                         {
-                                            actualizaTutorial(false);
+                                            actualizaTutorial(false, true);
                                         }
                                     }
 
@@ -846,7 +846,7 @@ public partial class Control : MonoBehaviour
                                                     // inspected building's raiz is protoCabanha.
                                                     if (MotorSc.ConstruccionesTodas[cidInformada].raiz == "protoCabanha")
                                                     {
-                                                        actualizaTutorial(false);
+                                                        actualizaTutorial(false, true);
                                                     }
                                                 }
                                             }
@@ -1081,14 +1081,14 @@ public partial class Control : MonoBehaviour
         {
             if (DondeVoyTutorial().aKey == "move" && Input.GetKeyDown(GameManager.GM.backward))
             {
-                actualizaTutorial(false);
+                actualizaTutorial(false, true);
             }
         }
         if (DondeVoyTutorial() != null)
         {
             if (DondeVoyTutorial().aKey == "c" && Input.GetKeyDown(GameManager.GM.isometricar))
             {
-                actualizaTutorial(false);
+                actualizaTutorial(false, true);
             }
         }
 
