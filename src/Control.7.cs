@@ -474,6 +474,7 @@ public partial class Control : MonoBehaviour
                 if (MotorSc.ConstruccionesTodas[cidInt].canWaterRiver) hoho.Add(Localization.Get("iriver").ToLower());
                 if (MotorSc.ConstruccionesTodas[cidInt].canWaterArtificial) hoho.Add(Localization.Get("ipond").ToLower());
                 este += NombreConstru(MotorSc.ConstruccionesTodas[cidInt].noCod) + " " + Localization.Get("ibyThe") + " " + Lista2And(hoho, Localization.Get("ior"));
+                ayuya += "\n" + este;
             }
             else if (!zonaConstruir)
                 ayuya += "\n" + Localization.Get("inoPlace") + " " + NombreConstru(MotorSc.ConstruccionesTodas[cidInt].noCod);

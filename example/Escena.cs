@@ -1,0 +1,320 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using TMPro;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+/// <summary>
+/// The choices that the main menu leaves for a game; a choice left null keeps the new-game value
+/// of DatosEternos.
+/// </summary>
+public class Opciones
+{
+    public int? mapa, tamano, rio, mar;
+    public string ciudad;
+    public SystemLanguage? idioma;
+    public bool prologo;
+    public List<string> mods;
+    public string datos;
+}
+
+/// <summary>
+/// The game scene as the editor would hold it: the settings objects that the main menu leaves,
+/// the camera with the game's scripts, the interface, the world objects and the prefabs, with the
+/// scripts' public fields filled.
+/// </summary>
+public class Escena
+{
+    // The interface. A node is "name: Components {child} {child}"; "-" after the name means it
+    // starts hidden, "#tag" gives its tag. A node without a name is called after its parent and
+    // its index ("fondoInfoYeyuna.3"). Every node under a canvas gets a RectTransform.
+    const string Interfaz = @"
+elCanvasTotal: Canvas CanvasScaler GraphicRaycaster RayCastero PauseMenu
+ {UIjuego:
+  {elCanvas:
+   {fondoRecursos: Image {textoRecursos: TMP}}
+   {fondoVariablesGlobales: Image {textoVariables: Text}}
+   {fondoConstrus: Image}
+   {fondoInfo: Image {textoInfo: TMP}}
+   {fondoAviso-: Image {textoAviso: TMP}}
+   {fondoArribaAviso-: Image {textoArribaAviso: TMP}}
+   {fondoInfoYeyuna-: Image {{TMP} {Image}} {TMP} {TMP} {TMP} {TMP} {TMP} {TMP} {TMP} {TMP} {TMP} {TMP} {TMP} {TMP} {TMP}
+     {prevInfo: Image} {repereYeyuna: Image ajustaMask {textoInfoPost: TMP LinksInfoPost}}
+     {textoHistoricoAtras-: {textoAtras: TMP LinksInfoPost}}}
+   {fondoInfoNatruaYeyuna-: Image {{TMP}}}
+   {prePreConstru-: Image {TMP} {Image} {TMP}}
+   {fondoTutorial: Image {Image} {tutorialAca: Image}
+     {fondoChicoTutorial: Image {textoTutorial: TMP LinksTutorial} {nextTutorial: TMP LinksTutorial} {prevTutorial: TMP}
+       {nextTutorialFlecha: Image} {prevTutorialFlecha: Image}}}
+   {vuelveTutorial-: Image Button}
+   {flechaTutorial-: Image flechita}
+   {nombreCiudadObjeto: Image Button {TMP}}
+   {barraMenuses-: Image}
+   {botonVitesse0: Image Button Tip} {botonVitesse1: Image Button Tip} {botonVitesse2: Image Button Tip}
+   {botonVitesse22: Image Button Tip} {botonVitesse3: Image Button Tip}
+   {botonLayers: Image Button Tip} {botonMiniMapa: Image Button Tip} {botonMain: Image Button Tip} {botonUI: Image Button Tip}
+   {botonPoli: Image Button Tip} {botonLogros: Image Button Tip} {botonAyuya: Image Button Tip} {botonMenuMenu: Image Button Tip}
+   {setDay: Image Button Tip} {setNight: Image Button Tip} {setPause: Image Button Tip}
+   {botonDemoler: Image Button Tip} {botonInfo: Image Button Tip}
+   {contamigos: TMP} {textoCamara: Text} {versiones: TMP}
+   {elMiniMapa-: Image {circulo: Image}}
+   {rotaFondo-: Image {TMP}}
+   {esperaUnPoco-: Image {TMP}}
+   {weaPaCambiar-: Image {cambiandoNombre: TMP_InputField {NuevoNombreObjeto: TMP}}}
+   {menuPolitica-: Image {reperePolitica: Image}}
+   {menuLogros-: Image {repereLogro: Image} {textoLogritos: TMP} {ObjetivoEstrellas: TMP} {textoLogros: TMP}}
+   {menuLogrado-: Image {repereLogrado: Image}}
+   {menuAyudaConstrus-: Image {repereUrbepedia: Image} {filtrosVL: TMP_Dropdown} {filtrosVG: TMP_Dropdown} {filtrosRec: TMP_Dropdown}}}}
+ {pauseMenuUI-: Image CanvasGroup
+  {menuPausa: {botonResume: Image Button} {botonTerminaNormal: Image Button} {botonTerminaPrologue-: Image Button}
+    {botonFidbak-: Image Button} {versiones2: TMP}}
+  {menuPausaA-: Image} {menuPausaO-: Image} {menuHotkeys-: Image}
+  {menuOpciones-: Image {acaChantoLosIdiomas: TMP_Dropdown} {skolkaFuente: TMP}
+    {eslaider: Slider} {eslaiderMusica: Slider} {eslaiderAbsoluto: Slider} {sfx: Slider} {musica: Slider} {maestro: Slider}}
+  {menuVictoria-: Image {TMP} {logrosTime: TMP} {logrosTime2: TMP} {logrosTime2Res: TMP} {logrosPob: TMP} {logrosPobRes: TMP}
+    {logrosFel: TMP} {logrosFelRes: TMP} {logrosDif: TMP} {logrosDifRes: TMP} {logrosPuntos: TMP}
+    {logrosEstrella1: Image} {logrosEstrella2: Image} {logrosEstrella3: Image}}}
+ {SliderVolumenMain: SliderVolumenMain} {SliderVolumenMueves: SliderVolumenMueves}
+elCanvasTultip: Canvas CanvasScaler {tooltipBoton-: Image {TMP}}
+EventSystem: EventSystem
+MusicPlayer: AudioSource MusicPlayer
+terreno: MeshRenderer
+baseTerrestre: MeshRenderer
+infinito: MeshRenderer
+CamaraMiniMapa-: Camera
+chincolMovil: AudioSource
+bilweas: Bilweas
+arbol: Arbol";
+
+    // The prefabs (assets: not in the scene until instantiated). The same notation; "*" marks the
+    // interface ones.
+    const string Prefabs = @"
+elCubo#Respawn: MeshRenderer {{Text}}
+elCuboRojo#Respawn: MeshRenderer {{Text}}
+elCuboAzul#Respawn: MeshRenderer {{Text}}
+elCuboRojoBajo#Respawn: MeshRenderer {{Text}}
+elCuboAlcance#Respawn: MeshRenderer
+elCuboAlcance2#Respawn: MeshRenderer
+*elBoton: Image Button Tip EventTrigger {TMP}
+*elBotonDesactivado: Image Button Tip EventTrigger {TMP}
+*elBotonRedondo: Image Button Tip {Text}
+*cuadroRecursoSlike#cosasDeRecursos: Image Tip EventTrigger {TMP} {TMP} {Image} {Image} {TMP}
+*potoRecursos#cosasDeRecursos: Image
+*recursoBloqueado#cosasDeRecursos: Image Tip
+*cuadroVGSlike: Image Tip EventTrigger {TMP} {Image}
+*politicaPrefab: Image Tip {TMP} {Image Button {TMP}} {Image}
+*politicaPrefabTexto: Image {TMP}
+*logroPrefab: Image EventTrigger {TMP} {TMP}
+*vehiculoADesblo: Image
+cuadroMiniMapa: SpriteRenderer
+Chincol: AudioSource efectosSonido
+Rotador0: rotaObjeto {loRoto: MeshRenderer}
+Rotador1: rotaObjeto {loRoto: MeshRenderer}
+Rotador2: rotaObjeto {loRoto: MeshRenderer}
+Rotador3: rotaObjeto {loRoto: MeshRenderer}
+bomba0: MeshRenderer
+bomba1: MeshRenderer";
+
+    static readonly Dictionary<string, Type> Tipos = new Type[] {
+        typeof(Canvas), typeof(CanvasScaler), typeof(GraphicRaycaster), typeof(CanvasGroup), typeof(EventSystem),
+        typeof(Image), typeof(Text), typeof(TextMeshProUGUI), typeof(Button), typeof(Slider), typeof(TMP_Dropdown),
+        typeof(TMP_InputField), typeof(EventTrigger), typeof(TooltipTrigger), typeof(LinksInfoPost), typeof(LinksTutorial),
+        typeof(flechita), typeof(ajustaMask), typeof(AudioSource), typeof(MusicPlayer), typeof(Camera), typeof(MeshRenderer),
+        typeof(SpriteRenderer), typeof(efectosSonido), typeof(rotaObjeto), typeof(RayCastero), typeof(PauseMenu),
+        typeof(SliderVolumenMain), typeof(SliderVolumenMueves), typeof(Bilweas), typeof(Arbol),
+    }.ToDictionary(t => t.Name);
+
+    public GameObject camara;
+    public Control control;
+    public Motor motor;
+    public Inicializar inicializar;
+    public PauseMenu pausa;
+    // Every named object of the scene and every prefab, by name.
+    public Dictionary<string, GameObject> objetos = new Dictionary<string, GameObject>();
+    // The scene's top objects.
+    public List<GameObject> raices = new List<GameObject>();
+
+    // The active components of that type in the scene, as FindObjectsOfType gives them.
+    public IEnumerable<T> Todos<T>()
+    {
+        return raices.Where(r => r != null).SelectMany(r => r.GetComponentsInChildren<T>());
+    }
+
+    public static Escena Nueva(Opciones o)
+    {
+        var e = new Escena();
+        if (o.datos != null) Application.persistentDataPath = o.datos;
+
+        // What the main menu leaves: its settings object and the key bindings.
+        var datos = new GameObject("DatosEternos").AddComponent<DatosEternos>();
+        e.raices.Add(datos.gameObject);
+        if (o.mapa.HasValue) datos.biomaElecto = o.mapa.Value;
+        if (o.tamano.HasValue) datos.LReal = o.tamano.Value;
+        if (o.rio.HasValue) datos.rioElecto = o.rio.Value;
+        if (o.mar.HasValue) datos.marElecto = o.mar.Value;
+        if (o.ciudad != null) datos.nombreCiudad = o.ciudad;
+        if (o.idioma.HasValue) datos.idioma = o.idioma.Value;
+        datos.prologue = o.prologo;
+        if (o.mods != null) datos.modsActivados = o.mods;
+        e.raices.Add(new GameObject("GameManager", typeof(GameManager)));
+
+        foreach (var linea in Nodos(Interfaz)) e.raices.Add(e.Crear(linea, null, false, false));
+        foreach (var linea in Nodos(Prefabs)) e.Crear(linea.TrimStart('*'), null, linea.StartsWith("*"), true);
+
+        // The camera: its scripts in the order Unity runs their Start (Inicializar loads the rules
+        // before Control and Motor start). It stays inactive until the fields are filled.
+        e.camara = new GameObject("Main Camera");
+        e.raices.Add(e.camara);
+        e.camara.SetActive(false);
+        e.camara.tag = "MainCamera";
+        var cam = e.camara.AddComponent<Camera>();
+        cam.orthographic = true;
+        cam.orthographicSize = 20f;
+        e.inicializar = e.camara.AddComponent<Inicializar>();
+        e.control = e.camara.AddComponent<Control>();
+        e.motor = e.camara.AddComponent<Motor>();
+        e.camara.AddComponent<AudioSource>();
+        e.camara.AddComponent<Rigidbody>();
+        var steam = e.camara.AddComponent<SteamTest>();
+        var oyente = new GameObject("Listeneros");
+        oyente.transform.SetParent(e.camara.transform, false);
+        e.objetos["Listeneros"] = oyente;
+        e.pausa = e.objetos["elCanvasTotal"].GetComponent<PauseMenu>();
+
+        // The fields the editor fills.
+        e.Llenar(e.control);
+        e.Llenar(e.motor);
+        e.Llenar(e.inicializar);
+        e.Llenar(e.pausa);
+        e.Llenar(e.objetos["SliderVolumenMain"].GetComponent<SliderVolumenMain>());
+        e.Llenar(e.objetos["SliderVolumenMueves"].GetComponent<SliderVolumenMueves>());
+        e.objetos["elCanvasTotal"].GetComponent<RayCastero>().MotorSc = e.motor;
+        e.objetos["textoAtras"].GetComponent<LinksInfoPost>().ControlSc = e.control;
+        e.objetos["repereYeyuna"].GetComponent<ajustaMask>().contenido = e.objetos["textoInfoPost"].GetComponent<RectTransform>();
+        for (int k = 0; k < 4; k++)
+        {
+            var r = e.objetos["Rotador" + k].GetComponent<rotaObjeto>();
+            r.loRoto = r.transform.GetChild(0).gameObject;
+        }
+        e.motor.ControlSc = e.control;
+        e.motor.InicSc = e.inicializar;
+        e.motor.streamTest = steam;
+        e.motor.PauseSc = e.pausa;
+        e.motor.Rotadores = Enumerable.Range(0, 4).Select(k => e.objetos["Rotador" + k]).ToArray();
+        e.motor.bombs = new[] { e.objetos["bomba0"], e.objetos["bomba1"] };
+        e.control.MotorSc = e.motor;
+        e.control.InicSc = e.inicializar;
+        e.control.canvas = e.objetos["elCanvasTotal"].GetComponent<Canvas>();
+        e.control.audioClipArray = Enumerable.Range(0, 10).Select(k => new AudioClip { name = "clic" + k }).ToArray();
+        e.inicializar.CamMiniMapa = e.objetos["CamaraMiniMapa"].GetComponent<Camera>();
+        e.pausa.canvasGrupo = e.objetos["pauseMenuUI"].GetComponent<CanvasGroup>();
+        var sliders = e.objetos["SliderVolumenMain"].GetComponent<SliderVolumenMain>();
+        sliders.Motor1 = e.camara;
+        sliders.Motor2 = e.objetos["chincolMovil"];
+        sliders.MusicaObj = e.objetos["MusicPlayer"];
+        e.objetos["SliderVolumenMueves"].GetComponent<SliderVolumenMueves>().MusicaPlayer = e.objetos["MusicPlayer"].GetComponent<MusicPlayer>();
+        foreach (var b in new[] { "botonVitesse0", "botonVitesse1", "botonVitesse2", "botonVitesse22", "botonVitesse3", "botonLayers", "botonMiniMapa" })
+        {
+            var boton = e.objetos[b].GetComponent<Button>();
+            boton.spriteState = new SpriteState { selectedSprite = Blanco(b + "On"), disabledSprite = Blanco(b + "Off") };
+        }
+
+        // The camera looks at the middle of the map from the isometric angle.
+        e.camara.transform.rotation = Quaternion.Euler(30f, 45f, 0f);
+        e.camara.transform.position = new Vector3(120f, 0f, 120f) - e.camara.transform.forward * 300f;
+        e.camara.SetActive(true);
+        return e;
+    }
+
+    // A blank sprite, as the editor's art would be.
+    static Sprite Blanco(string nombre)
+    {
+        var s = Sprite.Create(new Texture2D(2, 2), new Rect(0, 0, 2, 2), new Vector2(0.5f, 0.5f));
+        s.name = nombre;
+        return s;
+    }
+
+    // Fills a script's public fields the way the editor does: a field named after an object of
+    // the scene gets that object (or its component of the field's type); sprites and materials
+    // get a blank asset named after the field; lists and arrays the serializer gives an empty one.
+    void Llenar(MonoBehaviour script)
+    {
+        foreach (var f in script.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
+        {
+            var t = f.FieldType;
+            if (objetos.TryGetValue(f.Name, out var go))
+            {
+                if (t == typeof(GameObject)) f.SetValue(script, go);
+                else if (typeof(Component).IsAssignableFrom(t)) f.SetValue(script, go.GetComponent(t));
+            }
+            else if (t == typeof(Sprite)) f.SetValue(script, Blanco(f.Name));
+            else if (t == typeof(Material)) f.SetValue(script, new Material(Shader.Find("Standard")) { name = f.Name });
+            else if (f.GetValue(script) == null && t.IsArray) f.SetValue(script, Array.CreateInstance(t.GetElementType(), 0));
+            else if (f.GetValue(script) == null && t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)
+                && (typeof(UnityEngine.Object).IsAssignableFrom(t.GetGenericArguments()[0]) || t.GetGenericArguments()[0].IsPrimitive
+                    || t.GetGenericArguments()[0].IsEnum || t.GetGenericArguments()[0] == typeof(string)))
+                f.SetValue(script, Activator.CreateInstance(t));
+        }
+    }
+
+    // Splits the notation into its top-level nodes: a node starts on a line outside any braces.
+    static List<string> Nodos(string texto)
+    {
+        var nodos = new List<string>();
+        int nivel = 0;
+        foreach (var l in texto.Split('\n'))
+        {
+            if (l.Trim().Length == 0) continue;
+            if (nivel == 0 && !l.Trim().StartsWith("{")) nodos.Add(l.Trim()); else nodos[nodos.Count - 1] += " " + l.Trim();
+            nivel += l.Count(c => c == '{') - l.Count(c => c == '}');
+        }
+        return nodos;
+    }
+
+    // Builds one node and its children.
+    GameObject Crear(string nodo, Transform padre, bool ui, bool prefab, string nombrePorDefecto = null)
+    {
+        int llave = nodo.IndexOf('{');
+        string cabeza = llave < 0 ? nodo : nodo.Substring(0, llave);
+        string nombre = nombrePorDefecto, tag = null;
+        bool oculto = false;
+        int dos = cabeza.IndexOf(':');
+        if (dos >= 0)
+        {
+            nombre = cabeza.Substring(0, dos).Trim();
+            cabeza = cabeza.Substring(dos + 1);
+            int almohadilla = nombre.IndexOf('#');
+            if (almohadilla >= 0) { tag = nombre.Substring(almohadilla + 1); nombre = nombre.Substring(0, almohadilla); }
+            if (nombre.EndsWith("-")) { oculto = true; nombre = nombre.TrimEnd('-'); }
+        }
+        var componentes = cabeza.Split(' ', StringSplitOptions.RemoveEmptyEntries).Select(c => Tipos[c == "TMP" ? "TextMeshProUGUI" : c == "Tip" ? "TooltipTrigger" : c]).ToList();
+        ui = ui || componentes.Contains(typeof(Canvas));
+        var go = new GameObject(nombre);
+        if (ui) go.AddComponent<RectTransform>();
+        if (padre != null) go.transform.SetParent(padre, false);
+        if (tag != null) go.tag = tag;
+        if (oculto) go.SetActive(false);
+        foreach (var c in componentes) go.AddComponent(c);
+        objetos[nombre] = go;
+
+        int hijo = 0;
+        for (int i = llave; i >= 0 && i < nodo.Length; i++)
+        {
+            if (nodo[i] != '{') continue;
+            int nivel = 0, fin = i;
+            for (; fin < nodo.Length; fin++)
+            {
+                if (nodo[fin] == '{') nivel++;
+                else if (nodo[fin] == '}' && --nivel == 0) break;
+            }
+            Crear(nodo.Substring(i + 1, fin - i - 1), go.transform, ui, prefab, nombre + "." + hijo++);
+            i = fin;
+        }
+        if (prefab && padre == null) StandIn.MakePrefab(go);
+        return go;
+    }
+}

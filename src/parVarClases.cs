@@ -1,0 +1,9 @@
+/// <summary>
+/// Local variable code and quantity.
+/// </summary>
+[System.Serializable]
+public class parVarClases
+{
+    public string locVar;
+    public float q;
+}

@@ -1,0 +1,280 @@
+// Stands in for UnityEngine.Events, UnityEngine.UI and UnityEngine.EventSystems: state only, listeners run when invoked, no layout.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction();
+    public delegate void UnityAction<T0>(T0 arg0);
+
+    public abstract class UnityEventBase
+    {
+        public abstract void RemoveAllListeners();
+        public abstract int ListenerCount { get; }
+    }
+
+    [Serializable]
+    public class UnityEvent : UnityEventBase
+    {
+        readonly List<UnityAction> oyentes = new List<UnityAction>();
+        public void AddListener(UnityAction call) { oyentes.Add(call); }
+        public void RemoveListener(UnityAction call) { oyentes.Remove(call); }
+        public override void RemoveAllListeners() { oyentes.Clear(); }
+        public override int ListenerCount { get { return oyentes.Count; } }
+        public void Invoke() { foreach (var o in oyentes.ToArray()) o(); }
+    }
+
+    [Serializable]
+    public class UnityEvent<T0> : UnityEventBase
+    {
+        readonly List<UnityAction<T0>> oyentes = new List<UnityAction<T0>>();
+        public void AddListener(UnityAction<T0> call) { oyentes.Add(call); }
+        public void RemoveListener(UnityAction<T0> call) { oyentes.Remove(call); }
+        public override void RemoveAllListeners() { oyentes.Clear(); }
+        public override int ListenerCount { get { return oyentes.Count; } }
+        public void Invoke(T0 arg0) { foreach (var o in oyentes.ToArray()) o(arg0); }
+    }
+}
+
+namespace UnityEngine.UI
+{
+    using UnityEngine.Events;
+    using UnityEngine.EventSystems;
+
+    public class Graphic : UIBehaviour
+    {
+        public Color color = Color.white;
+        public bool raycastTarget = true;
+        public Material material;
+        public RectTransform rectTransform { get { return transform as RectTransform; } }
+    }
+
+    public class MaskableGraphic : Graphic
+    {
+        public bool maskable = true;
+    }
+
+    public class Image : MaskableGraphic
+    {
+        public enum Type { Simple = 0, Sliced = 1, Tiled = 2, Filled = 3 }
+        public Sprite sprite;
+        public Sprite overrideSprite;
+        public Type type;
+        public float fillAmount = 1f;
+        public bool preserveAspect;
+    }
+
+    public class RawImage : MaskableGraphic
+    {
+        public Texture texture;
+    }
+
+    public class Text : MaskableGraphic
+    {
+        public string text = "";
+        public int fontSize = 14;
+        public TextAnchor alignment;
+    }
+
+    public class Mask : UIBehaviour
+    {
+        public bool showMaskGraphic = true;
+    }
+
+    public struct ColorBlock
+    {
+        public Color normalColor, highlightedColor, pressedColor, selectedColor, disabledColor;
+        public float colorMultiplier, fadeDuration;
+        public static ColorBlock defaultColorBlock
+        {
+            get
+            {
+                return new ColorBlock
+                {
+                    normalColor = Color.white, highlightedColor = new Color(0.96f, 0.96f, 0.96f, 1f),
+                    pressedColor = new Color(0.78f, 0.78f, 0.78f, 1f), selectedColor = new Color(0.96f, 0.96f, 0.96f, 1f),
+                    disabledColor = new Color(0.78f, 0.78f, 0.78f, 0.5f), colorMultiplier = 1f, fadeDuration = 0.1f,
+                };
+            }
+        }
+    }
+
+    public struct SpriteState
+    {
+        public Sprite highlightedSprite { get; set; }
+        public Sprite pressedSprite { get; set; }
+        public Sprite selectedSprite { get; set; }
+        public Sprite disabledSprite { get; set; }
+    }
+
+    public class Selectable : UIBehaviour
+    {
+        public enum Transition { None = 0, ColorTint = 1, SpriteSwap = 2, Animation = 3 }
+        public bool interactable = true;
+        public Transition transition = Transition.ColorTint;
+        public ColorBlock colors = ColorBlock.defaultColorBlock;
+        public SpriteState spriteState;
+        Graphic grafico;
+        bool graficoPuesto;
+        // Like the editor, a Selectable targets the Graphic on its own object unless told otherwise.
+        public Graphic targetGraphic
+        {
+            get { if (!graficoPuesto) { grafico = GetComponent<Graphic>(); graficoPuesto = grafico != null; } return grafico; }
+            set { grafico = value; graficoPuesto = true; }
+        }
+        public Image image { get { return targetGraphic as Image; } set { targetGraphic = value; } }
+        public bool IsInteractable() { return interactable && enabled; }
+        public virtual void Select() { }
+    }
+
+    public class Button : Selectable, IPointerClickHandler
+    {
+        [Serializable] public class ButtonClickedEvent : UnityEvent { }
+        public ButtonClickedEvent onClick = new ButtonClickedEvent();
+        public virtual void OnPointerClick(PointerEventData eventData) { if (IsInteractable() && isActiveAndEnabled) onClick.Invoke(); }
+    }
+
+    public class Slider : Selectable
+    {
+        [Serializable] public class SliderEvent : UnityEvent<float> { }
+        public SliderEvent onValueChanged = new SliderEvent();
+        public float minValue;
+        public float maxValue = 1f;
+        public bool wholeNumbers;
+        float valor;
+        public float value
+        {
+            get { return valor; }
+            set { var v = Ajustar(value); if (v == valor) return; valor = v; onValueChanged.Invoke(v); }
+        }
+        float Ajustar(float v) { v = Mathf.Clamp(v, minValue, maxValue); return wholeNumbers ? Mathf.Round(v) : v; }
+        public void SetValueWithoutNotify(float input) { valor = Ajustar(input); }
+        public float normalizedValue { get { return maxValue == minValue ? 0f : (valor - minValue) / (maxValue - minValue); } set { this.value = minValue + (maxValue - minValue) * value; } }
+    }
+
+    public class Toggle : Selectable
+    {
+        [Serializable] public class ToggleEvent : UnityEvent<bool> { }
+        public ToggleEvent onValueChanged = new ToggleEvent();
+        bool encendido;
+        public bool isOn { get { return encendido; } set { if (encendido == value) return; encendido = value; onValueChanged.Invoke(value); } }
+        public void SetIsOnWithoutNotify(bool v) { encendido = v; }
+    }
+
+    public class GraphicRaycaster : BaseRaycaster
+    {
+        public void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList) { }
+    }
+
+    public class CanvasScaler : UIBehaviour
+    {
+        public enum ScaleMode { ConstantPixelSize = 0, ScaleWithScreenSize = 1, ConstantPhysicalSize = 2 }
+        public enum ScreenMatchMode { MatchWidthOrHeight = 0, Expand = 1, Shrink = 2 }
+        public ScaleMode uiScaleMode;
+        public float scaleFactor = 1f;
+        public Vector2 referenceResolution = new Vector2(800f, 600f);
+        public ScreenMatchMode screenMatchMode;
+        public float matchWidthOrHeight;
+        public float referencePixelsPerUnit = 100f;
+    }
+
+    public class ScrollRect : UIBehaviour
+    {
+        public RectTransform content;
+        public float verticalNormalizedPosition = 1f;
+        public float horizontalNormalizedPosition;
+    }
+}
+
+namespace UnityEngine
+{
+    public enum TextAnchor { UpperLeft = 0, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+}
+
+namespace UnityEngine.EventSystems
+{
+    using UnityEngine.Events;
+
+    public class UIBehaviour : MonoBehaviour { }
+
+    public interface IEventSystemHandler { }
+    public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData eventData); }
+    public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }
+    public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
+    public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
+    public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
+
+    public class BaseEventData
+    {
+        public BaseEventData(EventSystem eventSystem) { }
+        public GameObject selectedObject { get; set; }
+    }
+
+    public class PointerEventData : BaseEventData
+    {
+        public enum InputButton { Left = 0, Right = 1, Middle = 2 }
+        public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
+        public Vector2 position { get; set; }
+        public InputButton button { get; set; }
+        public int clickCount { get; set; } = 1;
+        public GameObject pointerEnter { get; set; }
+        public GameObject pointerPress { get; set; }
+    }
+
+    public struct RaycastResult
+    {
+        public GameObject gameObject { get; set; }
+        public float distance;
+        public Vector2 screenPosition;
+    }
+
+    public abstract class BaseRaycaster : UIBehaviour { }
+
+    // With no layout, a raycast into the interface finds nothing.
+    public class EventSystem : UIBehaviour
+    {
+        static EventSystem actual;
+        public static EventSystem current
+        {
+            get
+            {
+                if (actual == null) foreach (var c in StandIn.components) if (c is EventSystem e && !e.destroyed) { actual = e; break; }
+                return actual;
+            }
+            set { actual = value; }
+        }
+        public GameObject currentSelectedGameObject { get; private set; }
+        public void SetSelectedGameObject(GameObject selected) { currentSelectedGameObject = selected; }
+        public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults) { raycastResults.Clear(); }
+        public bool IsPointerOverGameObject() { return false; }
+    }
+
+    public enum EventTriggerType
+    {
+        PointerEnter = 0, PointerExit = 1, PointerDown = 2, PointerUp = 3, PointerClick = 4, Drag = 5, Drop = 6,
+        Scroll = 7, UpdateSelected = 8, Select = 9, Deselect = 10, Move = 11, InitializePotentialDrag = 12,
+        BeginDrag = 13, EndDrag = 14, Submit = 15, Cancel = 16,
+    }
+
+    public class EventTrigger : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler, IPointerClickHandler, IPointerDownHandler, IPointerUpHandler
+    {
+        [Serializable] public class TriggerEvent : UnityEvent<BaseEventData> { }
+        [Serializable]
+        public class Entry
+        {
+            public EventTriggerType eventID = EventTriggerType.PointerClick;
+            public TriggerEvent callback = new TriggerEvent();
+        }
+        public List<Entry> triggers = new List<Entry>();
+
+        void Ejecutar(EventTriggerType id, BaseEventData data)
+        {
+            foreach (var e in triggers.ToArray()) if (e.eventID == id) e.callback.Invoke(data);
+        }
+        public virtual void OnPointerEnter(PointerEventData eventData) { Ejecutar(EventTriggerType.PointerEnter, eventData); }
+        public virtual void OnPointerExit(PointerEventData eventData) { Ejecutar(EventTriggerType.PointerExit, eventData); }
+        public virtual void OnPointerClick(PointerEventData eventData) { Ejecutar(EventTriggerType.PointerClick, eventData); }
+        public virtual void OnPointerDown(PointerEventData eventData) { Ejecutar(EventTriggerType.PointerDown, eventData); }
+        public virtual void OnPointerUp(PointerEventData eventData) { Ejecutar(EventTriggerType.PointerUp, eventData); }
+    }
+}
