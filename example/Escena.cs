@@ -249,16 +249,26 @@ bomba1: MeshRenderer";
             if (objetos.TryGetValue(f.Name, out var go))
             {
                 if (t == typeof(GameObject)) f.SetValue(script, go);
-                else if (typeof(Component).IsAssignableFrom(t)) f.SetValue(script, go.GetComponent(t));
+                else if (typeof(Component).IsAssignableFrom(t)) f.SetValue(script, Componente(go, t));
             }
             else if (t == typeof(Sprite)) f.SetValue(script, Blanco(f.Name));
             else if (t == typeof(Material)) f.SetValue(script, new Material(Shader.Find("Standard")) { name = f.Name });
-            else if (f.GetValue(script) == null && t.IsArray) f.SetValue(script, Array.CreateInstance(t.GetElementType(), 0));
-            else if (f.GetValue(script) == null && t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)
-                && (typeof(UnityEngine.Object).IsAssignableFrom(t.GetGenericArguments()[0]) || t.GetGenericArguments()[0].IsPrimitive
-                    || t.GetGenericArguments()[0].IsEnum || t.GetGenericArguments()[0] == typeof(string)))
+            else if (f.GetValue(script) == null && t.IsArray && t.GetArrayRank() == 1 && Serializable(t.GetElementType()))
+                f.SetValue(script, Array.CreateInstance(t.GetElementType(), 0));
+            else if (f.GetValue(script) == null && t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>) && Serializable(t.GetGenericArguments()[0]))
                 f.SetValue(script, Activator.CreateInstance(t));
         }
+    }
+
+    // go.GetComponent<t>() for a type known at run time.
+    public static object Componente(GameObject go, Type t)
+    {
+        return typeof(GameObject).GetMethod("GetComponent", Type.EmptyTypes).MakeGenericMethod(t).Invoke(go, null);
+    }
+
+    static bool Serializable(Type t)
+    {
+        return typeof(UnityEngine.Object).IsAssignableFrom(t) || t.IsPrimitive || t.IsEnum || t == typeof(string);
     }
 
     // Splits the notation into its top-level nodes: a node starts on a line outside any braces.

@@ -45,11 +45,11 @@ public class Jugador
             case "scroll": Input.SetScroll(F(p[1])); Frames(1); return "";
             case "button": Boton(resto).onClick.Invoke(); return "";
             case "hover":
-                foreach (var h in Buscar(resto).GetComponents<IPointerEnterHandler>()) h.OnPointerEnter(new PointerEventData(EventSystem.current));
+                foreach (var h in Propios(Buscar(resto)).OfType<IPointerEnterHandler>()) h.OnPointerEnter(new PointerEventData(EventSystem.current));
                 return "";
             case "link":
                 var o = Buscar(p[1]);
-                foreach (var mb in o.GetComponents<MonoBehaviour>())
+                foreach (var mb in Propios(o))
                     mb.GetType().GetMethod("ClicLink")?.Invoke(mb, new object[] { p[2] });
                 return "";
             case "call": return Llamar(p[1], p.Skip(2).ToArray());
@@ -74,6 +74,12 @@ public class Jugador
         var k = (KeyCode)Enum.Parse(typeof(KeyCode), nombre, true);
         if (k >= KeyCode.Mouse0 && k <= KeyCode.Mouse2) Input.SetMouseButton(k - KeyCode.Mouse0, apretada);
         else Input.SetKey(k, apretada);
+    }
+
+    // The scripts on the object itself.
+    static MonoBehaviour[] Propios(GameObject go)
+    {
+        return go.GetComponentsInChildren<MonoBehaviour>(true).Where(mb => mb.gameObject == go).ToArray();
     }
 
     // An object of the scene by name: the scene's own objects first, then anything named so.

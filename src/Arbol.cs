@@ -6,7 +6,7 @@ public class Arbol : MonoBehaviour
     float escalai;
     void Start()
     {
-
+        escalai = transform.localScale.y;
     }
 
     // Update is called once per frame

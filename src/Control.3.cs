@@ -330,12 +330,12 @@ public partial class Control : MonoBehaviour
         {
             // The queue-and-show path runs only once segundaVez is above 2; before that, waiting
             // messages are dropped. A message that comes while another is still on screen is
-            // queued, but it is also shown at once.
+            // queued, and Update shows it when that one ends.
             if (segundaVez > 2)
             {
                 if (timerArribaAviso > Time.time)
                 {
-                    listaAvisosArriba.Add(mostrarEsto);
+                    listaAvisosArriba.Add(mostrarEsto); return;
                 }
                 textoArribaAviso.text = mostrarEsto;
                 fondoArribaAviso.SetActive(true);

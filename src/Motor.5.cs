@@ -9,6 +9,10 @@ public partial class Motor : MonoBehaviour
     // Cells in the order the per-cell updates walk them (OrdenActualizacion, shuffled once per game)
     public List<int[]> ordenActualizacion;
 
+    // Road and water shapes by the neighbours that join, as bits N(+z)=1, E(+x)=2, S(-z)=4, W(-x)=8,
+    // for the model at rotation 0: alone, end, straight, curve, T, cross.
+    static readonly int[] formasCamino = { 0, 1, 5, 3, 7, 15 };
+
     void Start()
     {
         // Motor, Control, Inicializar and SteamTest sit on the camera object.
@@ -171,19 +175,20 @@ public partial class Motor : MonoBehaviour
 
     /// <summary>
     /// Road (or bridge, or connecting building) model and rotation that fit the neighbours that
-    /// join it (each shape has its own model, so the rotation is 0). azar picks one of the shape's variants at random; otherwise the first (previews).
+    /// join it. azar picks one of the shape's variants at random; otherwise the first (previews).
     /// {-1, 0} when the code has no road shapes, so Construir falls back to its plain models.
     /// </summary>
     public int[] CualCamino(int i, int j, string noCod, bool azar)
     {
         if (!caminos2figura.ContainsKey(noCod) || caminos2figura[noCod].Count == 0) return new int[] { -1, 0 };
         ConstruClass c = ConstruccionesTodas[cidString2int(noCod)];
-        int forma = FormaSegunVecinos(i, j, (a, b) => ConectaCamino(c, a, b));
+        int rot;
+        int forma = FormaSegunVecinos(i, j, (a, b) => ConectaCamino(c, a, b), out rot);
         // A list with fewer shapes uses its last one for the rest.
         List<List<int>> formas = caminos2figura[noCod];
         List<int> variantes = formas[Mathf.Min(forma, formas.Count - 1)];
         int figura = azar ? variantes[Random.Range(0, variantes.Count)] : variantes[0];
-        return new int[] { figura, 0 };
+        return new int[] { figura, rot };
     }
 
     /// <summary>
@@ -192,23 +197,40 @@ public partial class Motor : MonoBehaviour
     public int[] CualAgua(int i, int j, string noCod)
     {
         if (!agua2figura.ContainsKey(noCod) || agua2figura[noCod].Count == 0) return new int[] { -1, 0 };
-        int forma = FormaSegunVecinos(i, j, ConectaAgua);
+        int rot;
+        int forma = FormaSegunVecinos(i, j, ConectaAgua, out rot);
         List<int> figuras = agua2figura[noCod];
-        return new int[] { figuras[Mathf.Min(forma, figuras.Count - 1)], 0 };
+        return new int[] { figuras[Mathf.Min(forma, figuras.Count - 1)], rot };
     }
 
     /// <summary>
-    /// Shape index from the neighbours that join: N (i, j+1) = 1, E (i+1, j) = 2, S (i, j-1) = 4,
-    /// W (i-1, j) = 8; the rules give one road shape or water model per index (0 alone .. 15 cross).
+    /// Shape (index in the rules file's roadModels / waterModels) and rotation from the neighbours
+    /// that join: 0 alone, 1 end, 2 straight, 3 curve, 4 T, 5 cross.
     /// </summary>
-    int FormaSegunVecinos(int i, int j, System.Func<int, int, bool> une)
+    int FormaSegunVecinos(int i, int j, System.Func<int, int, bool> une, out int rot)
     {
-        int forma = 0;
-        if (une(i, j + 1)) forma |= 1;
-        if (une(i + 1, j)) forma |= 2;
-        if (une(i, j - 1)) forma |= 4;
-        if (une(i - 1, j)) forma |= 8;
-        return forma;
+        int vecinos = 0;
+        if (une(i, j + 1)) vecinos |= 1;
+        if (une(i + 1, j)) vecinos |= 2;
+        if (une(i, j - 1)) vecinos |= 4;
+        if (une(i - 1, j)) vecinos |= 8;
+        // A quarter turn (+90 about Y) takes each side to the next one clockwise: N to E, E to S,
+        // S to W, W to N.
+        for (int forma = 0; forma < formasCamino.Length; forma++)
+        {
+            int bits = formasCamino[forma];
+            for (int r = 0; r < 4; r++)
+            {
+                if (bits == vecinos)
+                {
+                    rot = r * 90;
+                    return forma;
+                }
+                bits = ((bits << 1) | (bits >> 3)) & 15;
+            }
+        }
+        rot = 0;
+        return 0;
     }
 
     bool ConectaCamino(ConstruClass c, int i, int j)

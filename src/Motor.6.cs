@@ -106,11 +106,11 @@ public partial class Motor : MonoBehaviour
 
     /// <summary>
     /// Monthly extraction. Each extracting building (misNaturalezaExplotada2, by its anchor) takes its
-    /// cuanto from the natural resource it works into the stock, and looks for one with RecursoAExplotar when it has
-    /// none (of the kind it extracts, old enough, within distanciaExtraccion and not taken by another:
-    /// misNaturalezaExplotada holds the ones taken). A used-up resource that regrows (rebrota) starts
-    /// again young and full; any other is cleared from its tile. Entries whose building is gone are
-    /// dropped.
+    /// cuanto from the natural resource it works into the stock, and looks for one with
+    /// RecursoAExplotar when it has none (of the kind it extracts, old enough, within
+    /// distanciaExtraccion and not taken by another: misNaturalezaExplotada holds the ones taken). A
+    /// used-up resource that regrows (rebrota) starts again young and full; any other is cleared from
+    /// its tile. Entries whose building is gone are dropped.
     /// </summary>
     public void ReduceRecursosExplotados2()
     {

@@ -10,14 +10,11 @@ public class SliderVolumenMueves : MonoBehaviour{
     
     // Start is called before the first frame update
     void Start(){
-        // Keys that were never saved read as 0 here, not 0.5.
-        sfx.value=PlayerPrefs.GetFloat("Volumen");
+        maestro.value=PlayerPrefs.GetFloat("VolumenMaestro", .5f);
+        sfx.value=PlayerPrefs.GetFloat("Volumen", .5f);
         MotorSc.GetComponent<AudioSource>().volume=sfx.value*maestro.value;
-        musica.value=PlayerPrefs.GetFloat("VolumenMusica");
+        musica.value=PlayerPrefs.GetFloat("VolumenMusica", .5f);
         MusicaPlayer.GetComponent<AudioSource>().volume=musica.value*maestro.value*.5f;
-        // Master is set last, so both volumes above are computed with the slider's previous master
-        // value.
-        maestro.value=PlayerPrefs.GetFloat("VolumenMaestro");
     }
 
 }

@@ -10,7 +10,6 @@ namespace UnityEngine.Events
     public abstract class UnityEventBase
     {
         public abstract void RemoveAllListeners();
-        public abstract int ListenerCount { get; }
     }
 
     [Serializable]
@@ -18,9 +17,7 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction> oyentes = new List<UnityAction>();
         public void AddListener(UnityAction call) { oyentes.Add(call); }
-        public void RemoveListener(UnityAction call) { oyentes.Remove(call); }
         public override void RemoveAllListeners() { oyentes.Clear(); }
-        public override int ListenerCount { get { return oyentes.Count; } }
         public void Invoke() { foreach (var o in oyentes.ToArray()) o(); }
     }
 
@@ -29,9 +26,7 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction<T0>> oyentes = new List<UnityAction<T0>>();
         public void AddListener(UnityAction<T0> call) { oyentes.Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { oyentes.Remove(call); }
         public override void RemoveAllListeners() { oyentes.Clear(); }
-        public override int ListenerCount { get { return oyentes.Count; } }
         public void Invoke(T0 arg0) { foreach (var o in oyentes.ToArray()) o(arg0); }
     }
 }
@@ -44,41 +39,20 @@ namespace UnityEngine.UI
     public class Graphic : UIBehaviour
     {
         public Color color = Color.white;
-        public bool raycastTarget = true;
-        public Material material;
-        public RectTransform rectTransform { get { return transform as RectTransform; } }
     }
 
     public class MaskableGraphic : Graphic
     {
-        public bool maskable = true;
     }
 
     public class Image : MaskableGraphic
     {
-        public enum Type { Simple = 0, Sliced = 1, Tiled = 2, Filled = 3 }
         public Sprite sprite;
-        public Sprite overrideSprite;
-        public Type type;
-        public float fillAmount = 1f;
-        public bool preserveAspect;
-    }
-
-    public class RawImage : MaskableGraphic
-    {
-        public Texture texture;
     }
 
     public class Text : MaskableGraphic
     {
         public string text = "";
-        public int fontSize = 14;
-        public TextAnchor alignment;
-    }
-
-    public class Mask : UIBehaviour
-    {
-        public bool showMaskGraphic = true;
     }
 
     public struct ColorBlock
@@ -109,9 +83,7 @@ namespace UnityEngine.UI
 
     public class Selectable : UIBehaviour
     {
-        public enum Transition { None = 0, ColorTint = 1, SpriteSwap = 2, Animation = 3 }
         public bool interactable = true;
-        public Transition transition = Transition.ColorTint;
         public ColorBlock colors = ColorBlock.defaultColorBlock;
         public SpriteState spriteState;
         Graphic grafico;
@@ -123,42 +95,25 @@ namespace UnityEngine.UI
             set { grafico = value; graficoPuesto = true; }
         }
         public Image image { get { return targetGraphic as Image; } set { targetGraphic = value; } }
-        public bool IsInteractable() { return interactable && enabled; }
-        public virtual void Select() { }
     }
 
     public class Button : Selectable, IPointerClickHandler
     {
         [Serializable] public class ButtonClickedEvent : UnityEvent { }
         public ButtonClickedEvent onClick = new ButtonClickedEvent();
-        public virtual void OnPointerClick(PointerEventData eventData) { if (IsInteractable() && isActiveAndEnabled) onClick.Invoke(); }
+        public virtual void OnPointerClick(PointerEventData eventData) { if (interactable && isActiveAndEnabled) onClick.Invoke(); }
     }
 
     public class Slider : Selectable
     {
         [Serializable] public class SliderEvent : UnityEvent<float> { }
         public SliderEvent onValueChanged = new SliderEvent();
-        public float minValue;
-        public float maxValue = 1f;
-        public bool wholeNumbers;
         float valor;
         public float value
         {
             get { return valor; }
-            set { var v = Ajustar(value); if (v == valor) return; valor = v; onValueChanged.Invoke(v); }
+            set { if (value == valor) return; valor = value; onValueChanged.Invoke(value); }
         }
-        float Ajustar(float v) { v = Mathf.Clamp(v, minValue, maxValue); return wholeNumbers ? Mathf.Round(v) : v; }
-        public void SetValueWithoutNotify(float input) { valor = Ajustar(input); }
-        public float normalizedValue { get { return maxValue == minValue ? 0f : (valor - minValue) / (maxValue - minValue); } set { this.value = minValue + (maxValue - minValue) * value; } }
-    }
-
-    public class Toggle : Selectable
-    {
-        [Serializable] public class ToggleEvent : UnityEvent<bool> { }
-        public ToggleEvent onValueChanged = new ToggleEvent();
-        bool encendido;
-        public bool isOn { get { return encendido; } set { if (encendido == value) return; encendido = value; onValueChanged.Invoke(value); } }
-        public void SetIsOnWithoutNotify(bool v) { encendido = v; }
     }
 
     public class GraphicRaycaster : BaseRaycaster
@@ -169,26 +124,10 @@ namespace UnityEngine.UI
     public class CanvasScaler : UIBehaviour
     {
         public enum ScaleMode { ConstantPixelSize = 0, ScaleWithScreenSize = 1, ConstantPhysicalSize = 2 }
-        public enum ScreenMatchMode { MatchWidthOrHeight = 0, Expand = 1, Shrink = 2 }
         public ScaleMode uiScaleMode;
         public float scaleFactor = 1f;
-        public Vector2 referenceResolution = new Vector2(800f, 600f);
-        public ScreenMatchMode screenMatchMode;
-        public float matchWidthOrHeight;
-        public float referencePixelsPerUnit = 100f;
     }
 
-    public class ScrollRect : UIBehaviour
-    {
-        public RectTransform content;
-        public float verticalNormalizedPosition = 1f;
-        public float horizontalNormalizedPosition;
-    }
-}
-
-namespace UnityEngine
-{
-    public enum TextAnchor { UpperLeft = 0, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
 }
 
 namespace UnityEngine.EventSystems
@@ -207,25 +146,17 @@ namespace UnityEngine.EventSystems
     public class BaseEventData
     {
         public BaseEventData(EventSystem eventSystem) { }
-        public GameObject selectedObject { get; set; }
     }
 
     public class PointerEventData : BaseEventData
     {
-        public enum InputButton { Left = 0, Right = 1, Middle = 2 }
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
         public Vector2 position { get; set; }
-        public InputButton button { get; set; }
-        public int clickCount { get; set; } = 1;
-        public GameObject pointerEnter { get; set; }
-        public GameObject pointerPress { get; set; }
     }
 
     public struct RaycastResult
     {
         public GameObject gameObject { get; set; }
-        public float distance;
-        public Vector2 screenPosition;
     }
 
     public abstract class BaseRaycaster : UIBehaviour { }
@@ -243,10 +174,7 @@ namespace UnityEngine.EventSystems
             }
             set { actual = value; }
         }
-        public GameObject currentSelectedGameObject { get; private set; }
-        public void SetSelectedGameObject(GameObject selected) { currentSelectedGameObject = selected; }
         public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults) { raycastResults.Clear(); }
-        public bool IsPointerOverGameObject() { return false; }
     }
 
     public enum EventTriggerType

@@ -1,21 +1,15 @@
-// Stands in for UnityEngine.Camera (projection from its transform and the screen), Ray, Physics (ground plane y = 0), RenderSettings, QualitySettings.
+// Stands in for UnityEngine.Camera (projection from its transform and the screen), Ray, Physics (ground plane y = 0), RenderSettings, Light.
 using System;
 
 namespace UnityEngine
 {
-    public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
-
     public class Camera : Behaviour
     {
         public float fieldOfView = 60f;
         public bool orthographic;
         public float orthographicSize = 5f;
         public float nearClipPlane = 0.3f;
-        public float farClipPlane = 1000f;
         public int cullingMask = -1;
-        public Color backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0f);
-        public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
-        public float depth;
         public bool useOcclusionCulling = true;
 
         // The first enabled camera tagged MainCamera, else the first enabled camera.
@@ -27,7 +21,7 @@ namespace UnityEngine
                 foreach (var c in StandIn.components)
                     if (c is Camera cam && cam.enabled && !cam.destroyed && cam.gameObject.activeInHierarchy)
                     {
-                        if (cam.CompareTag("MainCamera")) return cam;
+                        if (cam.tag == "MainCamera") return cam;
                         if (primera == null) primera = cam;
                     }
                 return primera;
@@ -35,8 +29,6 @@ namespace UnityEngine
         }
 
         public float aspect { get { return (float)Screen.width / Screen.height; } }
-        public int pixelWidth { get { return Screen.width; } }
-        public int pixelHeight { get { return Screen.height; } }
         float Tan { get { return (float)Math.Tan(fieldOfView * Math.PI / 360.0); } }
 
         // Camera-space point (x right, y up, z along forward) of a screen point at depth z.
@@ -63,15 +55,7 @@ namespace UnityEngine
             else { nx = l.x / (l.z * Tan * aspect); ny = l.y / (l.z * Tan); }
             return new Vector3((nx + 1f) / 2f * Screen.width, (ny + 1f) / 2f * Screen.height, l.z);
         }
-        public Vector3 WorldToViewportPoint(Vector3 p)
-        {
-            var s = WorldToScreenPoint(p);
-            return new Vector3(s.x / Screen.width, s.y / Screen.height, s.z);
-        }
         public Vector3 ScreenToViewportPoint(Vector3 pos) { return new Vector3(pos.x / Screen.width, pos.y / Screen.height, pos.z); }
-        public Vector3 ViewportToScreenPoint(Vector3 pos) { return new Vector3(pos.x * Screen.width, pos.y * Screen.height, pos.z); }
-        public Vector3 ViewportToWorldPoint(Vector3 pos) { return ScreenToWorldPoint(ViewportToScreenPoint(pos)); }
-        public Ray ViewportPointToRay(Vector3 pos) { return ScreenPointToRay(ViewportToScreenPoint(pos)); }
     }
 
     public struct Ray
@@ -80,18 +64,12 @@ namespace UnityEngine
         public Ray(Vector3 origin, Vector3 direction) { o = origin; d = direction.normalized; }
         public Vector3 origin { get { return o; } set { o = value; } }
         public Vector3 direction { get { return d; } set { d = value.normalized; } }
-        public Vector3 GetPoint(float distance) { return o + d * distance; }
     }
-
-    public class Collider : Component { }
 
     public struct RaycastHit
     {
         public Vector3 point { get; set; }
-        public Vector3 normal { get; set; }
         public float distance { get; set; }
-        public Collider collider { get { return null; } }
-        public Transform transform { get { return null; } }
     }
 
     // The only collider is the terrain: the ground plane y = 0.
@@ -107,50 +85,21 @@ namespace UnityEngine
             float t = -o.y / d.y;
             if (t < 0f || t > maxDistance) return false;
             var p = o + d * t;
-            hitInfo = new RaycastHit { point = new Vector3(p.x, 0f, p.z), normal = Vector3.up, distance = t };
+            hitInfo = new RaycastHit { point = new Vector3(p.x, 0f, p.z), distance = t };
             return true;
         }
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
         {
             return Raycast(new Ray(origin, direction), out hitInfo, maxDistance, layerMask);
         }
-        public static bool Raycast(Ray ray, float maxDistance = float.PositiveInfinity) { return Raycast(ray, out _, maxDistance); }
     }
-
-    public enum FogMode { Linear = 1, Exponential = 2, ExponentialSquared = 3 }
 
     public static class RenderSettings
     {
         public static bool fog;
-        public static Color fogColor = Color.gray;
-        public static FogMode fogMode = FogMode.ExponentialSquared;
-        public static float fogDensity = 0.01f;
-        public static float fogStartDistance;
-        public static float fogEndDistance = 300f;
-        public static Color ambientLight = new Color(0.2f, 0.2f, 0.2f, 1f);
-        public static float ambientIntensity = 1f;
-        public static Material skybox;
     }
-
-    public static class QualitySettings
-    {
-        public static string[] names = { "Very Low", "Low", "Medium", "High", "Very High", "Ultra" };
-        static int nivel = 3;
-        public static int vSyncCount = 1;
-        public static int antiAliasing;
-        public static int GetQualityLevel() { return nivel; }
-        public static void SetQualityLevel(int index) { nivel = index; }
-        public static void SetQualityLevel(int index, bool applyExpensiveChanges) { nivel = index; }
-    }
-
-    public enum LightType { Spot = 0, Directional = 1, Point = 2 }
 
     public class Light : Behaviour
     {
-        public LightType type = LightType.Directional;
-        public Color color = Color.white;
-        public float intensity = 1f;
-        public float range = 10f;
-        public float shadowStrength = 1f;
     }
 }

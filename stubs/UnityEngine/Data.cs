@@ -18,13 +18,9 @@ namespace UnityEngine
         }
         public static void Log(object message) { Add(message == null ? "Null" : message.ToString()); }
         public static void Log(object message, Object context) { Log(message); }
-        public static void LogFormat(string format, params object[] args) { Add(string.Format(format, args)); }
         public static void LogWarning(object message) { Log(message); }
         public static void LogError(object message) { Log(message); }
-        public static void LogException(Exception e) { Add(e.ToString()); }
     }
-
-    public enum RuntimePlatform { OSXPlayer = 1, WindowsPlayer = 2, LinuxPlayer = 13 }
 
     public static class Application
     {
@@ -40,18 +36,12 @@ namespace UnityEngine
             set { streaming = value; }
         }
         public static string dataPath { get { return Path.GetDirectoryName(StandIn.ResourcesRoot.TrimEnd('/', '\\')); } }
-        public static string version = "1.0";
-        public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
-        public static bool isEditor { get { return false; } }
-        public static int targetFrameRate = -1;
-        public static SystemLanguage systemLanguage = SystemLanguage.English;
 
         public static void OpenURL(string url)
         {
             StandIn.OpenedUrls.Add(url);
             Console.WriteLine("OpenURL " + url);
         }
-        public static void Quit() { StandIn.QuitRequested = true; }
     }
 
     public enum SystemLanguage
@@ -126,27 +116,15 @@ namespace UnityEngine
             };
         }
         public static T FromJson<T>(string json) { return JsonSerializer.Deserialize<T>(json, opciones); }
-        public static object FromJson(string json, Type type) { return JsonSerializer.Deserialize(json, type, opciones); }
         public static string ToJson(object obj) { return ToJson(obj, false); }
         public static string ToJson(object obj, bool prettyPrint) { return JsonSerializer.Serialize(obj, obj.GetType(), prettyPrint ? bonitas : opciones); }
-        public static void FromJsonOverwrite(string json, object objectToOverwrite)
-        {
-            var nuevo = JsonSerializer.Deserialize(json, objectToOverwrite.GetType(), opciones);
-            using (var doc = JsonDocument.Parse(json))
-                foreach (var p in doc.RootElement.EnumerateObject())
-                {
-                    var f = objectToOverwrite.GetType().GetField(p.Name);
-                    if (f != null) f.SetValue(objectToOverwrite, f.GetValue(nuevo));
-                }
-        }
     }
 
     public class TextAsset : Object
     {
         public string text { get; internal set; } = "";
-        public byte[] bytes { get; internal set; } = new byte[0];
         public TextAsset() { }
-        public TextAsset(string text) { this.text = text; bytes = System.Text.Encoding.UTF8.GetBytes(text); }
+        public TextAsset(string text) { this.text = text; }
     }
 
     // Reads <StandIn.ResourcesRoot>/<path>.<ext>: text for TextAsset, a blank asset for art, null where no file is.
@@ -168,7 +146,7 @@ namespace UnityEngine
         {
             var nombre = Path.GetFileNameWithoutExtension(archivo);
             Object o;
-            if (type == typeof(TextAsset)) o = new TextAsset(File.ReadAllText(archivo)) { bytes = File.ReadAllBytes(archivo) };
+            if (type == typeof(TextAsset)) o = new TextAsset(File.ReadAllText(archivo));
             else if (type == typeof(GameObject) || type == typeof(Object)) o = new GameObject(nombre, true);
             else if (typeof(Component).IsAssignableFrom(type)) { var g = new GameObject(nombre, true); o = g.AddComponent(type); }
             else o = (Object)Activator.CreateInstance(type, true);
@@ -177,7 +155,6 @@ namespace UnityEngine
         }
 
         public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
-        public static Object Load(string path) { return Load(path, typeof(Object)); }
         public static Object Load(string path, Type systemTypeInstance)
         {
             var a = Hallar(path);
@@ -199,7 +176,6 @@ namespace UnityEngine
 
     public struct LayerMask
     {
-        public int value;
         static readonly List<string> capas = new List<string> { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "" };
         // Layers of the project settings: the built-in ones, then user layers from 8 in the order first asked.
         public static int NameToLayer(string layerName)
@@ -210,9 +186,6 @@ namespace UnityEngine
             capas.Add(layerName);
             return capas.Count - 1;
         }
-        public static string LayerToName(int layer) { return layer >= 0 && layer < capas.Count ? capas[layer] : ""; }
-        public static implicit operator int(LayerMask m) { return m.value; }
-        public static implicit operator LayerMask(int v) { return new LayerMask { value = v }; }
     }
 }
 
@@ -221,14 +194,12 @@ namespace UnityEngine.SceneManagement
     public struct Scene
     {
         public int buildIndex { get; internal set; }
-        public string name { get; internal set; }
     }
 
     // The game runs as scene 1; a request for another scene is recorded for the host.
     public static class SceneManager
     {
-        public static Scene GetActiveScene() { return new Scene { buildIndex = 1, name = "Juego" }; }
+        public static Scene GetActiveScene() { return new Scene { buildIndex = 1 }; }
         public static void LoadScene(int sceneBuildIndex) { StandIn.LoadedScene = sceneBuildIndex; }
-        public static void LoadScene(string sceneName) { StandIn.LoadedSceneName = sceneName; StandIn.LoadedScene = -1; }
     }
 }

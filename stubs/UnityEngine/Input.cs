@@ -13,8 +13,6 @@ namespace UnityEngine
 
         public static Vector3 mousePosition { get; set; }
         public static Vector2 mouseScrollDelta { get { return new Vector2(0f, scroll); } }
-        public static bool anyKey { get { return held.Count > 0 || Array.IndexOf(boton, true) >= 0; } }
-        public static bool anyKeyDown { get { return down.Count > 0 || Array.IndexOf(botonDown, true) >= 0; } }
 
         // Host side: held state of a key or a mouse button; the down/up edges last one frame.
         public static void SetKey(KeyCode k, bool isHeld)
@@ -46,10 +44,12 @@ namespace UnityEngine
         public static bool GetKey(KeyCode k) { return held.Contains(k); }
         public static bool GetKeyDown(KeyCode k) { return down.Contains(k); }
         public static bool GetKeyUp(KeyCode k) { return up.Contains(k); }
-        public static bool GetKey(string name) { return GetKey(Codigo(name)); }
-        public static bool GetKeyDown(string name) { return GetKeyDown(Codigo(name)); }
-        public static bool GetKeyUp(string name) { return GetKeyUp(Codigo(name)); }
-        static KeyCode Codigo(string name) { return Enum.TryParse(name.Replace(" ", ""), true, out KeyCode k) ? k : KeyCode.None; }
+        // Key names as Unity writes them: "1" is Alpha1, "a" is A, "left shift" is LeftShift.
+        public static bool GetKeyDown(string name)
+        {
+            var n = name.Length == 1 && char.IsDigit(name[0]) ? "Alpha" + name : name.Replace(" ", "");
+            return Enum.TryParse(n, true, out KeyCode k) && GetKeyDown(k);
+        }
         public static bool GetMouseButton(int b) { return boton[b]; }
         public static bool GetMouseButtonDown(int b) { return botonDown[b]; }
         public static bool GetMouseButtonUp(int b) { return botonUp[b]; }
@@ -58,7 +58,6 @@ namespace UnityEngine
             if (name == "Mouse ScrollWheel") return scroll;
             return ejes.TryGetValue(name, out var v) ? v : 0f;
         }
-        public static float GetAxisRaw(string name) { return GetAxis(name); }
     }
 
     public enum KeyCode
@@ -87,22 +86,15 @@ namespace UnityEngine
     {
         public static float timeScale = 1f;
         public static int frameCount;
-        public static float fixedDeltaTime = 0.02f;
         public static float unscaledDeltaTime { get { return 0.02f; } }
         public static float deltaTime { get { return 0.02f * timeScale; } }
         public static float time { get { return (float)StandIn.time; } }
-        public static float unscaledTime { get { return (float)StandIn.unscaledTime; } }
-        public static float realtimeSinceStartup { get { return (float)StandIn.unscaledTime; } }
-        public static float timeSinceLevelLoad { get { return (float)StandIn.time; } }
     }
 
     public static class Screen
     {
         public static int width = 1920;
         public static int height = 1080;
-        public static bool fullScreen = true;
-        public static float dpi { get { return 96f; } }
-        public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
     }
 
     public enum CursorLockMode { None = 0, Locked = 1, Confined = 2 }

@@ -7,12 +7,6 @@ using System.Reflection;
 namespace UnityEngine
 {
     [AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)] public class HeaderAttribute : Attribute { public HeaderAttribute(string h) { } }
-    [AttributeUsage(AttributeTargets.Field)] public class TooltipAttribute : Attribute { public TooltipAttribute(string t) { } }
-    [AttributeUsage(AttributeTargets.Field)] public class RangeAttribute : Attribute { public RangeAttribute(float a, float b) { } }
-    [AttributeUsage(AttributeTargets.Field)] public class TextAreaAttribute : Attribute { public TextAreaAttribute() { } public TextAreaAttribute(int a, int b) { } }
-    [AttributeUsage(AttributeTargets.Field)] public class HideInInspector : Attribute { }
-    [AttributeUsage(AttributeTargets.Class)] public class RequireComponent : Attribute { public RequireComponent(Type t) { } }
 
     public class Object
     {
@@ -47,13 +41,7 @@ namespace UnityEngine
             if (IsNull(obj)) return;
             StandIn.destroys.Add((obj, Time.time + t));
         }
-        public static void DestroyImmediate(Object obj) { StandIn.DestroyNow(obj); }
         public static void DontDestroyOnLoad(Object target) { }
-        public static T FindObjectOfType<T>() where T : Object
-        {
-            foreach (var c in StandIn.components) if (c is T t && !c.destroyed && c.gameObject.activeInHierarchy) return t;
-            return null;
-        }
     }
 
     public class Component : Object
@@ -63,13 +51,8 @@ namespace UnityEngine
         public Transform transform { get { return go.transform; } }
         public override string name { get { return go.name; } set { go.name = value; } }
         public string tag { get { return go.tag; } set { go.tag = value; } }
-        public bool CompareTag(string t) { return go.tag == t; }
         public T GetComponent<T>() { return go.GetComponent<T>(); }
-        public Component GetComponent(Type t) { return go.GetComponent(t); }
-        public T[] GetComponents<T>() { return go.GetComponents<T>(); }
         public T GetComponentInChildren<T>(bool includeInactive = false) { return go.GetComponentInChildren<T>(includeInactive); }
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return go.GetComponentsInChildren<T>(includeInactive); }
-        public T GetComponentInParent<T>() { return go.GetComponentInParent<T>(); }
         internal virtual void OnAdded() { }
     }
 
@@ -107,8 +90,6 @@ namespace UnityEngine
             return m;
         }
 
-        internal bool Has(string name) { return Method(GetType(), name) != null; }
-
         // Runs a message method as Unity does: an exception is logged and the frame goes on.
         internal void Call(string name)
         {
@@ -141,24 +122,7 @@ namespace UnityEngine
             c.Step();
             return c;
         }
-        public Coroutine StartCoroutine(string methodName)
-        {
-            var m = GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-            return StartCoroutine((IEnumerator)m.Invoke(this, null));
-        }
-        public void StopCoroutine(Coroutine c) { if (c != null) { c.done = true; coroutines.Remove(c); } }
-        public void StopCoroutine(IEnumerator routine) { foreach (var c in coroutines.ToArray()) if (c.Root == routine) StopCoroutine(c); }
         public void StopAllCoroutines() { foreach (var c in coroutines) c.done = true; coroutines.Clear(); }
-
-        public void Invoke(string methodName, float time)
-        {
-            StartCoroutine(Later(methodName, time));
-        }
-        IEnumerator Later(string methodName, float time)
-        {
-            yield return new WaitForSeconds(time);
-            GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Invoke(this, null);
-        }
 
         public static void print(object message) { Debug.Log(message); }
     }
@@ -171,31 +135,21 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
 
-    public sealed class WaitForSecondsRealtime : YieldInstruction
-    {
-        internal float seconds;
-        public WaitForSecondsRealtime(float seconds) { this.seconds = seconds; }
-    }
-
-    public class WaitForEndOfFrame : YieldInstruction { }
-
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour owner;
         internal bool done;
         readonly Stack<IEnumerator> pila = new Stack<IEnumerator>();
-        internal IEnumerator Root;
         float resumeAt = float.MinValue;
-        bool realtime;
         Coroutine waitFor;
         int frame = -1;
 
-        internal Coroutine(MonoBehaviour owner, IEnumerator routine) { this.owner = owner; Root = routine; pila.Push(routine); }
+        internal Coroutine(MonoBehaviour owner, IEnumerator routine) { this.owner = owner; pila.Push(routine); }
 
         internal bool Ready()
         {
             if (frame == Time.frameCount || (waitFor != null && !waitFor.done)) return false;
-            return (realtime ? Time.unscaledTime : Time.time) >= resumeAt;
+            return Time.time >= resumeAt;
         }
 
         // Runs the routine up to its next yield.
@@ -215,8 +169,7 @@ namespace UnityEngine
                     }
                     var y = top.Current;
                     if (y is IEnumerator e) { pila.Push(e); continue; }
-                    if (y is WaitForSeconds w) { realtime = false; resumeAt = Time.time + w.seconds; }
-                    else if (y is WaitForSecondsRealtime wr) { realtime = true; resumeAt = Time.unscaledTime + wr.seconds; }
+                    if (y is WaitForSeconds w) { resumeAt = Time.time + w.seconds; }
                     else if (y is Coroutine c) waitFor = c;
                     return;
                 }
@@ -250,7 +203,6 @@ namespace UnityEngine
         }
 
         public Transform transform { get { return (Transform)components[0]; } }
-        public GameObject gameObject { get { return this; } }
         public bool activeSelf { get { return activo; } }
         public bool activeInHierarchy
         {
@@ -261,7 +213,6 @@ namespace UnityEngine
                 return true;
             }
         }
-        public bool CompareTag(string t) { return tag == t; }
 
         public void SetActive(bool value)
         {
@@ -306,17 +257,6 @@ namespace UnityEngine
             foreach (var c in components) if (c is T t && !c.destroyed) return t;
             return default;
         }
-        public Component GetComponent(Type type)
-        {
-            foreach (var c in components) if (type.IsInstanceOfType(c) && !c.destroyed) return c;
-            return null;
-        }
-        public T[] GetComponents<T>()
-        {
-            var l = new List<T>();
-            foreach (var c in components) if (c is T t && !c.destroyed) l.Add(t);
-            return l.ToArray();
-        }
         public T GetComponentInChildren<T>(bool includeInactive = false)
         {
             var a = GetComponentsInChildren<T>(includeInactive);
@@ -334,11 +274,6 @@ namespace UnityEngine
             foreach (var c in t.go.components) if (c is T x && !c.destroyed) l.Add(x);
             foreach (var ch in t.children) Collect(ch, l, inactive);
         }
-        public T GetComponentInParent<T>()
-        {
-            for (var t = transform; t != null; t = t.parent) { var c = t.go.GetComponent<T>(); if (c != null) return c; }
-            return default;
-        }
 
         public static GameObject Find(string name)
         {
@@ -355,11 +290,6 @@ namespace UnityEngine
             var l = new List<GameObject>();
             foreach (var g in StandIn.objects) if (g.tag == tag && g.activeInHierarchy) l.Add(g);
             return l.ToArray();
-        }
-        public static GameObject FindWithTag(string tag)
-        {
-            var a = FindGameObjectsWithTag(tag);
-            return a.Length > 0 ? a[0] : null;
         }
     }
 }

@@ -12,12 +12,10 @@ namespace UnityEngine
         internal static List<GameObject> objects = new List<GameObject>();
         internal static List<Component> components = new List<Component>();
         internal static List<(Object obj, float when)> destroys = new List<(Object, float)>();
-        internal static double time, unscaledTime;
+        internal static double time;
 
         public static List<string> OpenedUrls = new List<string>();
         public static int? LoadedScene;
-        public static string LoadedSceneName;
-        public static bool QuitRequested;
         public static List<string> Log = new List<string>();
         public static bool Echo;
         // Exceptions thrown by scripts during frames, logged and passed over as Unity does.
@@ -57,9 +55,9 @@ namespace UnityEngine
         {
             foreach (var g in objects.ToArray()) if (g.transform.parent == null) DestroyNow(g);
             objects.Clear(); components.Clear(); destroys.Clear();
-            time = unscaledTime = 0; Time.frameCount = 0; Time.timeScale = 1f;
-            Input.Reset(); PlayerPrefs.Reset(); Random.Reset();
-            OpenedUrls.Clear(); LoadedScene = null; LoadedSceneName = null; QuitRequested = false;
+            time = 0; Time.frameCount = 0; Time.timeScale = 1f;
+            Input.Reset(); PlayerPrefs.Reset(); Random.Reset(); Steamworks.SteamUserStats.Reset();
+            OpenedUrls.Clear(); LoadedScene = null;
             Log.Clear(); Exceptions.Clear();
             Cursor.visible = true; Cursor.lockState = CursorLockMode.None;
             UnityEngine.EventSystems.EventSystem.current = null;
@@ -88,7 +86,7 @@ namespace UnityEngine
                 if (d.when <= Time.time) { destroys.Remove(d); DestroyNow(d.obj); }
             objects.RemoveAll(o => o.destroyed);
             components.RemoveAll(c => c.destroyed);
-            time += Time.deltaTime; unscaledTime += Time.unscaledDeltaTime;
+            time += Time.deltaTime;
             Time.frameCount++;
             Input.EndFrame();
         }
