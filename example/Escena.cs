@@ -48,7 +48,7 @@ elCanvasTotal: Canvas CanvasScaler GraphicRaycaster RayCastero PauseMenu
    {fondoInfoNatruaYeyuna-: Image {{TMP}}}
    {prePreConstru-: Image {TMP} {Image} {TMP}}
    {fondoTutorial: Image {Image} {tutorialAca: Image}
-     {fondoChicoTutorial: Image {textoTutorial: TMP LinksTutorial} {nextTutorial: TMP LinksTutorial} {prevTutorial: TMP}
+     {fondoChicoTutorial: Image {textoTutorial: TMP LinksTutorial} {nextTutorial: TMP LinksTutorial} {prevTutorial: TMP LinksTutorial}
        {nextTutorialFlecha: Image} {prevTutorialFlecha: Image}}}
    {vuelveTutorial-: Image Button}
    {flechaTutorial-: Image flechita}
@@ -74,7 +74,8 @@ elCanvasTotal: Canvas CanvasScaler GraphicRaycaster RayCastero PauseMenu
     {botonFidbak-: Image Button} {versiones2: TMP}}
   {menuPausaA-: Image} {menuPausaO-: Image} {menuHotkeys-: Image}
   {menuOpciones-: Image {acaChantoLosIdiomas: TMP_Dropdown} {skolkaFuente: TMP}
-    {eslaider: Slider} {eslaiderMusica: Slider} {eslaiderAbsoluto: Slider} {sfx: Slider} {musica: Slider} {maestro: Slider}}
+    {eslaider: Slider} {eslaiderMusica: Slider} {eslaiderAbsoluto: Slider} {sfx: Slider} {musica: Slider} {maestro: Slider}
+    {autoSaveFreqDropdown: TMP_Dropdown} {autoSaveDelDropdown: TMP_Dropdown} {calidadDropdown: TMP_Dropdown}}
   {menuVictoria-: Image {TMP} {logrosTime: TMP} {logrosTime2: TMP} {logrosTime2Res: TMP} {logrosPob: TMP} {logrosPobRes: TMP}
     {logrosFel: TMP} {logrosFelRes: TMP} {logrosDif: TMP} {logrosDifRes: TMP} {logrosPuntos: TMP}
     {logrosEstrella1: Image} {logrosEstrella2: Image} {logrosEstrella3: Image}}}
@@ -87,6 +88,10 @@ baseTerrestre: MeshRenderer
 infinito: MeshRenderer
 CamaraMiniMapa-: Camera
 chincolMovil: AudioSource
+sonidoNaturaleza: AudioSource
+sonidoCiudad: AudioSource
+sonidoAltura: AudioSource
+sol: Light
 bilweas: Bilweas
 arbol: Arbol";
 
@@ -123,7 +128,7 @@ bomba1: MeshRenderer";
         typeof(Canvas), typeof(CanvasScaler), typeof(GraphicRaycaster), typeof(CanvasGroup), typeof(EventSystem),
         typeof(Image), typeof(Text), typeof(TextMeshProUGUI), typeof(Button), typeof(Slider), typeof(TMP_Dropdown),
         typeof(TMP_InputField), typeof(EventTrigger), typeof(TooltipTrigger), typeof(LinksInfoPost), typeof(LinksTutorial),
-        typeof(flechita), typeof(ajustaMask), typeof(AudioSource), typeof(MusicPlayer), typeof(Camera), typeof(MeshRenderer),
+        typeof(flechita), typeof(ajustaMask), typeof(AudioSource), typeof(MusicPlayer), typeof(Camera), typeof(Light), typeof(MeshRenderer),
         typeof(SpriteRenderer), typeof(efectosSonido), typeof(rotaObjeto), typeof(RayCastero), typeof(PauseMenu),
         typeof(SliderVolumenMain), typeof(SliderVolumenMueves), typeof(Bilweas), typeof(Arbol),
     }.ToDictionary(t => t.Name);
@@ -169,11 +174,12 @@ bomba1: MeshRenderer";
         // before Control and Motor start). It stays inactive until the fields are filled.
         e.camara = new GameObject("Main Camera");
         e.raices.Add(e.camara);
+        e.objetos["Main Camera"] = e.camara;
         e.camara.SetActive(false);
         e.camara.tag = "MainCamera";
         var cam = e.camara.AddComponent<Camera>();
         cam.orthographic = true;
-        cam.orthographicSize = 20f;
+        cam.orthographicSize = 30f;
         e.inicializar = e.camara.AddComponent<Inicializar>();
         e.control = e.camara.AddComponent<Control>();
         e.motor = e.camara.AddComponent<Motor>();
@@ -190,25 +196,25 @@ bomba1: MeshRenderer";
         e.Llenar(e.motor);
         e.Llenar(e.inicializar);
         e.Llenar(e.pausa);
+        e.Llenar(steam);
         e.Llenar(e.objetos["SliderVolumenMain"].GetComponent<SliderVolumenMain>());
         e.Llenar(e.objetos["SliderVolumenMueves"].GetComponent<SliderVolumenMueves>());
-        e.objetos["elCanvasTotal"].GetComponent<RayCastero>().MotorSc = e.motor;
-        e.objetos["textoAtras"].GetComponent<LinksInfoPost>().ControlSc = e.control;
+        e.Llenar(e.objetos["elCanvasTotal"].GetComponent<RayCastero>());
+        e.Llenar(e.objetos["textoAtras"].GetComponent<LinksInfoPost>());
+        e.Llenar(e.objetos["prevTutorial"].GetComponent<LinksTutorial>());
         e.objetos["repereYeyuna"].GetComponent<ajustaMask>().contenido = e.objetos["textoInfoPost"].GetComponent<RectTransform>();
         for (int k = 0; k < 4; k++)
         {
             var r = e.objetos["Rotador" + k].GetComponent<rotaObjeto>();
             r.loRoto = r.transform.GetChild(0).gameObject;
         }
-        e.motor.ControlSc = e.control;
-        e.motor.InicSc = e.inicializar;
-        e.motor.streamTest = steam;
-        e.motor.PauseSc = e.pausa;
         e.motor.Rotadores = Enumerable.Range(0, 4).Select(k => e.objetos["Rotador" + k]).ToArray();
         e.motor.bombs = new[] { e.objetos["bomba0"], e.objetos["bomba1"] };
-        e.control.MotorSc = e.motor;
-        e.control.InicSc = e.inicializar;
         e.control.canvas = e.objetos["elCanvasTotal"].GetComponent<Canvas>();
+        // Values set in the inspector: the interface at its normal scale, and the prologue ending
+        // at 100 inhabitants.
+        e.control.tailleFuente = 1f;
+        e.motor.poblacionLimite = 100;
         e.control.audioClipArray = Enumerable.Range(0, 10).Select(k => new AudioClip { name = "clic" + k }).ToArray();
         e.inicializar.CamMiniMapa = e.objetos["CamaraMiniMapa"].GetComponent<Camera>();
         e.pausa.canvasGrupo = e.objetos["pauseMenuUI"].GetComponent<CanvasGroup>();
@@ -216,16 +222,16 @@ bomba1: MeshRenderer";
         sliders.Motor1 = e.camara;
         sliders.Motor2 = e.objetos["chincolMovil"];
         sliders.MusicaObj = e.objetos["MusicPlayer"];
-        e.objetos["SliderVolumenMueves"].GetComponent<SliderVolumenMueves>().MusicaPlayer = e.objetos["MusicPlayer"].GetComponent<MusicPlayer>();
         foreach (var b in new[] { "botonVitesse0", "botonVitesse1", "botonVitesse2", "botonVitesse22", "botonVitesse3", "botonLayers", "botonMiniMapa" })
         {
             var boton = e.objetos[b].GetComponent<Button>();
             boton.spriteState = new SpriteState { selectedSprite = Blanco(b + "On"), disabledSprite = Blanco(b + "Off") };
         }
 
-        // The camera looks at the middle of the map from the isometric angle.
+        // The camera looks at the middle of the map (tiles of 10 units) from the isometric angle.
+        float medio = datos.LReal * 10f / 2f;
         e.camara.transform.rotation = Quaternion.Euler(30f, 45f, 0f);
-        e.camara.transform.position = new Vector3(120f, 0f, 120f) - e.camara.transform.forward * 300f;
+        e.camara.transform.position = new Vector3(medio, 0f, medio) - e.camara.transform.forward * 300f;
         e.camara.SetActive(true);
         return e;
     }
@@ -238,6 +244,12 @@ bomba1: MeshRenderer";
         return s;
     }
 
+    // Where the scene's single scripts are, for the fields that name them by type.
+    static readonly Dictionary<Type, string> Guion = new Dictionary<Type, string> {
+        { typeof(Motor), "Main Camera" }, { typeof(Control), "Main Camera" }, { typeof(Inicializar), "Main Camera" },
+        { typeof(SteamTest), "Main Camera" }, { typeof(PauseMenu), "elCanvasTotal" }, { typeof(MusicPlayer), "MusicPlayer" },
+    };
+
     // Fills a script's public fields the way the editor does: a field named after an object of
     // the scene gets that object (or its component of the field's type); sprites and materials
     // get a blank asset named after the field; lists and arrays the serializer gives an empty one.
@@ -246,7 +258,8 @@ bomba1: MeshRenderer";
         foreach (var f in script.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
         {
             var t = f.FieldType;
-            if (objetos.TryGetValue(f.Name, out var go))
+            if (Guion.TryGetValue(t, out var donde)) f.SetValue(script, Componente(objetos[donde], t));
+            else if (objetos.TryGetValue(f.Name, out var go))
             {
                 if (t == typeof(GameObject)) f.SetValue(script, go);
                 else if (typeof(Component).IsAssignableFrom(t)) f.SetValue(script, Componente(go, t));

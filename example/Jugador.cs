@@ -52,9 +52,16 @@ public class Jugador
                 foreach (var mb in Propios(o))
                     mb.GetType().GetMethod("ClicLink")?.Invoke(mb, new object[] { p[2] });
                 return "";
+            case "type":
+                // Typing into an input field: its text, shown by the text inside it.
+                var campo = Buscar(p[1]);
+                string tecleado = resto.Substring(p[1].Length).Trim();
+                campo.GetComponent<TMP_InputField>().text = tecleado;
+                foreach (var t in campo.GetComponentsInChildren<TMP_Text>(true)) t.text = tecleado;
+                return "";
             case "call": return Llamar(p[1], p.Skip(2).ToArray());
             case "frames": Frames(int.Parse(p[1])); return "";
-            case "print": return Texto(Buscar(resto)) + "\n";
+            case "print": return Pantalla(Buscar(resto));
             case "value": return Mostrar(Valor(resto)) + "\n";
         }
         throw new ArgumentException("unknown command: " + linea);
@@ -109,6 +116,26 @@ public class Jugador
         if (tmp != null) return tmp.text;
         var t = go.GetComponent<Text>() ?? go.GetComponentInChildren<Text>(true);
         return t != null ? t.text : "";
+    }
+
+    // What a text or a panel shows: its own text, then a line for each shown child with the
+    // texts inside it, after the child's tooltip header when it has one.
+    static string Pantalla(GameObject go)
+    {
+        var sb = new StringBuilder();
+        var propio = go.GetComponent<TMP_Text>()?.text ?? go.GetComponent<Text>()?.text;
+        if (!string.IsNullOrEmpty(propio)) sb.Append(propio).Append('\n');
+        for (int k = 0; k < go.transform.childCount; k++)
+        {
+            var hijo = go.transform.GetChild(k).gameObject;
+            if (!hijo.activeSelf) continue;
+            var textos = hijo.GetComponentsInChildren<TMP_Text>().Select(t => t.text)
+                .Concat(hijo.GetComponentsInChildren<Text>().Select(t => t.text)).Where(t => !string.IsNullOrEmpty(t)).ToList();
+            var tip = hijo.GetComponent<TooltipTrigger>();
+            if (tip != null && !string.IsNullOrEmpty(tip.header)) textos.Insert(0, tip.header + ":");
+            if (textos.Count > 0) sb.Append(string.Join(" ", textos)).Append('\n');
+        }
+        return sb.ToString();
     }
 
     // The scene's script of that class.

@@ -156,6 +156,7 @@ public partial class Control : MonoBehaviour
                 // The transparent "aaa" pads the next label so that its arrow lines up.
                 nextTutorial.text = "<LINK=1>" + Localization.Get("inext") + "<color=#00000000>aaa</color></LINK>";
                 nextTutorialFlecha.color = new Color(1f, 1f, 1f, 1f);
+                ActualizaPosicionFlechaTutorial(cachito);
                 return;
             }
             quien++;

@@ -158,8 +158,7 @@ public partial class Motor : MonoBehaviour
 
     /// <summary>
     /// Models of this code, shuffled so equal sizes vary, the biggest footprint first. With
-    /// soloDisponibles, models that a path level unlocks are left out until the chosen path has
-    /// reached that level.
+    /// soloDisponibles, models still locked (a path level unlocks them) are left out.
     /// </summary>
     public List<ModeloClass> Modelos2cidOrdenados(List<ModeloClass> modelos, string cid, bool soloDisponibles)
     {
@@ -167,7 +166,7 @@ public partial class Motor : MonoBehaviour
         foreach (ModeloClass m in modelos)
         {
             if (m.noCodCon != cid) continue;
-            if (soloDisponibles && m.nivelDesbloqueo > 0 && (m.pathDesbloqueo != pathTipo || pathEstrellas < m.nivelDesbloqueo)) continue;
+            if (soloDisponibles && m.bloqueado) continue;
             deCid.Add(m);
         }
         return ShuffleModelos(deCid).OrderByDescending(m => m.porteX * m.porteY).ToList();

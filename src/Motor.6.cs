@@ -474,6 +474,9 @@ public partial class Motor : MonoBehaviour
             }
             misVariablesGlobales[vg] = vg.varLocal2 == null ? suma : (pesos != 0 ? suma / pesos : 0);
         }
+        // The panel shows a variable once it leaves 0; PoneVariablesGlobales rebuilds its entries
+        // only when that count changes.
+        ControlSc.PoneVariablesGlobales();
     }
 
     /// <summary>

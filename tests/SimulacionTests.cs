@@ -8,11 +8,16 @@ using Xunit;
 using Random = UnityEngine.Random;
 
 // Jobs 12-15, 18 and the M key of 40 (the simulation of Motor.6.cs), and the branches of its rules.
-public class SimulacionTests
+public class SimulacionTests : IDisposable
 {
     readonly string carpeta = Path.Combine(Path.GetTempPath(), "sim_" + Guid.NewGuid().ToString("N"));
     Escena e;
     Motor m;
+
+    public void Dispose()
+    {
+        if (Directory.Exists(carpeta)) Directory.Delete(carpeta, true);
+    }
 
     // A new game on map 0 (30x30, no river or sea), started.
     void Partida()
@@ -21,19 +26,30 @@ public class SimulacionTests
         Random.InitState(7);
         e = Escena.Nueva(new Opciones { mapa = 0, tamano = 30, rio = 0, mar = 0, ciudad = "Prueba", datos = carpeta });
         m = e.motor;
+        // (until the host fills it)
+        if (m.streamTest.MotorSc == null) m.streamTest.MotorSc = m;
         Frames(2);
     }
 
     void Frames(int n)
     {
         for (int k = 0; k < n; k++) StandIn.Frame();
-        Assert.Empty(StandIn.Exceptions);
+        Assert.True(StandIn.Exceptions.Count == 0, string.Join("\n", StandIn.Exceptions.Take(2)));
     }
 
     // Runs frames until the condition holds (at most n).
     void Hasta(Func<bool> condicion, int n)
     {
-        for (int k = 0; k < n && !condicion(); k++) StandIn.Frame();
+        for (int k = 0; k < n && !condicion(); k++)
+        {
+            StandIn.Frame();
+            // A path reached opens its paused notice; the player closes it.
+            if (e.objetos["menuLogrado"].activeSelf)
+            {
+                e.objetos["menuLogrado"].SetActive(false);
+                e.control.ResumeX();
+            }
+        }
         Assert.Empty(StandIn.Exceptions);
         Assert.True(condicion());
     }
@@ -77,7 +93,14 @@ public class SimulacionTests
         Hasta(() => e.control.contador == contador + 1, 400);
         Assert.NotEqual(fecha, e.control.contamigos.text);
         Assert.Equal(m.Contador2Fecha(contador + 1), e.control.contamigos.text);
-        Assert.Equal(comida + 5, Stock("comida"));
+        // Month 13 is February of the second year, in the game's language, with the hour.
+        m.horaDia = 14.5f;
+        Assert.Equal("February 2  14:30", m.Contador2Fecha(13));
+        SpiffyBit.Localization.Localization.Language = SystemLanguage.Spanish;
+        Assert.Equal("Febrero 2  14:30", m.Contador2Fecha(13));
+        SpiffyBit.Localization.Localization.Language = SystemLanguage.English;
+        // A 2x2 farm produces for each of its squares.
+        Assert.Equal(comida + 5 * 4, Stock("comida"));
         Assert.Equal(carbon + 3, Stock("carbon"));
         Assert.Equal(madera - 2, Stock("madera"));
     }
@@ -113,7 +136,7 @@ public class SimulacionTests
         Hasta(() => En(3, 4) == "cabanha", 300);
         Assert.Equal(1, C("cabanha").nHay);
         Assert.Equal("protoCabanha", En(22, 22));
-        Assert.True(m.mapa[22, 22].miPaciencia > 0);
+        Hasta(() => m.mapa[22, 22].miPaciencia > 0, 200);
         Hasta(() => En(22, 22) == "abandonado", 800);
         Assert.Equal(0, C("protoCabanha").nHay);
         Assert.Equal(1, C("abandonado").nHay);

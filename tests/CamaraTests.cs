@@ -1,0 +1,203 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+// Issue 8: day and night, ambient sound, speed, camera and view modes, language and interface
+// scale (jobs 16, 17, 19-25, 35, 36), through the host's scene and the player's commands.
+public class CamaraTests
+{
+    static Opciones Mapa(int mar = 0) => new Opciones { mapa = 0, tamano = 30, rio = 0, mar = mar };
+
+    static GameObject O(Juego j, string nombre) => j.Escena.objetos[nombre];
+
+    static Transform Cam => Camera.main.transform;
+
+    // Job 16: the hour goes on with time and with the light key; the sun and the building lights
+    // follow night and day.
+    [Fact]
+    public void DiaYNoche()
+    {
+        using var j = new Juego(Mapa());
+        var luz = new GameObject("casa luz", typeof(MeshRenderer)) { tag = "luces" };
+        float hora = j.Motor.horaDia;
+        j.Ejecutar("frames 200");
+        Assert.True(j.Motor.horaDia > hora);
+        j.Ejecutar("hold T", "frames 100", "release T");
+        Assert.True(j.Motor.noche && luz.GetComponent<MeshRenderer>().enabled);
+        Assert.True(j.Motor.sol.transform.forward.y > 0);
+        j.Ejecutar("hold T", "frames 120", "release T");
+        Assert.False(j.Motor.noche || luz.GetComponent<MeshRenderer>().enabled);
+        Assert.True(j.Motor.sol.transform.forward.y < 0);
+    }
+
+    // Job 17: over the countryside the nature layer plays at its full share; over the sea its
+    // share falls and the one-shot sound is the water's.
+    [Fact]
+    public void SonidoAmbiente()
+    {
+        using var j = new Juego(Mapa(1));
+        var naturaleza = O(j, "sonidoNaturaleza").GetComponent<AudioSource>();
+        j.Ejecutar("frames 100");
+        float campo = naturaleza.volume;
+        j.Ejecutar("hold LeftArrow", "hold DownArrow", "frames 150", "release LeftArrow", "release DownArrow", "frames 400");
+        Assert.True(naturaleza.volume < campo);
+        Assert.Equal("olas", O(j, "chincolMovil").GetComponent<AudioSource>().clip.name);
+        Assert.Empty(StandIn.Exceptions);
+    }
+
+    // Job 19: a speed button, the faster and slower keys, the pause key and back.
+    [Fact]
+    public void VelocidadYPausa()
+    {
+        using var j = new Juego(Mapa());
+        float s = j.Motor.stepInicial, e = j.Motor.escaquesPorTurnoInicial;
+        j.Ejecutar("call Control.cambiarVitesse 2");
+        Assert.Equal((s / 2, e * 2), (j.Motor.step, j.Motor.escaquesPorTurno));
+        Assert.Equal("botonVitesse22On", O(j, "botonVitesse22").GetComponent<Image>().sprite.name);
+        j.Ejecutar("key Equals");
+        Assert.Equal(s / 4, j.Motor.step);
+        j.Ejecutar("key Minus", "key Minus");
+        Assert.Equal(s, j.Motor.step);
+        j.Ejecutar("key Space");
+        Assert.Equal(0f, j.Motor.step + j.Motor.escaquesPorTurno);
+        j.Ejecutar("key Space");
+        Assert.Equal(s, j.Motor.step);
+    }
+
+    // Job 20: pan with the keys and a middle drag, zoom with the wheel, rotate and tilt.
+    [Fact]
+    public void MoverZoomGirarInclinar()
+    {
+        using var j = new Juego(Mapa());
+        Vector3 p = Cam.position, derecha = Cam.right;
+        j.Ejecutar("hold RightArrow", "frames 10", "release RightArrow", "frames 20");
+        Assert.True(Vector3.Dot(Cam.position - p, derecha) > 5 && Cam.position.y == p.y);
+        p = Cam.position;
+        j.Ejecutar("mouse 960 540", "hold Mouse2", "frames 1", "mouse 1160 540", "frames 1", "release Mouse2");
+        Assert.NotEqual(p, Cam.position);
+        float tamano = Camera.main.orthographicSize;
+        j.Ejecutar("scroll 1", "frames 60");
+        Assert.Equal(tamano - 10, Camera.main.orthographicSize, 1);
+        j.Ejecutar("hold Q", "frames 10", "release Q", "hold PageUp", "frames 10", "release PageUp");
+        Assert.True(Cam.eulerAngles.y > 45.5f && Cam.eulerAngles.x > 30.5f);
+    }
+
+    // Job 21: the perspective key and back, then the initial view.
+    [Fact]
+    public void IsometricoPerspectivaYVistaInicial()
+    {
+        using var j = new Juego(Mapa());
+        Vector3 p = Cam.position;
+        j.Ejecutar("key C");
+        Assert.False(Camera.main.orthographic);
+        Assert.Equal(50f, Cam.eulerAngles.x, 2);
+        Assert.Equal("iso", O(j, "textoCamara").GetComponent<Text>().text);
+        j.Ejecutar("hold Q", "frames 10", "release Q", "key Home");
+        Assert.True(Camera.main.orthographic);
+        Assert.Equal("per", O(j, "textoCamara").GetComponent<Text>().text);
+        Assert.Equal(0f, Vector3.Distance(p, Cam.position), 2);
+        Assert.Equal(new Vector3(30f, 45f, 0f), Cam.eulerAngles);
+    }
+
+    // Job 22: down to the ground in front of the camera, the interface hidden, and back up to
+    // the same view.
+    [Fact]
+    public void ModoAereoYTerrestre()
+    {
+        using var j = new Juego(Mapa());
+        Vector3 p = Cam.position;
+        j.Ejecutar("key LeftControl", "frames 40");
+        Assert.False(j.Control.airMode || O(j, "elCanvas").activeSelf);
+        Assert.Equal(0.8f, Cam.position.y, 2);
+        Assert.Equal(0f, Cam.eulerAngles.x, 2);
+        Assert.True(Camera.main.useOcclusionCulling);
+        j.Ejecutar("key LeftControl", "frames 40");
+        Assert.True(j.Control.airMode && O(j, "elCanvas").activeSelf && Camera.main.orthographic);
+        Assert.Equal(0f, Vector3.Distance(p, Cam.position), 2);
+        Assert.Empty(StandIn.Exceptions);
+    }
+
+    static int Capa(string n) => 1 << LayerMask.NameToLayer(n);
+
+    // Job 23: the layers key shows only the minimap layers and back; with alerts off, the ground
+    // view also hides the alerts.
+    [Fact]
+    public void CapasYAlertas()
+    {
+        using var j = new Juego(Mapa());
+        j.Ejecutar("key L");
+        Assert.Equal(Capa("miniMap") | Capa("miniMap2"), Camera.main.cullingMask);
+        Assert.Equal("botonLayersOn", O(j, "botonLayers").GetComponent<Image>().sprite.name);
+        j.Ejecutar("key L");
+        Assert.Equal(~Capa("miniMap"), Camera.main.cullingMask);
+        j.Motor.verAlertas = false;
+        j.Ejecutar("key LeftControl");
+        Assert.Equal(~(Capa("miniMap") | Capa("alertas")), Camera.main.cullingMask);
+    }
+
+    // Job 24: the minimap key shows the minimap, its camera takes one look, the marker follows
+    // the view; the key again hides it.
+    [Fact]
+    public void MiniMapa()
+    {
+        using var j = new Juego(Mapa());
+        var camara = O(j, "CamaraMiniMapa");
+        j.Ejecutar("key N");
+        Assert.True(O(j, "elMiniMapa").activeSelf && camara.activeSelf);
+        Assert.Equal("botonMiniMapaOn", O(j, "botonMiniMapa").GetComponent<Image>().sprite.name);
+        j.Ejecutar("frames 10");
+        Assert.False(camara.activeSelf);
+        var marca = O(j, "circulo").GetComponent<RectTransform>().anchoredPosition;
+        j.Ejecutar("hold RightArrow", "frames 30", "release RightArrow", "frames 5");
+        Assert.NotEqual(marca, O(j, "circulo").GetComponent<RectTransform>().anchoredPosition);
+        j.Ejecutar("key N");
+        Assert.False(O(j, "elMiniMapa").activeSelf);
+    }
+
+    // Job 25: the interface key hides and shows the interface; the menu bar and the city plate
+    // take turns.
+    [Fact]
+    public void InterfazYMenus()
+    {
+        using var j = new Juego(Mapa());
+        j.Ejecutar("key U");
+        Assert.False(O(j, "elCanvas").activeSelf || O(j, "fondoTutorial").activeSelf);
+        j.Ejecutar("key U");
+        Assert.True(O(j, "elCanvas").activeSelf && O(j, "fondoTutorial").activeSelf);
+        j.Ejecutar("call Control.SeleccionarMenuses");
+        Assert.True(O(j, "barraMenuses").activeSelf && !O(j, "nombreCiudadObjeto").activeSelf);
+        j.Ejecutar("call Control.SeleccionarMenuses");
+        Assert.True(!O(j, "barraMenuses").activeSelf && O(j, "nombreCiudadObjeto").activeSelf);
+    }
+
+    // Job 35: the language dropdown's choice (1, Spanish) switches the texts and is saved.
+    [Fact]
+    public void CambiarIdioma()
+    {
+        using var j = new Juego(Mapa());
+        string atras = j.Ejecutar("print textoAtras"), capas = O(j, "botonLayers").GetComponent<TooltipTrigger>().content;
+        j.Ejecutar("call Control.CambiarIdioma 1");
+        Assert.Equal(SystemLanguage.Spanish, DatosEternos.Instance.idioma);
+        Assert.Equal("Spanish", PlayerPrefs.GetString("Idioma"));
+        Assert.NotEqual(atras, j.Ejecutar("print textoAtras"));
+        Assert.NotEqual(capas, O(j, "botonLayers").GetComponent<TooltipTrigger>().content);
+        Assert.Contains(SpiffyBit.Localization.Localization.Get("13"), j.Ejecutar("print textoAtras"));
+        Assert.Empty(StandIn.Exceptions);
+    }
+
+    // Job 36: the interface scale sets both canvases' scale, the shown percentage and the saved
+    // setting.
+    [Fact]
+    public void EscalaDeLaInterfaz()
+    {
+        using var j = new Juego(Mapa());
+        j.Ejecutar("call Control.CambiaFuenteMax 1.5");
+        Assert.Equal("150\n", j.Ejecutar("print skolkaFuente"));
+        var escalador = O(j, "elCanvasTotal").GetComponent<CanvasScaler>();
+        Assert.Equal((CanvasScaler.ScaleMode.ConstantPixelSize, 1.5f), (escalador.uiScaleMode, escalador.scaleFactor));
+        Assert.Equal(1.5f, O(j, "elCanvasTultip").GetComponent<CanvasScaler>().scaleFactor);
+        Assert.Equal(1.5f, PlayerPrefs.GetFloat("configuracion_fuente"));
+        Assert.Equal(100f, O(j, "fondoTutorial").GetComponent<RectTransform>().anchoredPosition.y);
+    }
+}

@@ -1,0 +1,292 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.Json;
+using SpiffyBit.Localization;
+using UnityEngine;
+using Xunit;
+
+// Issues 3 and 4: loading a map's rules and mods (jobs 1, 2), the tutorial (26), the hotkey
+// tooltips, the info links (9) and quitting to the main menu (34), through the host's scene.
+public class CargaTests
+{
+    static Escena Juego(int mapa = 0, bool prologo = false, List<string> mods = null)
+    {
+        StandIn.Reset();
+        Random.InitState(5);
+        var e = Escena.Nueva(new Opciones { mapa = mapa, prologo = prologo, mods = mods, tamano = 30, rio = 0, mar = 0 });
+        StandIn.Frame();
+        StandIn.Frame();
+        return e;
+    }
+
+    // What the loader logs or throws when the rules name something they do not define.
+    static void SinAvisos()
+    {
+        Assert.Empty(StandIn.Exceptions);
+        string[] avisos = { "ERROR", "no existe", "doesnt exist", "No encontr", "ya ten", " no va en " };
+        Assert.DoesNotContain(StandIn.Log, l => avisos.Any(l.Contains));
+    }
+
+    static void Apuntar(Escena e, int i, int j)
+    {
+        Input.mousePosition = Camera.main.WorldToScreenPoint(new Vector3(e.motor.itox(i), 0f, e.motor.itox(j)));
+        StandIn.Frame();
+    }
+
+    // A click of the mouse button on tile (i, j).
+    static void Clic(Escena e, int i, int j, int boton = 0)
+    {
+        Apuntar(e, i, j);
+        Input.SetMouseButton(boton, true);
+        StandIn.Frame();
+        Input.SetMouseButton(boton, false);
+        StandIn.Frame();
+    }
+
+    static void Construir(Escena e, string noCod, int i, int j)
+    {
+        e.control.ApretarBoton(e.motor.cidString2int(noCod), true);
+        Clic(e, i, j);
+    }
+
+    static void Tecla(KeyCode k)
+    {
+        Input.SetKey(k, true);
+        StandIn.Frame();
+        Input.SetKey(k, false);
+        StandIn.Frame();
+    }
+
+    // Free ground of 2x3 tiles away from the edge.
+    static int[] Libre(Motor m)
+    {
+        for (int i = 3; i < m.L - 5; i++)
+            for (int j = 3; j < m.L - 5; j++)
+                if (Enumerable.Range(i - 1, 4).All(a => Enumerable.Range(j - 1, 5).All(b => m.mapa[a, b].tipoEsc == Motor.TipoEscaque.nada)))
+                    return new[] { i, j };
+        throw new System.Exception("no free ground");
+    }
+
+    static IEnumerable<JsonElement> Lista(JsonElement o, string k)
+    {
+        return o.TryGetProperty(k, out var v) ? v.EnumerateArray() : Enumerable.Empty<JsonElement>();
+    }
+
+    static IEnumerable<string> Codigos(JsonElement o, string k, string campo = null)
+    {
+        return Lista(o, k).Select(x => campo == null ? x.GetString().Split(',')[0] : x.GetProperty(campo).GetString());
+    }
+
+    [Theory]
+    [InlineData(0, false)]
+    [InlineData(1, false)]
+    [InlineData(2, false)]
+    [InlineData(3, false)]
+    [InlineData(4, false)]
+    [InlineData(0, true)]
+    public void CargaLasReglasDeCadaMapa(int mapa, bool prologo)
+    {
+        var e = Juego(mapa, prologo);
+        SinAvisos();
+        var j = JsonDocument.Parse(File.ReadAllText(Path.Combine(StandIn.ResourcesRoot, "Reglas",
+            "reglasBioma_" + mapa + (prologo ? "_prologue" : "") + ".json"))).RootElement;
+        Motor m = e.motor;
+        Inicializar ini = e.inicializar;
+        Assert.Equal(Codigos(j, "resources"), m.RecursosAcumulablesX.Select(r => r.nombreCodificado));
+        Assert.Equal(Codigos(j, "localVariables"), m.VariablesLocalesX.Select(v => v.nombreCodificado));
+        Assert.Equal(Codigos(j, "globalVariables", "codeName"), m.misVariablesGlobales.Keys.Select(v => v.nombreCodificado));
+        Assert.Equal(Codigos(j, "buildingCategories"), m.TiposConstrusX.Select(t => t.nombreCodificado));
+        Assert.Equal(Codigos(j, "naturalResources", "codeName"), m.RecursosTodos.Select(r => r.nombreCodigo));
+        Assert.Equal(Codigos(j, "construs", "codeName"), m.ConstruccionesTodas.Select(c => c.noCod));
+        Assert.Equal(Codigos(j, "pathInfo"), m.nombrePath.Keys);
+        Assert.Equal(Codigos(j, "policies", "codeName"), ini.politicas.Select(p => p.codeName));
+        Assert.Equal(Lista(j, "paths").Count(), ini.Logros.Count);
+        Assert.Equal(Codigos(j, "tutorial", "text"), ini.tutorial.Select(t => t.text));
+        // One model (and one template) per model line, water model and road variant.
+        foreach (var c in Lista(j, "construs").Concat(Lista(j, "naturalResources")))
+        {
+            string cod = c.GetProperty("codeName").GetString();
+            int n = Lista(c, "models").Count() + Lista(c, "waterModels").Count() + Lista(c, "roadModels").Sum(r => r.GetString().Split(',').Length);
+            Assert.Equal(n, m.ModelosTodos.Count(x => x.noCodCon == cod));
+        }
+        Assert.Equal(m.ModelosTodos.Count, m.Figuras3D.Count);
+        // The upgrade chains and costs as written.
+        foreach (var c in Lista(j, "construs"))
+        {
+            var k = m.cidString2Constru(c.GetProperty("codeName").GetString());
+            Assert.Equal(Codigos(c, "updates"), k.evoluciona);
+            Assert.Equal(Lista(c, "cost").Select(p => p.GetProperty("q").GetSingle()), k.pre.Values);
+        }
+    }
+
+    [Fact]
+    public void CargaUnModConEdificiosModelosYMejoras()
+    {
+        string raiz = Path.Combine(Path.GetTempPath(), "carga-mods-" + System.Guid.NewGuid().ToString("N"));
+        string mod = Path.Combine(raiz, "miMod");
+        Directory.CreateDirectory(Path.Combine(mod, "3dModels"));
+        Directory.CreateDirectory(Path.Combine(mod, "icons"));
+        // A PNG's signature and header (16x16).
+        byte[] png = { 0x89, (byte)'P', (byte)'N', (byte)'G', 13, 10, 26, 10, 0, 0, 0, 13, (byte)'I', (byte)'H', (byte)'D', (byte)'R', 0, 0, 0, 16, 0, 0, 0, 16, 8, 6, 0, 0, 0 };
+        foreach (var n in new[] { "casaMod", "villaMod", "protoMod" })
+        {
+            File.WriteAllText(Path.Combine(mod, "3dModels", n + ".obj"), "o " + n + "\nv 0 0 0\nv 1 0 0\nv 0 1 0\nvt 0 0\nf 1/1 2/1 3/1\n");
+            File.WriteAllBytes(Path.Combine(mod, "3dModels", n + ".png"), png);
+        }
+        File.WriteAllBytes(Path.Combine(mod, "icons", "villaMod.png"), png);
+        File.WriteAllText(Path.Combine(mod, "replace1.txt"), "x,casa,casaMod");
+        File.WriteAllText(Path.Combine(mod, "add3dModels1.txt"), "protoCabanha,protoMod,1,1,E");
+        File.WriteAllText(Path.Combine(mod, "newBuildings1.txt"), @"{""construs"": [{""name"": ""Villa"", ""codeName"": ""villaMod"",
+            ""category"": ""viviendas"", ""buildable"": true, ""root"": ""protoCabanha"", ""models"": [""villaMod,1,1,E""],
+            ""cost"": [{""rec"": ""madera"", ""q"": 5}], ""updatesFrom"": [""cabanha,after,casa"", ""protoCabanha,before,cabanha""]}]}");
+        Application.streamingAssetsPath = raiz;
+        try
+        {
+            var e = Juego(mods: new List<string> { "miMod", "miMod" });
+            SinAvisos();
+            Motor m = e.motor;
+            // A model's template is the OBJ's first object when it comes from the mod.
+            string Plantilla(string cod, string ruta) => m.Figuras3D[m.ModelosTodos.Single(x => x.noCodCon == cod && x.ruta == ruta).figura].name;
+            var villa = m.cidString2Constru("villaMod");
+            Assert.Equal(m.ConstruccionesTodas.Count - 1, villa.cid);
+            Assert.Equal("villaMod", Plantilla("villaMod", "miMod/3dModels/villaMod"));
+            Assert.Equal(3, m.Figuras3D[m.ModelosTodos.Single(x => x.noCodCon == "villaMod").figura].GetComponent<MeshFilter>().mesh.vertexCount);
+            Assert.Equal(5f, villa.pre.Values.Single());
+            Assert.Equal("protoMod", Plantilla("protoCabanha", "miMod/3dModels/protoMod"));
+            Assert.Equal(2, m.ModelosTodos.Count(x => x.noCodCon == "protoCabanha"));
+            // The replaced model keeps its place and takes the mod's mesh; the others stay built in.
+            Assert.Equal("casaMod", Plantilla("casa", "casa"));
+            Assert.NotEqual("casaMod", Plantilla("casa", "casa2"));
+            Assert.Equal(new[] { "casa", "villaMod" }, m.cidString2Constru("cabanha").evoluciona);
+            Assert.Equal(new[] { "villaMod", "cabanha" }, m.cidString2Constru("protoCabanha").evoluciona);
+            Assert.Equal(new[] { "villaMod", "cabanha" }, m.cidString2Constru("protoCabanha").evolucionaVisual);
+            // Its icon comes from the mod's icons folder (not the generic "mod" picture).
+            Assert.NotEqual("mod", villa.preview.name);
+            Assert.Single(DatosEternos.Instance.modsActivados);
+        }
+        finally
+        {
+            Application.streamingAssetsPath = null;
+            Directory.Delete(raiz, true);
+        }
+    }
+
+    [Fact]
+    public void TutorialPasaConLoQueHaceElJugador()
+    {
+        var e = Juego();
+        Control c = e.control;
+        Motor m = e.motor;
+        var pasos = e.inicializar.tutorial;
+        var flecha = c.flechaTutorial.GetComponent<flechita>();
+        var links = c.nextTutorial.GetComponent<LinksTutorial>();
+        void Muestra(int n) => Assert.StartsWith(c.PonerColor(Localization.Get("tutorial_" + n)), c.textoTutorial.text);
+        // The first display tick draws step 1 and stands the arrow over the roads' category button.
+        for (int k = 0; k < 30; k++) StandIn.Frame();
+        Muestra(1);
+        Assert.True(c.flechaTutorial.activeSelf);
+        Assert.Equal(c.botonPosicion["bg_caminos"], flecha.posInicial);
+        Assert.Equal(flecha.posInicial + Vector3.up * flecha.distancia, c.flechaTutorial.transform.position);
+        // Step 1 passes on any build, step 2 on a plot; the arrow moves to the housing button.
+        int[] p = Libre(m);
+        Construir(e, "camino", p[0], p[1]);
+        Assert.True(pasos[0].done);
+        Muestra(2);
+        Assert.Equal(c.botonPosicion["bg_viviendas"], flecha.posInicial);
+        Construir(e, "protoCabanha", p[0] + 1, p[1]);
+        Assert.True(pasos[1].done);
+        Muestra(3);
+        // Step 3 asks for the tower key over an inspected building.
+        c.ApretarBotonExterno(-2);
+        Clic(e, p[0] + 1, p[1], 1);
+        Tecla(GameManager.GM.torre);
+        Assert.True(pasos[2].done);
+        Muestra(4);
+        // Next completes the step it leaves; back shows it done; next again does not complete
+        // the step after it.
+        links.ClicLink("1");
+        Assert.True(pasos[3].done);
+        Muestra(5);
+        Assert.Equal(c.botonPosicion["bg_servicios"], flecha.posInicial);
+        links.ClicLink("-1");
+        Muestra(4);
+        Assert.Contains(Localization.Get("ilisto"), c.textoTutorial.text);
+        links.ClicLink("1");
+        Muestra(5);
+        Assert.False(pasos[4].done);
+        // Close and reopen.
+        c.CerrarTutorial();
+        Assert.False(c.fondoTutorial.activeSelf);
+        Assert.True(c.vuelveTutorial.activeSelf);
+        c.VolverTutorial();
+        Assert.True(c.fondoTutorial.activeSelf);
+        Assert.False(c.vuelveTutorial.activeSelf);
+        Assert.Empty(StandIn.Exceptions);
+    }
+
+    [Fact]
+    public void LosTooltipsMuestranLasTeclas()
+    {
+        var e = Juego();
+        string Tip(string b) => e.objetos[b].GetComponent<TooltipTrigger>().content;
+        Assert.Contains("[" + GameManager.GM.layers + "]", Tip("botonLayers"));
+        Assert.Contains("[" + GameManager.GM.minimap + "]", Tip("botonMiniMapa"));
+        Assert.Contains("[" + GameManager.GM.buldozer + "]", Tip("botonDemoler"));
+        Assert.Contains("[" + GameManager.GM.politicasKey + "]", Tip("botonPoli"));
+        Assert.Contains("[" + e.control.Mayuscula(Localization.Get("206")) + "]", Tip("botonVitesse0"));
+        Assert.Contains("[+]/[-]", Tip("botonVitesse2"));
+        // Each category's round button shows its key.
+        var tips = e.Todos<TooltipTrigger>().Select(t => t.content).ToList();
+        Assert.Contains(Localization.Get("bg_viviendas") + " <b><color=#55BB55>[" + GameManager.GM.house + "]</color></b>", tips);
+        Assert.Contains(Localization.Get("bg_granjas") + " <b><color=#55BB55>[" + GameManager.GM.farm + "]</color></b>", tips);
+        Assert.Empty(StandIn.Exceptions);
+    }
+
+    [Fact]
+    public void EnlaceDeLaInformacionYVuelta()
+    {
+        var e = Juego();
+        Control c = e.control;
+        int[] p = Libre(e.motor);
+        Construir(e, "camino", p[0], p[1]);
+        Construir(e, "protoCabanha", p[0] + 1, p[1]);
+        c.ApretarBotonExterno(-2);
+        Clic(e, p[0] + 1, p[1], 1);
+        string Titulo() => e.objetos["fondoInfoYeyuna"].transform.GetChild(0).GetChild(0).GetComponent<TMPro.TMP_Text>().text;
+        Assert.StartsWith(c.NombreConstru("protoCabanha").ToUpper(), Titulo());
+        // The plot's text links to the cabin it upgrades to.
+        Assert.Contains(e.objetos["fondoInfoYeyuna"].GetComponentsInChildren<TMPro.TMP_Text>(), t => t.text.Contains("<LINK=cabanha>"));
+        c.textoInfoPost.GetComponent<LinksInfoPost>().ClicLink("cabanha");
+        Assert.StartsWith(c.NombreConstru("cabanha").ToUpper(), Titulo());
+        Assert.Equal(new[] { "protoCabanha", "cabanha" }, c.historiaClics);
+        Assert.True(c.textoHistoricoAtras.activeSelf);
+        e.objetos["textoAtras"].GetComponent<LinksInfoPost>().ClicLink("atras");
+        Assert.StartsWith(c.NombreConstru("protoCabanha").ToUpper(), Titulo());
+        Assert.Equal(new[] { "protoCabanha" }, c.historiaClics);
+        Assert.False(c.textoHistoricoAtras.activeSelf);
+        Assert.True(c.fondoInfoYeyuna.activeSelf);
+        Assert.Empty(StandIn.Exceptions);
+    }
+
+    [Fact]
+    public void SalirAlMenuReiniciaLaPartida()
+    {
+        var e = Juego(mapa: 2);
+        var d = DatosEternos.Instance;
+        d.nombreCiudad = "Villa Nueva";
+        d.recIniciales = 3;
+        d.modsActivados.Add("otroMod");
+        e.pausa.Pause();
+        Assert.True(e.motor.estaPausado);
+        e.pausa.QuitGame();
+        Assert.False(e.motor.estaPausado);
+        Assert.Equal(0, StandIn.LoadedScene);
+        Assert.Equal(0, d.biomaElecto);
+        Assert.Equal("New City", d.nombreCiudad);
+        Assert.Equal(1f, d.recIniciales);
+        // The player's own settings stay.
+        Assert.Equal(new[] { "otroMod" }, d.modsActivados);
+        Assert.Empty(StandIn.Exceptions);
+    }
+}

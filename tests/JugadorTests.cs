@@ -1,0 +1,177 @@
+using System;
+using System.IO;
+using System.Linq;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+// Issue 10: volumes, Urbepedia, pause menu, renaming, links, notices, testing keys, decorations
+// (jobs 3, 32, 33, 37-41), through the host's scene and the player's commands.
+public class JugadorTests
+{
+    static Opciones Mapa() => new Opciones { mapa = 0, tamano = 30, rio = 0, mar = 0 };
+
+    static GameObject O(Juego j, string nombre) => j.Escena.objetos[nombre];
+
+    // Job 3: the saved effects volume, and 0.5 for the master and music volumes never saved.
+    [Fact]
+    public void VolumenesDesdeLosAjustesGuardados()
+    {
+        StandIn.Reset();
+        string datos = Path.Combine(Path.GetTempPath(), "vol-" + Guid.NewGuid().ToString("N"));
+        Application.persistentDataPath = datos;
+        PlayerPrefs.SetFloat("Volumen", 0.8f);
+        var e = Escena.Nueva(new Opciones { tamano = 30, datos = datos });
+        new Jugador(e).Frames(1);
+
+        foreach (var (slider, valor) in new[] { ("eslaider", 0.8f), ("eslaiderAbsoluto", 0.5f), ("eslaiderMusica", 0.5f), ("sfx", 0.8f), ("maestro", 0.5f), ("musica", 0.5f) })
+            Assert.Equal(valor, e.objetos[slider].GetComponent<Slider>().value);
+        Assert.Equal(0.4f, e.camara.GetComponent<AudioSource>().volume, 4);
+        Assert.Equal(0.4f, e.objetos["chincolMovil"].GetComponent<AudioSource>().volume, 4);
+        Assert.Equal(0.125f, e.objetos["MusicPlayer"].GetComponent<AudioSource>().volume, 4);
+        Assert.Empty(StandIn.Exceptions);
+        StandIn.Reset();
+        Directory.Delete(datos, true);
+    }
+
+    static string[] Filas(Juego j) =>
+        O(j, "repereUrbepedia").transform.Cast<Transform>().Select(t => t.GetChild(0).GetComponent<TMP_Text>().text).ToArray();
+
+    // Job 32: the Urbepedia key opens the list of every building within reach and pauses; the
+    // local variable, global variable and production filters keep the buildings that match.
+    [Fact]
+    public void UrbepediaYSusFiltros()
+    {
+        using var j = new Juego(Mapa());
+        j.Ejecutar("frames 5", "key Y", "frames 1");
+        Assert.True(j.Control.menuAyudaConstrus.activeSelf);
+        Assert.Equal(0f, j.Motor.step);
+        var todas = Filas(j);
+        Assert.Equal(j.Motor.ConstruccionesTodas.Count(c => c.construible || j.Control.ComoLlegarA(c.cid).Count > 0), todas.Length);
+
+        // verde (local), verdes (global, the sum of verde), comida (production).
+        j.Ejecutar("call Control.AgregarFiltroVL 3", "frames 1");
+        var verde = Filas(j);
+        Assert.Contains(j.Control.NombreConstru("parque"), verde);
+        Assert.DoesNotContain(j.Control.NombreConstru("granja"), verde);
+        j.Ejecutar("call Control.AgregarFiltroVL 0", "call Control.AgregarFiltroVG 3", "frames 1");
+        Assert.Equal(verde, Filas(j));
+        j.Ejecutar("call Control.AgregarFiltroVG 0", "call Control.AgregarFiltroProduccion 3", "frames 1");
+        Assert.Equal(new[] { j.Control.NombreConstru("granja") }, Filas(j));
+
+        j.Ejecutar("call Control.VerEsconderAyudaConstrus");
+        Assert.False(j.Control.menuAyudaConstrus.activeSelf);
+        Assert.Equal(j.Motor.stepInicial, j.Motor.step);
+        Assert.Empty(StandIn.Exceptions);
+    }
+
+    // Job 33: Escape pauses (speed saved and stopped), X held fades the overlay out and back in
+    // on release, Escape resumes at the saved speed; the menus' PauseX and ResumeX do the same.
+    [Fact]
+    public void MenuDePausa()
+    {
+        using var j = new Juego(Mapa());
+        var grupo = O(j, "pauseMenuUI").GetComponent<CanvasGroup>();
+        float escaques = j.Motor.escaquesPorTurno;
+        j.Ejecutar("key Escape");
+        Assert.True(O(j, "pauseMenuUI").activeSelf);
+        Assert.True(j.Motor.estaPausado);
+        Assert.Equal(0f, j.Motor.step + j.Motor.escaquesPorTurno);
+        j.Ejecutar("hold X", "frames 5");
+        Assert.Equal(0f, grupo.alpha);
+        j.Ejecutar("release X", "frames 5");
+        Assert.Equal(1f, grupo.alpha);
+        j.Ejecutar("key Escape");
+        Assert.False(O(j, "pauseMenuUI").activeSelf);
+        Assert.Equal(j.Motor.stepInicial, j.Motor.step);
+        Assert.Equal(escaques, j.Motor.escaquesPorTurno);
+
+        j.Ejecutar("call Control.PauseX", "call Control.PauseX");
+        Assert.Equal(0f, j.Motor.step);
+        j.Ejecutar("call Control.ResumeX");
+        Assert.Equal(j.Motor.stepInicial, j.Motor.step);
+        Assert.Empty(StandIn.Exceptions);
+    }
+
+    // Job 37: the rename box, a typed name and Return: the plate and the settings take it; a
+    // special name switches on free building and unlocks everything.
+    [Fact]
+    public void CambiarNombreDeLaCiudad()
+    {
+        using var j = new Juego(Mapa());
+        j.Ejecutar("call Control.VerWeaPaCambiarNombre");
+        Assert.True(O(j, "weaPaCambiar").activeSelf);
+        O(j, "NuevoNombreObjeto").GetComponent<TMP_Text>().text = "Rockgame Town";
+        j.Ejecutar("key Return");
+        Assert.StartsWith("ROCKGAME TOWN", j.Ejecutar("print nombreCiudadObjeto"));
+        Assert.Equal("Rockgame Town", DatosEternos.Instance.nombreCiudad);
+        Assert.True(j.Motor.gratis && j.Motor.todoDesbloqueado);
+    }
+
+    // Job 38: the store, feedback and survey buttons record their addresses and open nothing.
+    [Fact]
+    public void EnlacesTiendaOpinionYEncuesta()
+    {
+        using var j = new Juego(Mapa());
+        j.Ejecutar("call Control.Estim", "call Control.EstimProlog", "call Control.Fidbac", "call Control.Survey");
+        Assert.Equal(4, StandIn.OpenedUrls.Count);
+        Assert.Contains("1411740", StandIn.OpenedUrls[0]);
+        Assert.Contains("1785820", StandIn.OpenedUrls[1]);
+        Assert.Contains("discussions", StandIn.OpenedUrls[2]);
+        Assert.Contains("survey", StandIn.OpenedUrls[3]);
+    }
+
+    // Job 39: Avisar shows its message for its seconds; AvisarArriba shows the first message and
+    // keeps the second waiting until the first one's time is over, then the bar hides.
+    [Fact]
+    public void Avisos()
+    {
+        using var j = new Juego(Mapa());
+        j.Ejecutar("frames 5", "call Control.Avisar hola 1");
+        Assert.Equal("hola\n", j.Ejecutar("print textoAviso"));
+        j.Ejecutar("frames 55");
+        Assert.False(O(j, "fondoAviso").activeSelf);
+
+        j.Ejecutar("call Control.AvisarArriba uno 1", "call Control.AvisarArriba dos 1", "frames 1");
+        Assert.Equal("uno\n", j.Ejecutar("print textoArribaAviso"));
+        j.Ejecutar("frames 55");
+        Assert.Equal("dos\n", j.Ejecutar("print textoArribaAviso"));
+        j.Ejecutar("frames 255");
+        Assert.False(O(j, "fondoArribaAviso").activeSelf);
+    }
+
+    // Job 40: with bombing on, F drops a bomb on the inspected tile; with the testing flag, a
+    // building placed while A is held ends the scenario.
+    [Fact]
+    public void TeclasDePrueba()
+    {
+        using var j = new Juego(Mapa());
+        j.Motor.mostrarProbando = true;
+        j.Motor.bombing = true;
+        j.Ejecutar("tile 20 20", "click 0", "key F");
+        var bomba = UnityEngine.Object.FindObjectsOfType<MeshRenderer>().Single(r => r.name.StartsWith("bomba"));
+        Assert.Equal(new Vector3(j.Motor.itox(20), 0.1f, j.Motor.itox(20)), bomba.transform.position);
+
+        j.Ejecutar("key R", "key Alpha1", "tile 21 21", "hold A", "click 0", "release A");
+        Assert.True(O(j, "menuVictoria").activeSelf);
+        Assert.True(DatosEternos.Instance.punteada && j.Motor.estaPausado);
+        Assert.Empty(StandIn.Exceptions);
+    }
+
+    // Job 41: the billboard faces the camera, also after the camera turns; a tree of age 50
+    // stands five times its first height, sunk to y = 0.02.
+    [Fact]
+    public void Decoraciones()
+    {
+        using var j = new Juego(Mapa());
+        var cartel = O(j, "bilweas").transform;
+        j.Ejecutar("hold Q", "frames 20", "release Q");
+        Assert.Equal(0f, Vector3.Distance((Camera.main.transform.position - cartel.position).normalized, cartel.forward), 3);
+
+        O(j, "arbol").GetComponent<Arbol>().edad = 50;
+        j.Ejecutar("frames 1");
+        Assert.Equal(new Vector3(0.1f, 5f, 0.1f), O(j, "arbol").transform.localScale);
+        Assert.Equal(0.02f, O(j, "arbol").transform.position.y, 4);
+    }
+}
