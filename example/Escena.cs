@@ -36,56 +36,53 @@ public class Escena
 elCanvasTotal: Canvas CanvasScaler GraphicRaycaster RayCastero PauseMenu
  {UIjuego:
   {elCanvas:
-   {fondoRecursos: Image {textoRecursos: TMP}}
-   {fondoVariablesGlobales: Image {textoVariables: Text}}
-   {fondoConstrus: Image}
-   {fondoInfo: Image {textoInfo: TMP}}
+   {fondoRecursos: {textoRecursos: TMP}}
+   {fondoVariablesGlobales: {textoVariables: Text}}
+   {fondoConstrus:}
+   {fondoInfo: {textoInfo: TMP}}
    {fondoAviso-: Image {textoAviso: TMP}}
    {fondoArribaAviso-: Image {textoArribaAviso: TMP}}
-   {fondoInfoYeyuna-: Image {{TMP} {Image}} {TMP} {TMP} {TMP} {TMP} {TMP} {TMP} {TMP} {TMP} {TMP} {TMP} {TMP} {TMP} {TMP}
-     {prevInfo: Image} {repereYeyuna: Image ajustaMask {textoInfoPost: TMP LinksInfoPost}}
+   {fondoInfoYeyuna-: {{TMP} {Image}} {TMP} {TMP} {TMP} {TMP} {TMP} {TMP} {TMP} {TMP} {TMP} {TMP} {TMP} {TMP} {TMP}
+     {prevInfo: Image} {repereYeyuna: ajustaMask {textoInfoPost: TMP LinksInfoPost}}
      {textoHistoricoAtras-: {textoAtras: TMP LinksInfoPost}}}
-   {fondoInfoNatruaYeyuna-: Image {{TMP}}}
-   {prePreConstru-: Image {TMP} {Image} {TMP}}
-   {fondoTutorial: Image {Image} {tutorialAca: Image}
-     {fondoChicoTutorial: Image {textoTutorial: TMP LinksTutorial} {nextTutorial: TMP LinksTutorial} {prevTutorial: TMP LinksTutorial}
+   {fondoInfoNatruaYeyuna-: {{TMP}}}
+   {prePreConstru-: {TMP} {Image} {TMP}}
+   {fondoTutorial: {Image} {tutorialAca:}
+     {fondoChicoTutorial: {textoTutorial: TMP LinksTutorial} {nextTutorial: TMP LinksTutorial} {prevTutorial: TMP LinksTutorial}
        {nextTutorialFlecha: Image} {prevTutorialFlecha: Image}}}
-   {vuelveTutorial-: Image Button}
-   {flechaTutorial-: Image flechita}
-   {nombreCiudadObjeto: Image Button {TMP}}
-   {barraMenuses-: Image}
+   {vuelveTutorial-:}
+   {flechaTutorial-: flechita}
+   {nombreCiudadObjeto: {TMP}}
+   {barraMenuses-:}
    {botonVitesse0: Image Button Tip} {botonVitesse1: Image Button Tip} {botonVitesse2: Image Button Tip}
-   {botonVitesse22: Image Button Tip} {botonVitesse3: Image Button Tip}
-   {botonLayers: Image Button Tip} {botonMiniMapa: Image Button Tip} {botonMain: Image Button Tip} {botonUI: Image Button Tip}
-   {botonPoli: Image Button Tip} {botonLogros: Image Button Tip} {botonAyuya: Image Button Tip} {botonMenuMenu: Image Button Tip}
-   {setDay: Image Button Tip} {setNight: Image Button Tip} {setPause: Image Button Tip}
-   {botonDemoler: Image Button Tip} {botonInfo: Image Button Tip}
+   {botonVitesse22: Image Button Tip} {botonVitesse3: Image Button Tip} {botonLayers: Image Button Tip} {botonMiniMapa: Image Button Tip}
+   {botonMain: Tip} {botonUI: Tip} {botonPoli: Tip} {botonLogros: Tip} {botonAyuya: Tip} {botonMenuMenu: Tip}
+   {setDay: Tip} {setNight: Tip} {setPause: Tip} {botonDemoler: Tip} {botonInfo: Tip}
    {contamigos: TMP} {textoCamara: Text} {versiones: TMP}
-   {elMiniMapa-: Image {circulo: Image}}
-   {rotaFondo-: Image {TMP}}
-   {esperaUnPoco-: Image {TMP}}
-   {weaPaCambiar-: Image {cambiandoNombre: TMP_InputField {NuevoNombreObjeto: TMP}}}
-   {menuPolitica-: Image {reperePolitica: Image}}
-   {menuLogros-: Image {repereLogro: Image} {textoLogritos: TMP} {ObjetivoEstrellas: TMP} {textoLogros: TMP}}
-   {menuLogrado-: Image {repereLogrado: Image}}
-   {menuAyudaConstrus-: Image {repereUrbepedia: Image} {filtrosVL: TMP_Dropdown} {filtrosVG: TMP_Dropdown} {filtrosRec: TMP_Dropdown}}}}
- {pauseMenuUI-: Image CanvasGroup
-  {menuPausa: {botonResume: Image Button} {botonTerminaNormal: Image Button} {botonTerminaPrologue-: Image Button}
-    {botonFidbak-: Image Button} {versiones2: TMP}}
-  {menuPausaA-: Image} {menuPausaO-: Image} {menuHotkeys-: Image}
-  {menuOpciones-: Image {acaChantoLosIdiomas: TMP_Dropdown} {skolkaFuente: TMP}
+   {elMiniMapa-: {circulo:}}
+   {rotaFondo-: {TMP}}
+   {esperaUnPoco-: {TMP}}
+   {weaPaCambiar-: {cambiandoNombre: TMP_InputField {NuevoNombreObjeto: TMP}}}
+   {menuPolitica-: {reperePolitica:}}
+   {menuLogros-: {repereLogro:} {textoLogritos: TMP} {ObjetivoEstrellas: TMP} {textoLogros: TMP}}
+   {menuLogrado-: {repereLogrado:}}
+   {menuAyudaConstrus-: {repereUrbepedia:} {filtrosVL: TMP_Dropdown} {filtrosVG: TMP_Dropdown} {filtrosRec: TMP_Dropdown}}}}
+ {pauseMenuUI-: CanvasGroup
+  {menuPausa: {botonResume: Button} {botonTerminaNormal:} {botonTerminaPrologue-:} {botonFidbak-:} {versiones2: TMP}}
+  {menuPausaA-:} {menuPausaO-:} {menuHotkeys-:}
+  {menuOpciones-: {acaChantoLosIdiomas: TMP_Dropdown} {skolkaFuente: TMP}
     {eslaider: Slider} {eslaiderMusica: Slider} {eslaiderAbsoluto: Slider} {sfx: Slider} {musica: Slider} {maestro: Slider}
     {autoSaveFreqDropdown: TMP_Dropdown} {autoSaveDelDropdown: TMP_Dropdown} {calidadDropdown: TMP_Dropdown}}
-  {menuVictoria-: Image {TMP} {logrosTime: TMP} {logrosTime2: TMP} {logrosTime2Res: TMP} {logrosPob: TMP} {logrosPobRes: TMP}
+  {menuVictoria-: {TMP} {logrosTime: TMP} {logrosTime2: TMP} {logrosTime2Res: TMP} {logrosPob: TMP} {logrosPobRes: TMP}
     {logrosFel: TMP} {logrosFelRes: TMP} {logrosDif: TMP} {logrosDifRes: TMP} {logrosPuntos: TMP}
     {logrosEstrella1: Image} {logrosEstrella2: Image} {logrosEstrella3: Image}}}
  {SliderVolumenMain: SliderVolumenMain} {SliderVolumenMueves: SliderVolumenMueves}
-elCanvasTultip: Canvas CanvasScaler {tooltipBoton-: Image {TMP}}
+elCanvasTultip: Canvas CanvasScaler {tooltipBoton-:}
 EventSystem: EventSystem
 MusicPlayer: AudioSource MusicPlayer
-terreno: MeshRenderer
-baseTerrestre: MeshRenderer
-infinito: MeshRenderer
+terreno:
+baseTerrestre:
+infinito:
 CamaraMiniMapa-: Camera
 chincolMovil: AudioSource
 sonidoNaturaleza: AudioSource
@@ -98,37 +95,37 @@ arbol: Arbol";
     // The prefabs (assets: not in the scene until instantiated). The same notation; "*" marks the
     // interface ones.
     const string Prefabs = @"
-elCubo#Respawn: MeshRenderer {{Text}}
-elCuboRojo#Respawn: MeshRenderer {{Text}}
-elCuboAzul#Respawn: MeshRenderer {{Text}}
-elCuboRojoBajo#Respawn: MeshRenderer {{Text}}
-elCuboAlcance#Respawn: MeshRenderer
-elCuboAlcance2#Respawn: MeshRenderer
-*elBoton: Image Button Tip EventTrigger {TMP}
-*elBotonDesactivado: Image Button Tip EventTrigger {TMP}
+elCubo#Respawn: {{Text}}
+elCuboRojo#Respawn: {{Text}}
+elCuboAzul#Respawn: {{Text}}
+elCuboRojoBajo#Respawn: {{Text}}
+elCuboAlcance#Respawn:
+elCuboAlcance2#Respawn:
+*elBoton: Image Button EventTrigger {TMP}
+*elBotonDesactivado: Image Button EventTrigger {TMP}
 *elBotonRedondo: Image Button Tip {Text}
 *cuadroRecursoSlike#cosasDeRecursos: Image Tip EventTrigger {TMP} {TMP} {Image} {Image} {TMP}
 *potoRecursos#cosasDeRecursos: Image
 *recursoBloqueado#cosasDeRecursos: Image Tip
 *cuadroVGSlike: Image Tip EventTrigger {TMP} {Image}
-*politicaPrefab: Image Tip {TMP} {Image Button {TMP}} {Image}
+*politicaPrefab: Image Tip {TMP} {Button {TMP}} {}
 *politicaPrefabTexto: Image {TMP}
 *logroPrefab: Image EventTrigger {TMP} {TMP}
 *vehiculoADesblo: Image
 cuadroMiniMapa: SpriteRenderer
 Chincol: AudioSource efectosSonido
-Rotador0: rotaObjeto {loRoto: MeshRenderer}
-Rotador1: rotaObjeto {loRoto: MeshRenderer}
-Rotador2: rotaObjeto {loRoto: MeshRenderer}
-Rotador3: rotaObjeto {loRoto: MeshRenderer}
-bomba0: MeshRenderer
-bomba1: MeshRenderer";
+Rotador0: rotaObjeto {loRoto:}
+Rotador1: rotaObjeto {loRoto:}
+Rotador2: rotaObjeto {loRoto:}
+Rotador3: rotaObjeto {loRoto:}
+bomba0:
+bomba1:";
 
     static readonly Dictionary<string, Type> Tipos = new Type[] {
         typeof(Canvas), typeof(CanvasScaler), typeof(GraphicRaycaster), typeof(CanvasGroup), typeof(EventSystem),
         typeof(Image), typeof(Text), typeof(TextMeshProUGUI), typeof(Button), typeof(Slider), typeof(TMP_Dropdown),
         typeof(TMP_InputField), typeof(EventTrigger), typeof(TooltipTrigger), typeof(LinksInfoPost), typeof(LinksTutorial),
-        typeof(flechita), typeof(ajustaMask), typeof(AudioSource), typeof(MusicPlayer), typeof(Camera), typeof(Light), typeof(MeshRenderer),
+        typeof(flechita), typeof(ajustaMask), typeof(AudioSource), typeof(MusicPlayer), typeof(Camera), typeof(Light),
         typeof(SpriteRenderer), typeof(efectosSonido), typeof(rotaObjeto), typeof(RayCastero), typeof(PauseMenu),
         typeof(SliderVolumenMain), typeof(SliderVolumenMueves), typeof(Bilweas), typeof(Arbol),
     }.ToDictionary(t => t.Name);

@@ -43,7 +43,7 @@ public class Jugador
                 Input.SetMouseButton(b, true); Frames(1); Input.SetMouseButton(b, false); Frames(1);
                 return "";
             case "scroll": Input.SetScroll(F(p[1])); Frames(1); return "";
-            case "button": Boton(resto).onClick.Invoke(); return "";
+            case "button": Boton(resto).OnPointerClick(new PointerEventData(EventSystem.current)); return "";
             case "hover":
                 foreach (var h in Propios(Buscar(resto)).OfType<IPointerEnterHandler>()) h.OnPointerEnter(new PointerEventData(EventSystem.current));
                 return "";

@@ -15,13 +15,11 @@ public partial class Control : MonoBehaviour
 	/// </summary>
 	public void ActualizaBotones(bool obligado = true)
 	{
-		// Cleared before the early return, so a skipped rebuild still leaves the position map
-		// empty until the next full rebuild.
-		this.botonPosicion = new Dictionary<string, Vector3>();
 		if (this.edificiosDesbloqueados == this.MotorSc.construsVisibles.Count && !obligado)
 		{
 			return;
 		}
+		this.botonPosicion = new Dictionary<string, Vector3>();
 		this.listaTodosBotonesCuadrados = new List<Button>();
 		this.edificiosDesbloqueados = this.MotorSc.construsVisibles.Count;
 		Button button = null;

@@ -294,7 +294,6 @@ public partial class Control : MonoBehaviour
             Destroy(go);
         }
 
-        listaLogros = new GameObject[MotorSc.ConstruccionesTodas.Count];
 
         foreach (Motor.ConstruClass constru in MotorSc.ConstruccionesTodas)
         {

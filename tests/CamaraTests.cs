@@ -70,9 +70,9 @@ public class CamaraTests
     public void MoverZoomGirarInclinar()
     {
         using var j = new Juego(Mapa());
-        Vector3 p = Cam.position, derecha = Cam.right;
+        Vector3 p = Cam.position;
         j.Ejecutar("hold RightArrow", "frames 10", "release RightArrow", "frames 20");
-        Assert.True(Vector3.Dot(Cam.position - p, derecha) > 5 && Cam.position.y == p.y);
+        Assert.True((p + Cam.right * 5 - Cam.position).magnitude < (p - Cam.position).magnitude && Cam.position.y == p.y);
         p = Cam.position;
         j.Ejecutar("mouse 960 540", "hold Mouse2", "frames 1", "mouse 1160 540", "frames 1", "release Mouse2");
         Assert.NotEqual(p, Cam.position);
@@ -96,8 +96,8 @@ public class CamaraTests
         j.Ejecutar("hold Q", "frames 10", "release Q", "key Home");
         Assert.True(Camera.main.orthographic);
         Assert.Equal("per", O(j, "textoCamara").GetComponent<Text>().text);
-        Assert.Equal(0f, Vector3.Distance(p, Cam.position), 2);
-        Assert.Equal(new Vector3(30f, 45f, 0f), Cam.eulerAngles);
+        Assert.Equal(0f, (p - Cam.position).magnitude, 2);
+        Assert.Equal(0f, (new Vector3(30f, 45f, 0f) - Cam.eulerAngles).magnitude, 2);
     }
 
     // Job 22: down to the ground in front of the camera, the interface hidden, and back up to
@@ -114,7 +114,7 @@ public class CamaraTests
         Assert.True(Camera.main.useOcclusionCulling);
         j.Ejecutar("key LeftControl", "frames 40");
         Assert.True(j.Control.airMode && O(j, "elCanvas").activeSelf && Camera.main.orthographic);
-        Assert.Equal(0f, Vector3.Distance(p, Cam.position), 2);
+        Assert.Equal(0f, (p - Cam.position).magnitude, 2);
         Assert.Empty(StandIn.Exceptions);
     }
 

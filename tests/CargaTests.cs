@@ -10,14 +10,11 @@ using Xunit;
 // tooltips, the info links (9) and quitting to the main menu (34), through the host's scene.
 public class CargaTests
 {
-    static Escena Juego(int mapa = 0, bool prologo = false, List<string> mods = null)
+    static Juego Partida(int mapa = 0, bool prologo = false, List<string> mods = null)
     {
-        StandIn.Reset();
-        Random.InitState(5);
-        var e = Escena.Nueva(new Opciones { mapa = mapa, prologo = prologo, mods = mods, tamano = 30, rio = 0, mar = 0 });
+        var j = new Juego(new Opciones { mapa = mapa, prologo = prologo, mods = mods, tamano = 30, rio = 0, mar = 0 }, 5);
         StandIn.Frame();
-        StandIn.Frame();
-        return e;
+        return j;
     }
 
     // What the loader logs or throws when the rules name something they do not define.
@@ -58,7 +55,7 @@ public class CargaTests
         StandIn.Frame();
     }
 
-    // Free ground of 2x3 tiles away from the edge.
+    // Free ground of 2x3 tiles with a free border, away from the edge.
     static int[] Libre(Motor m)
     {
         for (int i = 3; i < m.L - 5; i++)
@@ -87,7 +84,8 @@ public class CargaTests
     [InlineData(0, true)]
     public void CargaLasReglasDeCadaMapa(int mapa, bool prologo)
     {
-        var e = Juego(mapa, prologo);
+        using var juego = Partida(mapa, prologo);
+        var e = juego.Escena;
         SinAvisos();
         var j = JsonDocument.Parse(File.ReadAllText(Path.Combine(StandIn.ResourcesRoot, "Reglas",
             "reglasBioma_" + mapa + (prologo ? "_prologue" : "") + ".json"))).RootElement;
@@ -143,7 +141,8 @@ public class CargaTests
         Application.streamingAssetsPath = raiz;
         try
         {
-            var e = Juego(mods: new List<string> { "miMod", "miMod" });
+            using var juego = Partida(mods: new List<string> { "miMod", "miMod" });
+            var e = juego.Escena;
             SinAvisos();
             Motor m = e.motor;
             // A model's template is the OBJ's first object when it comes from the mod.
@@ -151,7 +150,7 @@ public class CargaTests
             var villa = m.cidString2Constru("villaMod");
             Assert.Equal(m.ConstruccionesTodas.Count - 1, villa.cid);
             Assert.Equal("villaMod", Plantilla("villaMod", "miMod/3dModels/villaMod"));
-            Assert.Equal(3, m.Figuras3D[m.ModelosTodos.Single(x => x.noCodCon == "villaMod").figura].GetComponent<MeshFilter>().mesh.vertexCount);
+            Assert.Equal(3, m.Figuras3D[m.ModelosTodos.Single(x => x.noCodCon == "villaMod").figura].GetComponent<MeshFilter>().mesh.vertices.Length);
             Assert.Equal(5f, villa.pre.Values.Single());
             Assert.Equal("protoMod", Plantilla("protoCabanha", "miMod/3dModels/protoMod"));
             Assert.Equal(2, m.ModelosTodos.Count(x => x.noCodCon == "protoCabanha"));
@@ -175,7 +174,8 @@ public class CargaTests
     [Fact]
     public void TutorialPasaConLoQueHaceElJugador()
     {
-        var e = Juego();
+        using var juego = Partida();
+        var e = juego.Escena;
         Control c = e.control;
         Motor m = e.motor;
         var pasos = e.inicializar.tutorial;
@@ -228,7 +228,8 @@ public class CargaTests
     [Fact]
     public void LosTooltipsMuestranLasTeclas()
     {
-        var e = Juego();
+        using var juego = Partida();
+        var e = juego.Escena;
         string Tip(string b) => e.objetos[b].GetComponent<TooltipTrigger>().content;
         Assert.Contains("[" + GameManager.GM.layers + "]", Tip("botonLayers"));
         Assert.Contains("[" + GameManager.GM.minimap + "]", Tip("botonMiniMapa"));
@@ -246,7 +247,8 @@ public class CargaTests
     [Fact]
     public void EnlaceDeLaInformacionYVuelta()
     {
-        var e = Juego();
+        using var juego = Partida();
+        var e = juego.Escena;
         Control c = e.control;
         int[] p = Libre(e.motor);
         Construir(e, "camino", p[0], p[1]);
@@ -272,7 +274,8 @@ public class CargaTests
     [Fact]
     public void SalirAlMenuReiniciaLaPartida()
     {
-        var e = Juego(mapa: 2);
+        using var juego = Partida(mapa: 2);
+        var e = juego.Escena;
         var d = DatosEternos.Instance;
         d.nombreCiudad = "Villa Nueva";
         d.recIniciales = 3;

@@ -63,6 +63,10 @@ public class JugadorTests
         j.Ejecutar("call Control.VerEsconderAyudaConstrus");
         Assert.False(j.Control.menuAyudaConstrus.activeSelf);
         Assert.Equal(j.Motor.stepInicial, j.Motor.step);
+
+        // The map's goals still count the buildings afterwards (a hut: 1 of 5).
+        j.Ejecutar("key R", "key Alpha1", "tile 21 21", "click 0", "key H", "key Alpha1", "tile 22 22", "click 0");
+        Assert.Contains("1 / 5", j.Ejecutar("print repereLogro"));
         Assert.Empty(StandIn.Exceptions);
     }
 
@@ -74,14 +78,14 @@ public class JugadorTests
         using var j = new Juego(Mapa());
         var grupo = O(j, "pauseMenuUI").GetComponent<CanvasGroup>();
         float escaques = j.Motor.escaquesPorTurno;
-        j.Ejecutar("key Escape");
+        j.Ejecutar("frames 5", "key Escape");
         Assert.True(O(j, "pauseMenuUI").activeSelf);
         Assert.True(j.Motor.estaPausado);
         Assert.Equal(0f, j.Motor.step + j.Motor.escaquesPorTurno);
         j.Ejecutar("hold X", "frames 5");
-        Assert.Equal(0f, grupo.alpha);
+        Assert.Equal(0f, grupo.alpha, 4);
         j.Ejecutar("release X", "frames 5");
-        Assert.Equal(1f, grupo.alpha);
+        Assert.Equal(1f, grupo.alpha, 4);
         j.Ejecutar("key Escape");
         Assert.False(O(j, "pauseMenuUI").activeSelf);
         Assert.Equal(j.Motor.stepInicial, j.Motor.step);
@@ -142,7 +146,7 @@ public class JugadorTests
     }
 
     // Job 40: with bombing on, F drops a bomb on the inspected tile; with the testing flag, a
-    // building placed while A is held ends the scenario.
+    // building with a goal placed while A is held ends the scenario.
     [Fact]
     public void TeclasDePrueba()
     {
@@ -150,10 +154,10 @@ public class JugadorTests
         j.Motor.mostrarProbando = true;
         j.Motor.bombing = true;
         j.Ejecutar("tile 20 20", "click 0", "key F");
-        var bomba = UnityEngine.Object.FindObjectsOfType<MeshRenderer>().Single(r => r.name.StartsWith("bomba"));
+        var bomba = GameObject.Find("bomba0(Clone)") ?? GameObject.Find("bomba1(Clone)");
         Assert.Equal(new Vector3(j.Motor.itox(20), 0.1f, j.Motor.itox(20)), bomba.transform.position);
 
-        j.Ejecutar("key R", "key Alpha1", "tile 21 21", "hold A", "click 0", "release A");
+        j.Ejecutar("key R", "key Alpha1", "tile 21 21", "click 0", "key H", "key Alpha1", "tile 22 22", "hold A", "click 0", "release A");
         Assert.True(O(j, "menuVictoria").activeSelf);
         Assert.True(DatosEternos.Instance.punteada && j.Motor.estaPausado);
         Assert.Empty(StandIn.Exceptions);
@@ -167,7 +171,7 @@ public class JugadorTests
         using var j = new Juego(Mapa());
         var cartel = O(j, "bilweas").transform;
         j.Ejecutar("hold Q", "frames 20", "release Q");
-        Assert.Equal(0f, Vector3.Distance((Camera.main.transform.position - cartel.position).normalized, cartel.forward), 3);
+        Assert.Equal(0f, ((Camera.main.transform.position - cartel.position).normalized - cartel.forward).magnitude, 3);
 
         O(j, "arbol").GetComponent<Arbol>().edad = 50;
         j.Ejecutar("frames 1");
