@@ -40,7 +40,7 @@ public class DatosEternos : MonoBehaviour
         }
         Instance = this;
         DontDestroyOnLoad(gameObject);
-        ValoresPartidaNueva();
+        ReiniciarRecursos();
     }
 
     /// <summary>
@@ -48,11 +48,6 @@ public class DatosEternos : MonoBehaviour
     /// choices. Language, version, mods and the camera options stay.
     /// </summary>
     public void ReiniciarRecursos()
-    {
-        ValoresPartidaNueva();
-    }
-
-    private void ValoresPartidaNueva()
     {
         // Map 0 at the 50-tile size, with one river and a coast, so the tutorial's river and
         // water buildings can all be built.

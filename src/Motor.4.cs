@@ -24,17 +24,16 @@ public partial class Motor : MonoBehaviour
         // Unlock conditions (buildable) and pre-unlock conditions (shown)
         public Dictionary<string, float> desbloquea, preDesbloquea;
         public List<string> evoluciona, evolucionaVisual;
-        public string raiz, muestraConstruible, modeloAbandonado, policyEffect, color, reemplaza;
-        public bool construible, zona, linea, esCamino, esPuente, porConstruccion, evita1x1, agua, costero, fachada;
-        public bool canWaterRiver, canWaterSea, canWaterArtificial, abandonoRapido, noDisponible, fusionaCaminos, ribereno;
-        public bool cuentaSiMisma, miraAlSol, sinAutos;
+        public string raiz, muestraConstruible, modeloAbandonado, policyEffect, color;
+        public bool construible, zona, linea, esCamino, esPuente, porConstruccion, agua, costero;
+        public bool canWaterRiver, canWaterSea, canWaterArtificial, noDisponible, fusionaCaminos, cuentaSiMisma;
         // Natural resource it extracts, how much per tick and from how far
         public RecursosAcumulablesClass extrae;
         public float cuantoExtrae;
         public int distanciaExtraccion;
-        public int conexion, alcanceConexion, profundidadCostera, alcance, alcance2, maritime;
+        public int conexion, alcanceConexion, alcance, alcance2, maritime;
         public int nivelPolitica, nObjetivo;
-        public List<int> biomaSi, biomaNo, mapaSi, mapaNo;
+        public List<int> biomaSi, biomaNo;
         public List<string> SE_list, conectaCon;
         public float SE_delay, SE_probability;
         public int nHay, nHechas;
@@ -61,17 +60,17 @@ public partial class Motor : MonoBehaviour
             this.cid = cid; this.extrae = extrae; this.cuantoExtrae = cuantoExtrae; this.distanciaExtraccion = distanciaExtraccion;
             this.raiz = raiz; this.conexion = conexion; this.esCamino = esCamino; this.esPuente = esPuente;
             this.guarda = guarda; this.preDesbloquea = preDesbloquea; this.porConstruccion = porConstruccion;
-            this.evita1x1 = evita1x1; this.tipo = tipo; this.agua = agua; this.biomaSi = biomaSi; this.biomaNo = biomaNo;
-            this.costero = costero; this.profundidadCostera = profundidadCostera; this.muestraConstruible = muestraConstruible;
-            this.fachada = fachada; this.preview = preview; this.texto = texto; this.alcance = alcance; this.alcance2 = alcance2;
+            this.tipo = tipo; this.agua = agua; this.biomaSi = biomaSi; this.biomaNo = biomaNo;
+            this.costero = costero; this.muestraConstruible = muestraConstruible;
+            this.preview = preview; this.texto = texto; this.alcance = alcance; this.alcance2 = alcance2;
             this.canWaterRiver = canWaterRiver; this.canWaterSea = canWaterSea; this.canWaterArtificial = canWaterArtificial;
-            this.reemplaza = reemplaza; this.abandonoRapido = abandonoRapido; this.noDisponible = noDisponible;
+            this.noDisponible = noDisponible;
             this.fusionaCaminos = fusionaCaminos; this.alcanceConexion = alcanceConexion; this.maritime = maritime;
-            this.ribereno = ribereno; this.necRec = necRec; this.SE_list = SE_list; this.SE_delay = SE_delay;
+            this.necRec = necRec; this.SE_list = SE_list; this.SE_delay = SE_delay;
             this.SE_probability = SE_probability; this.color = color; this.nivelPolitica = nivelPolitica;
             this.nObjetivo = nObjetivo; this.modeloAbandonado = modeloAbandonado; this.cuentaSiMisma = cuentaSiMisma;
-            this.miraAlSol = miraAlSol; this.sinAutos = sinAutos; this.conectaCon = conectaCon;
-            this.policyEffect = policyEffect; this.mapaSi = mapaSi; this.mapaNo = mapaNo;
+            this.conectaCon = conectaCon;
+            this.policyEffect = policyEffect;
         }
     }
 
@@ -148,7 +147,7 @@ public partial class Motor : MonoBehaviour
         public float cantidad;
         public bool frecuenteOBolas;
         public float valorFrecuencia1, valorFrecuencia2;
-        public bool indestructible, fondo, baldosa, rebrota;
+        public bool indestructible, fondo, rebrota;
         public int bioma;
         public string color;
         public List<string> SE_list;
@@ -162,7 +161,7 @@ public partial class Motor : MonoBehaviour
             this.nombre = nombre; this.nombreCodigo = nombreCodigo; this.recurso = recurso; this.cantidad = cantidad;
             this.frecuenteOBolas = frecuenteOBolas; this.valorFrecuencia1 = valorFrecuencia1;
             this.valorFrecuencia2 = valorFrecuencia2; this.indestructible = indestructible; this.fondo = fondo;
-            this.baldosa = baldosa; this.rebrota = rebrota; this.bioma = bioma; this.color = color;
+            this.rebrota = rebrota; this.bioma = bioma; this.color = color;
             this.SE_list = SE_list; this.SE_probability = SE_probability;
         }
     }
@@ -179,9 +178,8 @@ public partial class Motor : MonoBehaviour
 
         public string noCodCon;
         public int figura, porteX, porteY;
-        public bool rotable, absoluto, fijoX, fijoZ, soloInterno;
+        public bool rotable, absoluto, soloInterno;
         public string ruta;
-        public float escala;
         public string pathDesbloqueo;
         public int nivelDesbloqueo;
         public Sprite iconoDesbloqueo;
@@ -192,8 +190,8 @@ public partial class Motor : MonoBehaviour
             bool fijoZ, bool soloInterno, string ruta, float escala)
         {
             this.noCodCon = noCodCon; this.figura = figura; this.porteX = porteX; this.porteY = porteY;
-            this.rotable = rotable; this.absoluto = absoluto; this.fijoX = fijoX; this.fijoZ = fijoZ;
-            this.soloInterno = soloInterno; this.ruta = ruta; this.escala = escala;
+            this.rotable = rotable; this.absoluto = absoluto;
+            this.soloInterno = soloInterno; this.ruta = ruta;
             porFigura[figura] = this;
         }
 
@@ -247,13 +245,11 @@ public partial class Motor : MonoBehaviour
         public string nombre, nombreCodificado;
         public Sprite icono;
         public string nombreIcono;
-        // Fourth field of the resource line
-        public string campo3;
 
         public RecursosAcumulablesClass(string nombre, string nombreCodificado, Sprite icono, string nombreIcono, string campo3)
         {
             this.nombre = nombre; this.nombreCodificado = nombreCodificado; this.icono = icono;
-            this.nombreIcono = nombreIcono; this.campo3 = campo3;
+            this.nombreIcono = nombreIcono;
         }
     }
 

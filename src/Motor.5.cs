@@ -284,7 +284,7 @@ public partial class Motor : MonoBehaviour
     public RecursosClass CopiarRecursoClass(RecursosClass r)
     {
         RecursosClass copia = new RecursosClass(r.nombre, r.nombreCodigo, r.recurso, r.cantidad, r.frecuenteOBolas, r.valorFrecuencia1,
-            r.valorFrecuencia2, r.indestructible, r.fondo, r.baldosa, r.rebrota, r.bioma, r.color, r.SE_list, r.SE_probability);
+            r.valorFrecuencia2, r.indestructible, r.fondo, false, r.rebrota, r.bioma, r.color, r.SE_list, r.SE_probability);
         copia.xo = r.xo;
         copia.yo = r.yo;
         return copia;

@@ -112,8 +112,8 @@ public partial class Motor : MonoBehaviour
         List<string> opciones = new List<string>();
         foreach (int anhos in opcionesAutoSave)
         {
-            if (anhos == 0) opciones.Add(TextoOpcion("iautoSaveNunca", "Never"));
-            else opciones.Add(TextoOpcion("iautoSaveCada", "Every X1 years").Replace("X1", anhos.ToString()));
+            if (anhos == 0) opciones.Add(Localization.Get("iautoSaveNunca"));
+            else opciones.Add(Localization.Get("iautoSaveCada").Replace("X1", anhos.ToString()));
         }
         autoSaveFreqDropdown.ClearOptions();
         autoSaveFreqDropdown.AddOptions(opciones);
@@ -128,7 +128,7 @@ public partial class Motor : MonoBehaviour
     {
         borrarAutoSaves = PlayerPrefs.GetInt("configuracion_autoSaveDel", 1) == 1;
         autoSaveDelDropdown.ClearOptions();
-        autoSaveDelDropdown.AddOptions(new List<string> { TextoOpcion("iautoSaveGuarda", "Keep old autosaves"), TextoOpcion("iautoSaveBorra", "Delete old autosaves") });
+        autoSaveDelDropdown.AddOptions(new List<string> { Localization.Get("iautoSaveGuarda"), Localization.Get("iautoSaveBorra") });
         autoSaveDelDropdown.value = borrarAutoSaves ? 1 : 0;
     }
 
@@ -141,19 +141,12 @@ public partial class Motor : MonoBehaviour
         List<string> opciones = new List<string>();
         foreach (string nivel in QualitySettings.names)
         {
-            opciones.Add(TextoOpcion("iquality_" + nivel, nivel));
+            opciones.Add(Localization.Get("iquality_" + nivel));
         }
         int guardado = PlayerPrefs.GetInt("configuracion_calidad", QualitySettings.GetQualityLevel());
         QualitySettings.SetQualityLevel(guardado);
         calidadDropdown.ClearOptions();
         calidadDropdown.AddOptions(opciones);
         calidadDropdown.value = guardado;
-    }
-
-    // As NombreConstru does: the text in the current language, or the built-in one without it.
-    string TextoOpcion(string clave, string sinTraduccion)
-    {
-        string texto = Localization.Get(clave);
-        return texto.Length == 0 ? sinTraduccion : texto;
     }
 }

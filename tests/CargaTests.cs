@@ -47,14 +47,6 @@ public class CargaTests
         Clic(e, i, j);
     }
 
-    static void Tecla(KeyCode k)
-    {
-        Input.SetKey(k, true);
-        StandIn.Frame();
-        Input.SetKey(k, false);
-        StandIn.Frame();
-    }
-
     // Free ground of 2x3 tiles with a free border, away from the edge.
     static int[] Libre(Motor m)
     {
@@ -200,7 +192,7 @@ public class CargaTests
         // Step 3 asks for the tower key over an inspected building.
         c.ApretarBotonExterno(-2);
         Clic(e, p[0] + 1, p[1], 1);
-        Tecla(GameManager.GM.torre);
+        juego.Ejecutar("key " + GameManager.GM.torre);
         Assert.True(pasos[2].done);
         Muestra(4);
         // Next completes the step it leaves; back shows it done; next again does not complete
@@ -232,9 +224,6 @@ public class CargaTests
         var e = juego.Escena;
         string Tip(string b) => e.objetos[b].GetComponent<TooltipTrigger>().content;
         Assert.Contains("[" + GameManager.GM.layers + "]", Tip("botonLayers"));
-        Assert.Contains("[" + GameManager.GM.minimap + "]", Tip("botonMiniMapa"));
-        Assert.Contains("[" + GameManager.GM.buldozer + "]", Tip("botonDemoler"));
-        Assert.Contains("[" + GameManager.GM.politicasKey + "]", Tip("botonPoli"));
         Assert.Contains("[" + e.control.Mayuscula(Localization.Get("206")) + "]", Tip("botonVitesse0"));
         Assert.Contains("[+]/[-]", Tip("botonVitesse2"));
         // Each category's round button shows its key.

@@ -30,8 +30,6 @@ public class Juego : IDisposable
 
     public Motor Motor { get { return Escena.motor; } }
     public Control Control { get { return Escena.control; } }
-    public Inicializar Inicializar { get { return Escena.inicializar; } }
-    public PauseMenu Pausa { get { return Escena.pausa; } }
 
     // Runs the player's commands; returns what they print.
     public string Ejecutar(params string[] lineas)

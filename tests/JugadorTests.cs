@@ -145,14 +145,20 @@ public class JugadorTests
         Assert.False(O(j, "fondoArribaAviso").activeSelf);
     }
 
-    // Job 40: with bombing on, F drops a bomb on the inspected tile; with the testing flag, a
-    // building with a goal placed while A is held ends the scenario.
+    // Job 40: with the testing flag M fills every store (without it, nothing); with bombing on, F
+    // drops a bomb on the inspected tile; a building with a goal placed while A is held ends the
+    // scenario.
     [Fact]
     public void TeclasDePrueba()
     {
         using var j = new Juego(Mapa());
-        j.Motor.mostrarProbando = true;
-        j.Motor.bombing = true;
+        var m = j.Motor;
+        j.Ejecutar("key M");
+        Assert.Contains(m.RecursosAcumulablesX, r => m.misRecursosAcumulablesX[r] < m.misStorage[r]);
+        m.mostrarProbando = true;
+        m.bombing = true;
+        j.Ejecutar("key M");
+        Assert.All(m.RecursosAcumulablesX, r => Assert.Equal(m.misStorage[r], m.misRecursosAcumulablesX[r]));
         j.Ejecutar("tile 20 20", "click 0", "key F");
         var bomba = GameObject.Find("bomba0(Clone)") ?? GameObject.Find("bomba1(Clone)");
         Assert.Equal(new Vector3(j.Motor.itox(20), 0.1f, j.Motor.itox(20)), bomba.transform.position);

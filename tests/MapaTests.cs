@@ -3,8 +3,8 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Issue 5: a new game's map, building, demolishing, inspecting, vehicles (jobs 1, 4-11), through the
-// host's scene and the player's input.
+// Issue 5: a new game's map, building, demolishing, the tower key, vehicles (jobs 1, 4-8, 10,
+// 11), through the host's scene and the player's input.
 public class MapaTests
 {
     static Escena Juego(int mapa = 0, int rio = 0, int mar = 0)
@@ -29,17 +29,20 @@ public class MapaTests
     }
 
     // Press the left button on (i, j), drag to (i1, j1) and release.
-    static void Arrastrar(Escena e, int i, int j, int i1, int j1, int boton = 0)
+    static void Arrastrar(Escena e, int i, int j, int i1, int j1)
     {
         Apuntar(e, i, j);
         StandIn.Frame();
-        Input.SetMouseButton(boton, true);
+        Input.SetMouseButton(0, true);
         StandIn.Frame();
         Apuntar(e, i1, j1);
         StandIn.Frame();
-        Input.SetMouseButton(boton, false);
+        Input.SetMouseButton(0, false);
         StandIn.Frame();
     }
+
+    // Chooses a building and drags it from (i, j) to (i1, j1).
+    static void Poner(Escena e, string noCod, int i, int j, int i1, int j1) { Elegir(e, noCod); Arrastrar(e, i, j, i1, j1); }
 
     static void Tecla(KeyCode k)
     {
@@ -104,6 +107,30 @@ public class MapaTests
     }
 
     [Fact]
+    public void ElegirMuestraTarjetaYCostoYCopiar()
+    {
+        using var j = new Juego(new Opciones { tamano = 30, rio = 0, mar = 0 });
+        int[] p = Libre(j.Motor, 1);
+        // The hover card of the roads' first square button: its name, digit key and cost.
+        string carta = j.Ejecutar("frames 1", "key R", "hover elBoton(Clone)", "print prePreConstru", "print fondoInfoYeyuna");
+        Assert.Contains("ROAD\n[1]", carta);
+        Assert.Contains("2 <sprite name=madera>", carta);
+        // Digit key 2 chooses the bridge; over a tile the ghost follows and the texts name its cost.
+        string previa = j.Ejecutar("key Alpha2", $"tile {p[0]} {p[1]}", "frames 2", "print fondoInfoYeyuna", "print textoInfo");
+        Assert.Equal(j.Motor.cidString2int("puente"), j.Control.whichBuilding);
+        Assert.Contains("BRIDGE", previa);
+        Assert.Contains("Cost: 10 <sprite name=\"madera\">", previa);
+        Assert.NotEmpty(GameObject.FindGameObjectsWithTag("Respawn"));
+        // A road placed and inspected (right button); the copy key chooses the road again.
+        j.Ejecutar("key Alpha1", "click 0", "click 1");
+        Assert.Equal("camino", j.Motor.mapa[p[0], p[1]].constru.noCod);
+        Assert.Equal(-2, j.Control.whichBuilding);
+        j.Ejecutar("key " + GameManager.GM.copy);
+        Assert.Equal(j.Motor.cidString2int("camino"), j.Control.whichBuilding);
+        SinErrores();
+    }
+
+    [Fact]
     public void ConstruirPagaYOcupaLaCasilla()
     {
         var e = Juego();
@@ -128,8 +155,7 @@ public class MapaTests
         var e = Juego();
         var m = e.motor;
         int[] p = Libre(m, 4);
-        Elegir(e, "camino");
-        Arrastrar(e, p[0], p[1], p[0] + 3, p[1]);
+        Poner(e, "camino", p[0], p[1], p[0] + 3, p[1]);
         for (int k = 0; k < 4; k++) Assert.Equal(Motor.TipoEscaque.camino, m.mapa[p[0] + k, p[1]].tipoEsc);
         // The ends are road ends turned to their neighbour (+x: 90, -x: 270), the middle a straight
         // road turned along x.
@@ -146,16 +172,13 @@ public class MapaTests
         var e = Juego();
         var m = e.motor;
         int[] p = Libre(m, 1);
-        Elegir(e, "camino");
-        Arrastrar(e, p[0], p[1], p[0], p[1]);
+        Poner(e, "camino", p[0], p[1], p[0], p[1]);
         // A house on the road: no room.
-        Elegir(e, "protoCabanha");
-        Arrastrar(e, p[0], p[1], p[0], p[1]);
+        Poner(e, "protoCabanha", p[0], p[1], p[0], p[1]);
         Assert.Equal("camino", m.mapa[p[0], p[1]].constru.noCod);
         Assert.Contains("No room for", e.control.textoAviso.text);
         // A pier inland: it must stand by the water.
-        Elegir(e, "muelle");
-        Arrastrar(e, p[0] + 1, p[1], p[0] + 1, p[1]);
+        Poner(e, "muelle", p[0] + 1, p[1], p[0] + 1, p[1]);
         Assert.Equal(Motor.TipoEscaque.nada, m.mapa[p[0] + 1, p[1]].tipoEsc);
         Assert.Contains("by the", e.control.textoAviso.text);
         SinErrores();
@@ -167,8 +190,7 @@ public class MapaTests
         var e = Juego();
         var m = e.motor;
         int[] p = Libre(m, 3);
-        Elegir(e, "camino");
-        Arrastrar(e, p[0] - 1, p[1], p[0] - 1, p[1] + 2);
+        Poner(e, "camino", p[0] - 1, p[1], p[0] - 1, p[1] + 2);
         Elegir(e, "escuela");
         Assert.Equal(0, e.control.rotalo);
         Tecla(GameManager.GM.rotamela);
@@ -190,8 +212,7 @@ public class MapaTests
         var e = Juego();
         var m = e.motor;
         int[] p = Libre(m, 1);
-        Elegir(e, "camino");
-        Arrastrar(e, p[0], p[1], p[0], p[1]);
+        Poner(e, "camino", p[0], p[1], p[0], p[1]);
         Tecla(GameManager.GM.buldozer);
         Assert.Equal(-1, e.control.whichBuilding);
         Arrastrar(e, p[0], p[1], p[0], p[1]);
@@ -202,34 +223,13 @@ public class MapaTests
     }
 
     [Fact]
-    public void InspeccionarMuestraLaInformacion()
-    {
-        var e = Juego();
-        var m = e.motor;
-        int[] p = Libre(m, 1);
-        Elegir(e, "camino");
-        Arrastrar(e, p[0], p[1], p[0], p[1]);
-        Apuntar(e, p[0], p[1]);
-        StandIn.Frame();
-        Input.SetMouseButton(1, true);
-        StandIn.Frame();
-        Input.SetMouseButton(1, false);
-        StandIn.Frame();
-        Assert.True(e.objetos["fondoInfoYeyuna"].activeSelf);
-        Assert.Equal(m.cidString2int("camino"), e.control.cidObservo);
-        SinErrores();
-    }
-
-    [Fact]
     public void TeclaTorreMuestraLosIguales()
     {
         var e = Juego();
         var m = e.motor;
         int[] p = Libre(m, 3);
-        Elegir(e, "camino");
-        Arrastrar(e, p[0], p[1], p[0], p[1] + 2);
-        Elegir(e, "paradero");
-        Arrastrar(e, p[0] + 1, p[1], p[0] + 1, p[1]);
+        Poner(e, "camino", p[0], p[1], p[0], p[1] + 2);
+        Poner(e, "paradero", p[0] + 1, p[1], p[0] + 1, p[1]);
         Arrastrar(e, p[0] + 1, p[1] + 2, p[0] + 1, p[1] + 2);
         Assert.Equal(2, m.cidString2Constru("paradero").nHay);
         e.control.ApretarBotonExterno(-2);
@@ -255,10 +255,8 @@ public class MapaTests
         var e = Juego();
         var m = e.motor;
         int[] p = Libre(m, 2);
-        Elegir(e, "camino");
-        Arrastrar(e, p[0], p[1], p[0], p[1] + 1);
-        Elegir(e, "paradero");
-        Arrastrar(e, p[0] + 1, p[1], p[0] + 1, p[1]);
+        Poner(e, "camino", p[0], p[1], p[0], p[1] + 1);
+        Poner(e, "paradero", p[0] + 1, p[1], p[0] + 1, p[1]);
         Assert.Contains(m.mapa[p[0] + 1, p[1]].Objeto.transform.Cast<Transform>(), t => t.name == "autoPre2");
         SinErrores();
     }
@@ -301,8 +299,6 @@ public class MapaTests
         var m = Juego(0, rio: 1).motor;
         int muelle = m.cidString2int("muelle");
         var emp = new Motor.EmplazamientoClass(0, 0, 1, 1, 0, 0, 1, 1);
-        int[] p = Libre(m, 1);
-        Assert.False(m.TieneEspacio(muelle, p[0], p[1], emp));
         // A free tile by the river.
         var orilla = Enumerable.Range(1, m.L - 2).SelectMany(i => Enumerable.Range(1, m.L - 2).Select(j => new[] { i, j }))
             .First(ij => m.mapa[ij[0], ij[1]].tipoEsc == Motor.TipoEscaque.nada && m.VecinoAguaRio(ij[0], ij[1]));

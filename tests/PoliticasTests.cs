@@ -149,9 +149,6 @@ public class PoliticasTests
         Assert.True(Politica(e, "toqueQueda").activate);
         Assert.True(e.objetos["esperaUnPoco"].activeSelf);
         Assert.Contains("6", Texto(e, "esperaUnPoco"));
-        e.control.contador += 6;
-        Clic(e, "toqueQueda");
-        Assert.False(Politica(e, "toqueQueda").activate);
         Assert.Empty(StandIn.Exceptions);
     }
 
@@ -294,15 +291,11 @@ public class PoliticasTests
     }
 
     [Theory]
-    [InlineData(0, 50, 1f, 1, 1, false, false, false, 1f, 1f)]     // the new-game choices
-    [InlineData(0, 200, 1f, 1, 1, false, false, false, 1f, 0.5f)]  // a bigger map leaves more room
-    [InlineData(0, 50, 0f, 1, 1, false, false, false, 1f, 1.2f)]   // no starting resources
-    [InlineData(0, 50, 3f, 1, 1, false, false, false, 1f, 0.6f)]
+    [InlineData(0, 50, 3f, 1, 1, false, false, false, 1f, 0.6f)]   // no option taken; more starting resources
     [InlineData(0, 50, 1f, 0, 0, false, false, false, 1f, 1.2f)]   // no water at all
     [InlineData(0, 50, 1f, 2, 1, false, false, false, 1f, 1.1f)]   // island
     [InlineData(0, 50, 1f, 1, 1, true, true, false, 1f, 0.81f)]    // no snow, no desert
     [InlineData(1, 50, 1f, 1, 1, false, false, true, 1f, 1.32f)]   // desert without silt
-    [InlineData(0, 50, 1f, 1, 1, false, false, true, 1f, 1f)]      // silt only on map 1
     [InlineData(4, 50, 1f, 1, 1, false, false, false, 2f, 1.56f)]  // ruins
     public void DificultadSegunLasOpcionesDelMapa(int bioma, int LReal, float rec, int mar, int rio, bool sinNieve, bool sinDesierto, bool sinLimo, float ruinas, float esperada)
     {

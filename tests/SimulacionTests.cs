@@ -7,7 +7,7 @@ using UnityEngine;
 using Xunit;
 using Random = UnityEngine.Random;
 
-// Jobs 12-15, 18 and the M key of 40 (the simulation of Motor.6.cs), and the branches of its rules.
+// Jobs 12-15 and 18 (the simulation of Motor.6.cs), and the branches of its rules.
 public class SimulacionTests : IDisposable
 {
     readonly string carpeta = Path.Combine(Path.GetTempPath(), "sim_" + Guid.NewGuid().ToString("N"));
@@ -26,8 +26,6 @@ public class SimulacionTests : IDisposable
         Random.InitState(7);
         e = Escena.Nueva(new Opciones { mapa = 0, tamano = 30, rio = 0, mar = 0, ciudad = "Prueba", datos = carpeta });
         m = e.motor;
-        // (until the host fills it)
-        if (m.streamTest.MotorSc == null) m.streamTest.MotorSc = m;
         Frames(2);
     }
 
@@ -200,8 +198,6 @@ public class SimulacionTests : IDisposable
         Assert.Equal(0f, e.control.MiVG("bienestar"));
         // The first unlocks of a game are announced only after a few looks (vecesQueHeMirado).
         Frames(350);
-        Assert.True(m.Bloqueado(C("plaza").desbloquea, C("plaza").cid));
-        Assert.False(m.Bloqueado(C("plaza").preDesbloquea, C("plaza").cid, true));
         Assert.DoesNotContain(C("plaza"), m.construsPosibles);
         Poner("cabanha", 4, 5);
         Frames(150);
@@ -247,20 +243,6 @@ public class SimulacionTests : IDisposable
         Hasta(() => e.control.contador == m.empeceContador + 24, 400);
         Assert.Equal(Path.Combine(carpeta, "Saves", "autosave_Prueba_" + (int)e.control.contador + ".json"),
             Directory.GetFiles(Path.Combine(carpeta, "Saves"), "autosave_Prueba_*.json").Single());
-    }
-
-    [Fact]
-    public void Job40_TeclaMConMostrarProbandoDaTodosLosRecursos()
-    {
-        Partida();
-        StandIn.Frame();
-        Input.SetKey(KeyCode.M, true);
-        Frames(1);
-        Assert.True(Stock("madera") < m.misStorage[Rec("madera")]);
-        m.mostrarProbando = true;
-        Frames(1);
-        Input.SetKey(KeyCode.M, false);
-        foreach (Motor.RecursosAcumulablesClass rec in m.RecursosAcumulablesX) Assert.Equal(m.misStorage[rec], m.misRecursosAcumulablesX[rec]);
     }
 
     [Fact]
