@@ -24,12 +24,6 @@ namespace Steamworks
             return true;
         }
 
-        public static bool GetAchievement(string pchName, out bool pbAchieved)
-        {
-            pbAchieved = logros.Contains(pchName);
-            return true;
-        }
-
         internal static void Reset() { logros.Clear(); }
     }
 }

@@ -9,8 +9,7 @@ namespace TMPro
 {
     public enum TextAlignmentOptions
     {
-        TopLeft = 257, Top = 258, TopRight = 260, Left = 513, Center = 514, Right = 516,
-        BottomLeft = 1025, Bottom = 1026, BottomRight = 1028, Justified = 528, Midline = 4610,
+        TopLeft = 257, BottomLeft = 1025, BottomRight = 1028,
     }
 
     public class TMP_Text : MaskableGraphic
@@ -34,7 +33,6 @@ namespace TMPro
         public class OptionData
         {
             public string text;
-            public OptionData() { }
             public OptionData(string text) { this.text = text; }
         }
         [Serializable] public class DropdownEvent : UnityEvent<int> { }

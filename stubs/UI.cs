@@ -7,17 +7,13 @@ namespace UnityEngine.Events
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
 
-    public abstract class UnityEventBase
-    {
-        public abstract void RemoveAllListeners();
-    }
+    public abstract class UnityEventBase { }
 
     [Serializable]
     public class UnityEvent : UnityEventBase
     {
         readonly List<UnityAction> oyentes = new List<UnityAction>();
         public void AddListener(UnityAction call) { oyentes.Add(call); }
-        public override void RemoveAllListeners() { oyentes.Clear(); }
         public void Invoke() { foreach (var o in oyentes.ToArray()) o(); }
     }
 
@@ -26,7 +22,6 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction<T0>> oyentes = new List<UnityAction<T0>>();
         public void AddListener(UnityAction<T0> call) { oyentes.Add(call); }
-        public override void RemoveAllListeners() { oyentes.Clear(); }
         public void Invoke(T0 arg0) { foreach (var o in oyentes.ToArray()) o(arg0); }
     }
 }
@@ -75,8 +70,6 @@ namespace UnityEngine.UI
 
     public struct SpriteState
     {
-        public Sprite highlightedSprite { get; set; }
-        public Sprite pressedSprite { get; set; }
         public Sprite selectedSprite { get; set; }
         public Sprite disabledSprite { get; set; }
     }
@@ -97,7 +90,7 @@ namespace UnityEngine.UI
         public Image image { get { return targetGraphic as Image; } set { targetGraphic = value; } }
     }
 
-    public class Button : Selectable, IPointerClickHandler
+    public class Button : Selectable
     {
         [Serializable] public class ButtonClickedEvent : UnityEvent { }
         public ButtonClickedEvent onClick = new ButtonClickedEvent();
@@ -116,14 +109,11 @@ namespace UnityEngine.UI
         }
     }
 
-    public class GraphicRaycaster : BaseRaycaster
-    {
-        public void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList) { }
-    }
+    public class GraphicRaycaster : BaseRaycaster { }
 
     public class CanvasScaler : UIBehaviour
     {
-        public enum ScaleMode { ConstantPixelSize = 0, ScaleWithScreenSize = 1, ConstantPhysicalSize = 2 }
+        public enum ScaleMode { ConstantPixelSize = 0, ScaleWithScreenSize = 1 }
         public ScaleMode uiScaleMode;
         public float scaleFactor = 1f;
     }
@@ -138,10 +128,6 @@ namespace UnityEngine.EventSystems
 
     public interface IEventSystemHandler { }
     public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData eventData); }
-    public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }
-    public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
-    public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
-    public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
 
     public class BaseEventData
     {
@@ -154,10 +140,7 @@ namespace UnityEngine.EventSystems
         public Vector2 position { get; set; }
     }
 
-    public struct RaycastResult
-    {
-        public GameObject gameObject { get; set; }
-    }
+    public struct RaycastResult { }
 
     public abstract class BaseRaycaster : UIBehaviour { }
 
@@ -179,12 +162,10 @@ namespace UnityEngine.EventSystems
 
     public enum EventTriggerType
     {
-        PointerEnter = 0, PointerExit = 1, PointerDown = 2, PointerUp = 3, PointerClick = 4, Drag = 5, Drop = 6,
-        Scroll = 7, UpdateSelected = 8, Select = 9, Deselect = 10, Move = 11, InitializePotentialDrag = 12,
-        BeginDrag = 13, EndDrag = 14, Submit = 15, Cancel = 16,
+        PointerEnter = 0, PointerExit = 1, PointerClick = 4,
     }
 
-    public class EventTrigger : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler, IPointerClickHandler, IPointerDownHandler, IPointerUpHandler
+    public class EventTrigger : MonoBehaviour, IPointerEnterHandler
     {
         [Serializable] public class TriggerEvent : UnityEvent<BaseEventData> { }
         [Serializable]
@@ -200,9 +181,5 @@ namespace UnityEngine.EventSystems
             foreach (var e in triggers.ToArray()) if (e.eventID == id) e.callback.Invoke(data);
         }
         public virtual void OnPointerEnter(PointerEventData eventData) { Ejecutar(EventTriggerType.PointerEnter, eventData); }
-        public virtual void OnPointerExit(PointerEventData eventData) { Ejecutar(EventTriggerType.PointerExit, eventData); }
-        public virtual void OnPointerClick(PointerEventData eventData) { Ejecutar(EventTriggerType.PointerClick, eventData); }
-        public virtual void OnPointerDown(PointerEventData eventData) { Ejecutar(EventTriggerType.PointerDown, eventData); }
-        public virtual void OnPointerUp(PointerEventData eventData) { Ejecutar(EventTriggerType.PointerUp, eventData); }
     }
 }

@@ -46,7 +46,6 @@ namespace UnityEngine
             var dir = t.rotation * Local(pos.x, pos.y, 1f);
             return new Ray(t.position + dir * nearClipPlane, dir);
         }
-        public Vector3 ScreenToWorldPoint(Vector3 pos) { return transform.position + transform.rotation * Local(pos.x, pos.y, pos.z); }
         public Vector3 WorldToScreenPoint(Vector3 p)
         {
             var l = Quaternion.Inverse(transform.rotation) * (p - transform.position);

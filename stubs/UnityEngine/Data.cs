@@ -17,9 +17,6 @@ namespace UnityEngine
             if (StandIn.Echo) Console.WriteLine(s);
         }
         public static void Log(object message) { Add(message == null ? "Null" : message.ToString()); }
-        public static void Log(object message, Object context) { Log(message); }
-        public static void LogWarning(object message) { Log(message); }
-        public static void LogError(object message) { Log(message); }
     }
 
     public static class Application
@@ -91,8 +88,6 @@ namespace UnityEngine
         public static float GetFloat(string key, float defaultValue = 0f) { return D.floats.TryGetValue(key, out var v) ? v : defaultValue; }
         public static string GetString(string key, string defaultValue = "") { return D.strings.TryGetValue(key, out var v) ? v : defaultValue; }
         public static bool HasKey(string key) { return D.ints.ContainsKey(key) || D.floats.ContainsKey(key) || D.strings.ContainsKey(key); }
-        public static void DeleteKey(string key) { Quitar(key); Save(); }
-        public static void DeleteAll() { datos = new Datos(); Save(); }
     }
 
     // Unity's rules: public fields only, a field absent from the text keeps its initial value.
@@ -123,7 +118,6 @@ namespace UnityEngine
     public class TextAsset : Object
     {
         public string text { get; internal set; } = "";
-        public TextAsset() { }
         public TextAsset(string text) { this.text = text; }
     }
 

@@ -8,11 +8,9 @@ namespace UnityEngine
     {
         static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
         static readonly bool[] boton = new bool[3], botonDown = new bool[3], botonUp = new bool[3];
-        static readonly Dictionary<string, float> ejes = new Dictionary<string, float>();
         static float scroll;
 
         public static Vector3 mousePosition { get; set; }
-        public static Vector2 mouseScrollDelta { get { return new Vector2(0f, scroll); } }
 
         // Host side: held state of a key or a mouse button; the down/up edges last one frame.
         public static void SetKey(KeyCode k, bool isHeld)
@@ -27,7 +25,6 @@ namespace UnityEngine
             boton[b] = isHeld;
         }
         public static void SetScroll(float y) { scroll = y; }
-        public static void SetAxis(string name, float v) { ejes[name] = v; }
 
         internal static void EndFrame()
         {
@@ -36,7 +33,7 @@ namespace UnityEngine
         }
         internal static void Reset()
         {
-            held.Clear(); ejes.Clear(); EndFrame();
+            held.Clear(); EndFrame();
             for (int i = 0; i < 3; i++) boton[i] = false;
             mousePosition = Vector3.zero;
         }
@@ -55,8 +52,7 @@ namespace UnityEngine
         public static bool GetMouseButtonUp(int b) { return botonUp[b]; }
         public static float GetAxis(string name)
         {
-            if (name == "Mouse ScrollWheel") return scroll;
-            return ejes.TryGetValue(name, out var v) ? v : 0f;
+            return name == "Mouse ScrollWheel" ? scroll : 0f;
         }
     }
 
@@ -97,7 +93,7 @@ namespace UnityEngine
         public static int height = 1080;
     }
 
-    public enum CursorLockMode { None = 0, Locked = 1, Confined = 2 }
+    public enum CursorLockMode { None = 0, Locked = 1 }
 
     public static class Cursor
     {

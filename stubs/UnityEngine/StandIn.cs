@@ -38,8 +38,7 @@ namespace UnityEngine
             return Path.Combine(Directory.GetCurrentDirectory(), "Resources");
         }
 
-        // A prefab: an object outside the scene (no Awake/Start/Update, not found), kept active, for Instantiate to copy.
-        public static GameObject NewPrefab(string name, params Type[] components) { return new GameObject(name, true, components); }
+        // Makes an object a prefab: outside the scene (no Awake/Start/Update, not found), kept active, for Instantiate to copy.
         public static GameObject MakePrefab(GameObject go)
         {
             foreach (var t in go.GetComponentsInChildren<Transform>(true))
@@ -146,12 +145,12 @@ namespace UnityEngine
     // Instantiate's copy: the hierarchy, its components and their serialized fields, references inside remapped.
     static class Cloner
     {
-        internal static Object Clone(Object original, Transform parent, bool placeWorld, Vector3 pos, Quaternion rot, bool worldStays = false)
+        internal static Object Clone(Object original, Transform parent, Vector3 pos, Quaternion rot)
         {
-            if (original is GameObject g) return CloneGo(g, parent, placeWorld, pos, rot, worldStays);
+            if (original is GameObject g) return CloneGo(g, parent, pos, rot);
             if (original is Component c)
             {
-                var copia = CloneGo(c.gameObject, parent, placeWorld, pos, rot, worldStays, c);
+                var copia = CloneGo(c.gameObject, parent, pos, rot);
                 return copia.components[c.gameObject.components.IndexOf(c)];
             }
             var m = (Object)typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(original, null);
@@ -159,7 +158,7 @@ namespace UnityEngine
             return m;
         }
 
-        static GameObject CloneGo(GameObject g, Transform parent, bool placeWorld, Vector3 pos, Quaternion rot, bool worldStays, Component pedido = null)
+        static GameObject CloneGo(GameObject g, Transform parent, Vector3 pos, Quaternion rot)
         {
             var mapa = new Dictionary<Object, Object>();
             var copia = Build(g, mapa);
@@ -167,12 +166,8 @@ namespace UnityEngine
             foreach (var par in mapa)
                 if (par.Key is Component orig) CopyFields(orig, (Component)par.Value, mapa);
             var t = copia.transform;
-            if (parent != null)
-            {
-                if (worldStays) { t.SetParent(parent, true); }
-                else { t.padre = parent; parent.children.Add(t); }
-            }
-            if (placeWorld) { t.position = pos; t.rotation = rot; }
+            if (parent != null) { t.padre = parent; parent.children.Add(t); }
+            t.position = pos; t.rotation = rot;
             copia.activo = g.activo;
             if (copia.activeInHierarchy)
                 foreach (var mb in copia.GetComponentsInChildren<MonoBehaviour>()) mb.Wake();
