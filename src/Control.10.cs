@@ -597,6 +597,7 @@ public partial class Control : MonoBehaviour {
 
 	//fuente
 	public void CambiaFuenteMax(float tailleFuente){
+		this.tailleFuente = tailleFuente;
 		if (tailleFuente > 1.2f && Screen.width/Screen.height < 2) {
 			fondoTutorial.GetComponent<RectTransform> ().anchoredPosition = new Vector2 (fondoTutorial.GetComponent<RectTransform> ().anchoredPosition.x, 100f);
 			versiones.GetComponent<RectTransform> ().anchorMin = new Vector2 (1f, 0f);

@@ -253,8 +253,8 @@ public partial class Motor : MonoBehaviour
             SumarRecursosX(ConstruccionesTodas[cidInt].pre, misRecursosAcumulablesX, false, false);            
         }
 
-        // Dictionary.Add throws if an entry already exists for these coordinates, so a tile must
-        // not get a second extracting building before the first is removed.
+        // Dictionary.Add throws if an entry already exists for these coordinates; Destruir drops
+        // the entry of the building it removes.
         if (ConstruccionesTodas[cidInt].extrae != null)
         {
             misNaturalezaExplotada2.Add(new Coordenadas(i, j), new RecursosExplotando(RecursoAExplotar(i, j, ConstruccionesTodas[cidInt]), ConstruccionesTodas[cidInt].cuantoExtrae));
@@ -498,6 +498,7 @@ public partial class Motor : MonoBehaviour
                 else ConstruccionesTodas[cId].nHay -= contador;
                 ActivaPoliticaAsociadaConstruccion(cId);
                 ControlSc.ModificaLogro(cId);
+                LiberarExplotacion(i, j);
                 EmplazamientoClass figura = mapa[i, j].emplazamiento;
                 //En principio no debería haberse modificado entre construir y destruir nada.
                 for (int x = 0; x < figura.patioX * figura.patioZ; x = x + 1)

@@ -53,6 +53,10 @@ public partial class Motor : MonoBehaviour
         ControlSc.AgregaLogros();
         ControlSc.InicializarListaIdiomas();
         ControlSc.InicializarIdiomas();
+        ControlSc.acaChantoLosIdiomas.SetValueWithoutNotify(ControlSc.IdiomaString2Int(DatosEternos.Instance.idioma.ToString()));
+        PonerAutoSaveFreq();
+        PonerAutoSaveDel();
+        CargoNivelesCalidad();
 
         mapa = MapaVacioEscaques(L);
         CrearCuerposDeAgua();
@@ -61,6 +65,7 @@ public partial class Motor : MonoBehaviour
         InicSc.PonerFondo();
 
         ControlSc.AgregaPaths();
+        ControlSc.AgregaMenuPolitica(nivelPoliticas);
         ControlSc.PoneVariablesGlobales();
     }
 

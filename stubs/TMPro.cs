@@ -50,6 +50,7 @@ namespace TMPro
                 onValueChanged.Invoke(v);
             }
         }
+        public void SetValueWithoutNotify(int v) { valor = options.Count == 0 ? 0 : Mathf.Clamp(v, 0, options.Count - 1); }
         public void ClearOptions() { options.Clear(); valor = 0; }
         public void AddOptions(List<string> nuevas) { foreach (var s in nuevas) options.Add(new OptionData(s)); }
     }
