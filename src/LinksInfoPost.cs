@@ -2,9 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// Sits on the info panel's texts. A click on a building link shows that building's information
-/// and adds it to historiaClics; the "atras" link goes back one step. The pointer handler finds
-/// the id of the link under the pointer (as TMP gives it, without quotes) and passes it to
-/// ClicLink.
+/// and adds it to historiaClics; the "atras" link goes back one step. ClicLink takes the id of
+/// the clicked link (as TMP gives it, without quotes); no pointer handler is here to call it.
 /// </summary>
 public class LinksInfoPost : MonoBehaviour
 {

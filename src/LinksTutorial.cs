@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// Sits on the tutorial's texts. The next link (id 1) moves the tutorial on one step, completing
 /// the step being left if it is the first open one; the prev link (id -1) goes back one step.
-/// The pointer handler passes the id of the clicked link (as TMP gives it) to ClicLink.
+/// ClicLink takes the id of the clicked link (as TMP gives it); no pointer handler is here to call it.
 /// </summary>
 public class LinksTutorial : MonoBehaviour
 {

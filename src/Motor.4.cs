@@ -330,7 +330,8 @@ public partial class Motor : MonoBehaviour
 
     public enum TipoEscaque { vacio, nada, naturaleza, vegetacion, recurso, agua, camino, puente, construccion, patio }
 
-    // River choices (DatosEternos.rioElecto): 0 no river, 1-3 rivers, 4 lakes only (no river)
+    // River choices (DatosEternos.rioElecto): 0 no river, 1-3 rivers; puente is 4, for which
+    // Motor.cs draws no river and lays lakes instead
     public static class misRios
     {
         public const int sinRio = 0;
