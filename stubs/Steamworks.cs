@@ -7,11 +7,17 @@ namespace Steamworks
 {
     public static class SteamUserStats
     {
-        static readonly List<string> logros = new List<string>();
+        static List<string> logros;
+        static string Archivo { get { return Path.Combine(Application.persistentDataPath, "steam_achievements.txt"); } }
+        // The achievements of earlier games, read from the file on first use.
+        static List<string> Logros
+        {
+            get { return logros ?? (logros = File.Exists(Archivo) ? new List<string>(File.ReadAllLines(Archivo)) : new List<string>()); }
+        }
 
         public static bool SetAchievement(string pchName)
         {
-            if (!logros.Contains(pchName)) logros.Add(pchName);
+            if (!Logros.Contains(pchName)) Logros.Add(pchName);
             return true;
         }
 
@@ -19,12 +25,12 @@ namespace Steamworks
         public static bool StoreStats()
         {
             Directory.CreateDirectory(Application.persistentDataPath);
-            File.WriteAllLines(Path.Combine(Application.persistentDataPath, "steam_achievements.txt"), logros);
-            Debug.Log("Steam achievements: " + string.Join(", ", logros));
+            File.WriteAllLines(Archivo, Logros);
+            Debug.Log("Steam achievements: " + string.Join(", ", Logros));
             return true;
         }
 
-        internal static void Reset() { logros.Clear(); }
+        internal static void Reset() { logros = null; }
     }
 }
 

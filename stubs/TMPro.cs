@@ -9,14 +9,14 @@ namespace TMPro
 {
     public enum TextAlignmentOptions
     {
-        TopLeft = 257, BottomLeft = 1025, BottomRight = 1028,
+        BottomLeft = 1025, BottomRight = 1028,
     }
 
     public class TMP_Text : MaskableGraphic
     {
         public string text = "";
         public float fontSize = 36f;
-        public TextAlignmentOptions alignment = TextAlignmentOptions.TopLeft;
+        public TextAlignmentOptions alignment;
     }
 
     public class TextMeshProUGUI : TMP_Text { }
@@ -29,15 +29,9 @@ namespace TMPro
 
     public class TMP_Dropdown : Selectable
     {
-        [Serializable]
-        public class OptionData
-        {
-            public string text;
-            public OptionData(string text) { this.text = text; }
-        }
         [Serializable] public class DropdownEvent : UnityEvent<int> { }
         public DropdownEvent onValueChanged = new DropdownEvent();
-        public List<OptionData> options = new List<OptionData>();
+        readonly List<string> options = new List<string>();
         int valor;
         public int value
         {
@@ -51,6 +45,6 @@ namespace TMPro
             }
         }
         public void ClearOptions() { options.Clear(); valor = 0; }
-        public void AddOptions(List<string> nuevas) { foreach (var s in nuevas) options.Add(new OptionData(s)); }
+        public void AddOptions(List<string> nuevas) { options.AddRange(nuevas); }
     }
 }

@@ -52,20 +52,6 @@ namespace UnityEngine.UI
 
     public struct ColorBlock
     {
-        public Color normalColor, highlightedColor, pressedColor, selectedColor, disabledColor;
-        public float colorMultiplier, fadeDuration;
-        public static ColorBlock defaultColorBlock
-        {
-            get
-            {
-                return new ColorBlock
-                {
-                    normalColor = Color.white, highlightedColor = new Color(0.96f, 0.96f, 0.96f, 1f),
-                    pressedColor = new Color(0.78f, 0.78f, 0.78f, 1f), selectedColor = new Color(0.96f, 0.96f, 0.96f, 1f),
-                    disabledColor = new Color(0.78f, 0.78f, 0.78f, 0.5f), colorMultiplier = 1f, fadeDuration = 0.1f,
-                };
-            }
-        }
     }
 
     public struct SpriteState
@@ -77,17 +63,10 @@ namespace UnityEngine.UI
     public class Selectable : UIBehaviour
     {
         public bool interactable = true;
-        public ColorBlock colors = ColorBlock.defaultColorBlock;
+        public ColorBlock colors;
         public SpriteState spriteState;
-        Graphic grafico;
-        bool graficoPuesto;
-        // Like the editor, a Selectable targets the Graphic on its own object unless told otherwise.
-        public Graphic targetGraphic
-        {
-            get { if (!graficoPuesto) { grafico = GetComponent<Graphic>(); graficoPuesto = grafico != null; } return grafico; }
-            set { grafico = value; graficoPuesto = true; }
-        }
-        public Image image { get { return targetGraphic as Image; } set { targetGraphic = value; } }
+        // Like the editor, a Selectable targets the Image on its own object.
+        public Image image { get { return GetComponent<Image>(); } }
     }
 
     public class Button : Selectable
@@ -162,7 +141,7 @@ namespace UnityEngine.EventSystems
 
     public enum EventTriggerType
     {
-        PointerEnter = 0, PointerExit = 1, PointerClick = 4,
+        PointerEnter = 0, PointerExit = 1,
     }
 
     public class EventTrigger : MonoBehaviour, IPointerEnterHandler
@@ -171,7 +150,7 @@ namespace UnityEngine.EventSystems
         [Serializable]
         public class Entry
         {
-            public EventTriggerType eventID = EventTriggerType.PointerClick;
+            public EventTriggerType eventID;
             public TriggerEvent callback = new TriggerEvent();
         }
         public List<Entry> triggers = new List<Entry>();

@@ -142,7 +142,6 @@ public class CargaTests
             var villa = m.cidString2Constru("villaMod");
             Assert.Equal(m.ConstruccionesTodas.Count - 1, villa.cid);
             Assert.Equal("villaMod", Plantilla("villaMod", "miMod/3dModels/villaMod"));
-            Assert.Equal(3, m.Figuras3D[m.ModelosTodos.Single(x => x.noCodCon == "villaMod").figura].GetComponent<MeshFilter>().mesh.vertices.Length);
             Assert.Equal(5f, villa.pre.Values.Single());
             Assert.Equal("protoMod", Plantilla("protoCabanha", "miMod/3dModels/protoMod"));
             Assert.Equal(2, m.ModelosTodos.Count(x => x.noCodCon == "protoCabanha"));

@@ -57,8 +57,6 @@ namespace UnityEngine
 
     public class Mesh : Object
     {
-        public Vector3[] vertices = new Vector3[0];
-        public int[] triangles = new int[0];
     }
 
     public class MeshFilter : Component

@@ -8,7 +8,7 @@ namespace UnityEngine
         public float fieldOfView = 60f;
         public bool orthographic;
         public float orthographicSize = 5f;
-        public float nearClipPlane = 0.3f;
+        const float nearClipPlane = 0.3f;
         public int cullingMask = -1;
         public bool useOcclusionCulling = true;
 
@@ -28,7 +28,7 @@ namespace UnityEngine
             }
         }
 
-        public float aspect { get { return (float)Screen.width / Screen.height; } }
+        float aspect { get { return (float)Screen.width / Screen.height; } }
         float Tan { get { return (float)Math.Tan(fieldOfView * Math.PI / 360.0); } }
 
         // Camera-space point (x right, y up, z along forward) of a screen point at depth z.
@@ -61,22 +61,19 @@ namespace UnityEngine
     {
         Vector3 o, d;
         public Ray(Vector3 origin, Vector3 direction) { o = origin; d = direction.normalized; }
-        public Vector3 origin { get { return o; } set { o = value; } }
-        public Vector3 direction { get { return d; } set { d = value.normalized; } }
+        internal Vector3 origin { get { return o; } }
+        internal Vector3 direction { get { return d; } }
     }
 
     public struct RaycastHit
     {
         public Vector3 point { get; set; }
-        public float distance { get; set; }
     }
 
     // The only collider is the terrain: the ground plane y = 0.
     public static class Physics
     {
-        public const int DefaultRaycastLayers = -5;
-
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
         {
             hitInfo = default;
             var o = ray.origin; var d = ray.direction;
@@ -84,12 +81,12 @@ namespace UnityEngine
             float t = -o.y / d.y;
             if (t < 0f || t > maxDistance) return false;
             var p = o + d * t;
-            hitInfo = new RaycastHit { point = new Vector3(p.x, 0f, p.z), distance = t };
+            hitInfo = new RaycastHit { point = new Vector3(p.x, 0f, p.z) };
             return true;
         }
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance)
         {
-            return Raycast(new Ray(origin, direction), out hitInfo, maxDistance, layerMask);
+            return Raycast(new Ray(origin, direction), out hitInfo, maxDistance);
         }
     }
 

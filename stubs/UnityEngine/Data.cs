@@ -14,7 +14,6 @@ namespace UnityEngine
         static void Add(string s)
         {
             StandIn.Log.Add(s);
-            if (StandIn.Echo) Console.WriteLine(s);
         }
         public static void Log(object message) { Add(message == null ? "Null" : message.ToString()); }
     }
@@ -29,10 +28,9 @@ namespace UnityEngine
         }
         public static string streamingAssetsPath
         {
-            get { return streaming ?? Path.Combine(dataPath, "StreamingAssets"); }
+            get { return streaming ?? Path.Combine(Path.GetDirectoryName(StandIn.ResourcesRoot.TrimEnd('/', '\\')), "StreamingAssets"); }
             set { streaming = value; }
         }
-        public static string dataPath { get { return Path.GetDirectoryName(StandIn.ResourcesRoot.TrimEnd('/', '\\')); } }
 
         public static void OpenURL(string url)
         {
@@ -74,16 +72,16 @@ namespace UnityEngine
             }
         }
         internal static void Reset() { datos = null; }
-        public static void Save()
+        static void Guardar()
         {
             Directory.CreateDirectory(Application.persistentDataPath);
             File.WriteAllText(Archivo, JsonSerializer.Serialize(D, opciones));
         }
         static void Quitar(string key) { D.ints.Remove(key); D.floats.Remove(key); D.strings.Remove(key); }
 
-        public static void SetInt(string key, int value) { Quitar(key); D.ints[key] = value; Save(); }
-        public static void SetFloat(string key, float value) { Quitar(key); D.floats[key] = value; Save(); }
-        public static void SetString(string key, string value) { Quitar(key); D.strings[key] = value; Save(); }
+        public static void SetInt(string key, int value) { Quitar(key); D.ints[key] = value; Guardar(); }
+        public static void SetFloat(string key, float value) { Quitar(key); D.floats[key] = value; Guardar(); }
+        public static void SetString(string key, string value) { Quitar(key); D.strings[key] = value; Guardar(); }
         public static int GetInt(string key, int defaultValue = 0) { return D.ints.TryGetValue(key, out var v) ? v : defaultValue; }
         public static float GetFloat(string key, float defaultValue = 0f) { return D.floats.TryGetValue(key, out var v) ? v : defaultValue; }
         public static string GetString(string key, string defaultValue = "") { return D.strings.TryGetValue(key, out var v) ? v : defaultValue; }

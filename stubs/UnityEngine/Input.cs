@@ -9,6 +9,7 @@ namespace UnityEngine
         static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
         static readonly bool[] boton = new bool[3], botonDown = new bool[3], botonUp = new bool[3];
         static float scroll;
+        static Vector3 previa;
 
         public static Vector3 mousePosition { get; set; }
 
@@ -28,14 +29,13 @@ namespace UnityEngine
 
         internal static void EndFrame()
         {
-            down.Clear(); up.Clear(); scroll = 0f;
+            down.Clear(); up.Clear(); scroll = 0f; previa = mousePosition;
             for (int i = 0; i < 3; i++) botonDown[i] = botonUp[i] = false;
         }
         internal static void Reset()
         {
-            held.Clear(); EndFrame();
+            held.Clear(); mousePosition = Vector3.zero; EndFrame();
             for (int i = 0; i < 3; i++) boton[i] = false;
-            mousePosition = Vector3.zero;
         }
 
         public static bool GetKey(KeyCode k) { return held.Contains(k); }
@@ -50,8 +50,11 @@ namespace UnityEngine
         public static bool GetMouseButton(int b) { return boton[b]; }
         public static bool GetMouseButtonDown(int b) { return botonDown[b]; }
         public static bool GetMouseButtonUp(int b) { return botonUp[b]; }
+        // Mouse X and Y: the mouse's movement in the frame times the default axes' sensitivity, 0.1.
         public static float GetAxis(string name)
         {
+            if (name == "Mouse X") return (mousePosition.x - previa.x) * 0.1f;
+            if (name == "Mouse Y") return (mousePosition.y - previa.y) * 0.1f;
             return name == "Mouse ScrollWheel" ? scroll : 0f;
         }
     }
@@ -80,10 +83,9 @@ namespace UnityEngine
 
     public static class Time
     {
-        public static float timeScale = 1f;
-        public static int frameCount;
+        internal static int frameCount;
         public static float unscaledDeltaTime { get { return 0.02f; } }
-        public static float deltaTime { get { return 0.02f * timeScale; } }
+        public static float deltaTime { get { return 0.02f; } }
         public static float time { get { return (float)StandIn.time; } }
     }
 

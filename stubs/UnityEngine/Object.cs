@@ -6,8 +6,6 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-    [AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
-
     public class Object
     {
         [NonSerialized] internal bool destroyed;
@@ -62,7 +60,7 @@ namespace UnityEngine
                 if (this is MonoBehaviour mb && mb.awoken && go.activeInHierarchy) mb.Call(value ? "OnEnable" : "OnDisable");
             }
         }
-        public bool isActiveAndEnabled { get { return activo && go.activeInHierarchy; } }
+        internal bool isActiveAndEnabled { get { return activo && go.activeInHierarchy; } }
     }
 
     public class MonoBehaviour : Behaviour
@@ -115,7 +113,7 @@ namespace UnityEngine
             c.Step();
             return c;
         }
-        public void StopAllCoroutines() { foreach (var c in coroutines) c.done = true; coroutines.Clear(); }
+        internal void StopAllCoroutines() { foreach (var c in coroutines) c.done = true; coroutines.Clear(); }
 
         public static void print(object message) { Debug.Log(message); }
     }
@@ -197,7 +195,7 @@ namespace UnityEngine
 
         public Transform transform { get { return (Transform)components[0]; } }
         public bool activeSelf { get { return activo; } }
-        public bool activeInHierarchy
+        internal bool activeInHierarchy
         {
             get
             {

@@ -17,7 +17,6 @@ namespace UnityEngine
         public static List<string> OpenedUrls = new List<string>();
         public static int? LoadedScene;
         public static List<string> Log = new List<string>();
-        public static bool Echo;
         // Exceptions thrown by scripts during frames, logged and passed over as Unity does.
         public static List<Exception> Exceptions = new List<Exception>();
 
@@ -54,7 +53,7 @@ namespace UnityEngine
         {
             foreach (var g in objects.ToArray()) if (g.transform.parent == null) DestroyNow(g);
             objects.Clear(); components.Clear(); destroys.Clear();
-            time = 0; Time.frameCount = 0; Time.timeScale = 1f;
+            time = 0; Time.frameCount = 0;
             Input.Reset(); PlayerPrefs.Reset(); Random.Reset(); Steamworks.SteamUserStats.Reset();
             OpenedUrls.Clear(); LoadedScene = null;
             Log.Clear(); Exceptions.Clear();
@@ -219,7 +218,7 @@ namespace UnityEngine
             foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
             {
                 if (f.IsDefined(typeof(NonSerializedAttribute)) || f.IsInitOnly || typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
-                if (!delStandIn && !f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
+                if (!delStandIn && !f.IsPublic) continue;
                 if (!delStandIn && !Serializable(f.FieldType)) continue;
                 l.Add(f);
             }
