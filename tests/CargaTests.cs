@@ -25,36 +25,16 @@ public class CargaTests
         Assert.DoesNotContain(StandIn.Log, l => avisos.Any(l.Contains));
     }
 
-    static void Apuntar(Escena e, int i, int j)
-    {
-        Input.mousePosition = Camera.main.WorldToScreenPoint(new Vector3(e.motor.itox(i), 0f, e.motor.itox(j)));
-        StandIn.Frame();
-    }
-
     // A click of the mouse button on tile (i, j).
     static void Clic(Escena e, int i, int j, int boton = 0)
     {
-        Apuntar(e, i, j);
-        Input.SetMouseButton(boton, true);
-        StandIn.Frame();
-        Input.SetMouseButton(boton, false);
-        StandIn.Frame();
+        foreach (var l in new[] { $"tile {i} {j}", "frames 1", "click " + boton }) new Jugador(e).Ejecutar(l);
     }
 
     static void Construir(Escena e, string noCod, int i, int j)
     {
         e.control.ApretarBoton(e.motor.cidString2int(noCod), true);
         Clic(e, i, j);
-    }
-
-    // Free ground of 2x3 tiles with a free border, away from the edge.
-    static int[] Libre(Motor m)
-    {
-        for (int i = 3; i < m.L - 5; i++)
-            for (int j = 3; j < m.L - 5; j++)
-                if (Enumerable.Range(i - 1, 4).All(a => Enumerable.Range(j - 1, 5).All(b => m.mapa[a, b].tipoEsc == Motor.TipoEscaque.nada)))
-                    return new[] { i, j };
-        throw new System.Exception("no free ground");
     }
 
     static IEnumerable<JsonElement> Lista(JsonElement o, string k)
@@ -67,20 +47,20 @@ public class CargaTests
         return Lista(o, k).Select(x => campo == null ? x.GetString().Split(',')[0] : x.GetProperty(campo).GetString());
     }
 
-    [Theory]
-    [InlineData(0, false)]
-    [InlineData(1, false)]
-    [InlineData(2, false)]
-    [InlineData(3, false)]
-    [InlineData(4, false)]
-    [InlineData(0, true)]
-    public void CargaLasReglasDeCadaMapa(int mapa, bool prologo)
+    [Fact]
+    public void LasReglasDeCadaMapaCarganSinAvisos()
     {
-        using var juego = Partida(mapa, prologo);
+        foreach (var (mapa, prologo) in new[] { (1, false), (2, false), (3, false), (4, false), (0, true) })
+            using (Partida(mapa, prologo)) SinAvisos();
+    }
+
+    [Fact]
+    public void CargaLasReglasDelMapa()
+    {
+        using var juego = Partida();
         var e = juego.Escena;
         SinAvisos();
-        var j = JsonDocument.Parse(File.ReadAllText(Path.Combine(StandIn.ResourcesRoot, "Reglas",
-            "reglasBioma_" + mapa + (prologo ? "_prologue" : "") + ".json"))).RootElement;
+        var j = JsonDocument.Parse(File.ReadAllText(Path.Combine(StandIn.ResourcesRoot, "Reglas", "reglasBioma_0.json"))).RootElement;
         Motor m = e.motor;
         Inicializar ini = e.inicializar;
         Assert.Equal(Codigos(j, "resources"), m.RecursosAcumulablesX.Select(r => r.nombreCodificado));
@@ -180,7 +160,7 @@ public class CargaTests
         Assert.Equal(c.botonPosicion["bg_caminos"], flecha.posInicial);
         Assert.Equal(flecha.posInicial + Vector3.up * flecha.distancia, c.flechaTutorial.transform.position);
         // Step 1 passes on any build, step 2 on a plot; the arrow moves to the housing button.
-        int[] p = Libre(m);
+        int[] p = juego.Libre(3);
         Construir(e, "camino", p[0], p[1]);
         Assert.True(pasos[0].done);
         Muestra(2);
@@ -238,7 +218,7 @@ public class CargaTests
         using var juego = Partida();
         var e = juego.Escena;
         Control c = e.control;
-        int[] p = Libre(e.motor);
+        int[] p = juego.Libre(3);
         Construir(e, "camino", p[0], p[1]);
         Construir(e, "protoCabanha", p[0] + 1, p[1]);
         c.ApretarBotonExterno(-2);

@@ -2,12 +2,12 @@ using System;
 using System.IO;
 using System.Linq;
 using UnityEngine;
-using Xunit;
 
 
 /// <summary>
 /// A game started through the host's scene, as the start command starts it: a fresh engine, a
-/// fixed random seed, an empty persistentDataPath, and one frame so that every Start has run.
+/// fixed random seed, an empty persistentDataPath (unless the options name one), and one frame so
+/// that every Start has run. Disposing it resets the engine and the language and deletes the folder.
 /// </summary>
 public class Juego : IDisposable
 {
@@ -19,9 +19,9 @@ public class Juego : IDisposable
     {
         StandIn.Reset();
         UnityEngine.Random.InitState(semilla);
-        Datos = Path.Combine(Path.GetTempPath(), "juego-" + Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(Datos);
         o = o ?? new Opciones();
+        Datos = o.datos ?? Path.Combine(Path.GetTempPath(), "juego-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(Datos);
         o.datos = Datos;
         Escena = Escena.Nueva(o);
         Jugador = new Jugador(Escena);
@@ -30,6 +30,19 @@ public class Juego : IDisposable
 
     public Motor Motor { get { return Escena.motor; } }
     public Control Control { get { return Escena.control; } }
+    public GameObject O(string nombre) { return Escena.objetos[nombre]; }
+
+    // The k-th square of free ground of side n (no water or nature, a free border round it) at
+    // least 3 tiles from the edge, in map order, the squares tried n + 2 apart along j.
+    public int[] Libre(int n = 1, int k = 0)
+    {
+        var m = Motor;
+        for (int i = 3; i < m.L - 3 - n; i++)
+            for (int j = 3; j < m.L - 3 - n; j += n + 2)
+                if (Enumerable.Range(i - 1, n + 2).All(a => Enumerable.Range(j - 1, n + 2).All(b => m.mapa[a, b].tipoEsc == Motor.TipoEscaque.nada)) && k-- == 0)
+                    return new[] { i, j };
+        throw new Exception("no free ground");
+    }
 
     // Runs the player's commands; returns what they print.
     public string Ejecutar(params string[] lineas)
@@ -40,6 +53,7 @@ public class Juego : IDisposable
     public void Dispose()
     {
         StandIn.Reset();
+        SpiffyBit.Localization.Localization.Language = SystemLanguage.English;
         try { Directory.Delete(Datos, true); } catch (IOException) { }
     }
 }

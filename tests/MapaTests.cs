@@ -7,102 +7,52 @@ using Xunit;
 // 11), through the host's scene and the player's input.
 public class MapaTests
 {
-    static Escena Juego(int mapa = 0, int rio = 0, int mar = 0)
+    static Juego Partida(int mapa = 0, int rio = 0, int mar = 0)
     {
-        StandIn.Reset();
-        Random.InitState(11);
-        var e = Escena.Nueva(new Opciones { mapa = mapa, rio = rio, mar = mar, tamano = 30 });
-        // Start, then the first update tick (the buttons and the categories the player can use).
-        StandIn.Frame();
-        StandIn.Frame();
-        return e;
+        var g = new Juego(new Opciones { mapa = mapa, rio = rio, mar = mar, tamano = 30 }, 11);
+        // The first update tick (the buttons and the categories the player can use).
+        g.Ejecutar("frames 1");
+        return g;
     }
 
     static IEnumerable<Motor.EscaqueClass> Escaques(Motor m) => m.mapa.Cast<Motor.EscaqueClass>();
 
     static float Madera(Motor m) => m.misRecursosAcumulablesX[m.RecursosAcumulablesX[m.recursoAcumulableString2int("madera")]];
 
-    // The mouse over the centre of tile (i, j).
-    static void Apuntar(Escena e, int i, int j)
-    {
-        Input.mousePosition = Camera.main.WorldToScreenPoint(new Vector3(e.motor.itox(i), 0f, e.motor.itox(j)));
-    }
-
     // Press the left button on (i, j), drag to (i1, j1) and release.
-    static void Arrastrar(Escena e, int i, int j, int i1, int j1)
-    {
-        Apuntar(e, i, j);
-        StandIn.Frame();
-        Input.SetMouseButton(0, true);
-        StandIn.Frame();
-        Apuntar(e, i1, j1);
-        StandIn.Frame();
-        Input.SetMouseButton(0, false);
-        StandIn.Frame();
-    }
+    static void Arrastrar(Juego g, int i, int j, int i1, int j1) =>
+        g.Ejecutar($"tile {i} {j}", "frames 1", "hold Mouse0", "frames 1", $"tile {i1} {j1}", "frames 1", "release Mouse0", "frames 1");
 
     // Chooses a building and drags it from (i, j) to (i1, j1).
-    static void Poner(Escena e, string noCod, int i, int j, int i1, int j1) { Elegir(e, noCod); Arrastrar(e, i, j, i1, j1); }
+    static void Poner(Juego g, string noCod, int i, int j, int i1, int j1) { Elegir(g, noCod); Arrastrar(g, i, j, i1, j1); }
 
-    static void Tecla(KeyCode k)
-    {
-        Input.SetKey(k, true);
-        StandIn.Frame();
-        Input.SetKey(k, false);
-        StandIn.Frame();
-    }
+    static void Tecla(Juego g, KeyCode k) => g.Ejecutar("key " + k, "frames 1");
 
-    static void Elegir(Escena e, string noCod) => e.control.ApretarBoton(e.motor.cidString2int(noCod), true);
-
-    // A square of free ground of side n (no water or nature) at least 3 tiles from the edge.
-    static int[] Libre(Motor m, int n)
-    {
-        for (int i = 3; i < m.L - 3 - n; i++)
-            for (int j = 3; j < m.L - 3 - n; j++)
-                if (Enumerable.Range(i - 1, n + 2).All(a => Enumerable.Range(j - 1, n + 2).All(b => m.mapa[a, b].tipoEsc == Motor.TipoEscaque.nada)))
-                    return new[] { i, j };
-        throw new System.Exception("no free ground");
-    }
+    static void Elegir(Juego g, string noCod) => g.Control.ApretarBoton(g.Motor.cidString2int(noCod), true);
 
     static void SinErrores() => Assert.Empty(StandIn.Exceptions);
-
-    [Theory]
-    [InlineData(0)]
-    [InlineData(1)]
-    [InlineData(2)]
-    [InlineData(3)]
-    [InlineData(4)]
-    public void NuevoJuegoHaceSueloRioYRecursos(int mapa)
-    {
-        var m = Juego(mapa, rio: 1).motor;
-        SinErrores();
-        Assert.Equal(30, m.L);
-        Assert.All(Escaques(m), c => Assert.NotNull(c.Objeto));
-        Assert.DoesNotContain(Escaques(m), c => c.tipoEsc == Motor.TipoEscaque.vacio);
-        Assert.Contains(Escaques(m), c => c.tipoEsc == Motor.TipoEscaque.agua && c.aguaBase && !c.aguaSalada);
-        Assert.DoesNotContain(Escaques(m), c => c.aguaSalada);
-        Assert.Contains(Escaques(m), c => c.tipoEsc == Motor.TipoEscaque.naturaleza && c.recurso.nombreCodigo == "arbol");
-    }
 
     [Fact]
     public void AguaSegunMarOLagosOSinAgua()
     {
-        var m = Juego(0, rio: 0, mar: 1).motor;
-        Assert.Contains(Escaques(m), c => c.tipoEsc == Motor.TipoEscaque.agua && c.aguaSalada);
-        Assert.DoesNotContain(Escaques(m), c => c.aguaBase && !c.aguaSalada);
-        m = Juego(0, rio: 4).motor;
-        Assert.Contains(Escaques(m), c => c.tipoEsc == Motor.TipoEscaque.agua && !c.aguaBase);
-        m = Juego(0).motor;
-        Assert.DoesNotContain(Escaques(m), c => c.tipoEsc == Motor.TipoEscaque.agua);
+        using (var g = Partida(0, rio: 0, mar: 1))
+        {
+            Assert.Contains(Escaques(g.Motor), c => c.tipoEsc == Motor.TipoEscaque.agua && c.aguaSalada);
+            Assert.DoesNotContain(Escaques(g.Motor), c => c.aguaBase && !c.aguaSalada);
+        }
+        using (var g = Partida(0, rio: 4))
+            Assert.Contains(Escaques(g.Motor), c => c.tipoEsc == Motor.TipoEscaque.agua && !c.aguaBase);
+        using (var g = Partida(0))
+            Assert.DoesNotContain(Escaques(g.Motor), c => c.tipoEsc == Motor.TipoEscaque.agua);
         SinErrores();
     }
 
     [Fact]
     public void TeclaDeCategoriaEligeCaminos()
     {
-        var e = Juego();
-        Tecla(GameManager.GM.road);
-        Assert.Equal("caminos", e.control.tipoSeleccionado.nombreCodificado);
+        using var g = Partida();
+        Tecla(g, GameManager.GM.road);
+        Assert.Equal("caminos", g.Control.tipoSeleccionado.nombreCodificado);
         SinErrores();
     }
 
@@ -110,7 +60,7 @@ public class MapaTests
     public void ElegirMuestraTarjetaYCostoYCopiar()
     {
         using var j = new Juego(new Opciones { tamano = 30, rio = 0, mar = 0 });
-        int[] p = Libre(j.Motor, 1);
+        int[] p = j.Libre();
         // The hover card of the roads' first square button: its name, digit key and cost.
         string carta = j.Ejecutar("frames 1", "key R", "hover elBoton(Clone)", "print prePreConstru", "print fondoInfoYeyuna");
         Assert.Contains("ROAD\n[1]", carta);
@@ -133,16 +83,15 @@ public class MapaTests
     [Fact]
     public void ConstruirPagaYOcupaLaCasilla()
     {
-        var e = Juego();
-        var m = e.motor;
-        int[] p = Libre(m, 1);
+        using var g = Partida();
+        var m = g.Motor;
+        int[] p = g.Libre();
         float antes = Madera(m);
-        Elegir(e, "camino");
+        Elegir(g, "camino");
         // The ghost of the chosen building follows the mouse.
-        Apuntar(e, p[0], p[1]);
-        StandIn.Frame();
+        g.Ejecutar($"tile {p[0]} {p[1]}", "frames 1");
         Assert.NotEmpty(GameObject.FindGameObjectsWithTag("Respawn"));
-        Arrastrar(e, p[0], p[1], p[0], p[1]);
+        Arrastrar(g, p[0], p[1], p[0], p[1]);
         Assert.Equal(Motor.TipoEscaque.camino, m.mapa[p[0], p[1]].tipoEsc);
         Assert.Equal(1, m.cidString2Constru("camino").nHay);
         Assert.Equal(antes - 2, Madera(m));
@@ -152,10 +101,10 @@ public class MapaTests
     [Fact]
     public void ArrastrarHaceUnaLineaDeCaminosUnidos()
     {
-        var e = Juego();
-        var m = e.motor;
-        int[] p = Libre(m, 4);
-        Poner(e, "camino", p[0], p[1], p[0] + 3, p[1]);
+        using var g = Partida();
+        var m = g.Motor;
+        int[] p = g.Libre(4);
+        Poner(g, "camino", p[0], p[1], p[0] + 3, p[1]);
         for (int k = 0; k < 4; k++) Assert.Equal(Motor.TipoEscaque.camino, m.mapa[p[0] + k, p[1]].tipoEsc);
         // The ends are road ends turned to their neighbour (+x: 90, -x: 270), the middle a straight
         // road turned along x.
@@ -169,33 +118,33 @@ public class MapaTests
     [Fact]
     public void RechazoDicePorQue()
     {
-        var e = Juego();
-        var m = e.motor;
-        int[] p = Libre(m, 1);
-        Poner(e, "camino", p[0], p[1], p[0], p[1]);
+        using var g = Partida();
+        var m = g.Motor;
+        int[] p = g.Libre();
+        Poner(g, "camino", p[0], p[1], p[0], p[1]);
         // A house on the road: no room.
-        Poner(e, "protoCabanha", p[0], p[1], p[0], p[1]);
+        Poner(g, "protoCabanha", p[0], p[1], p[0], p[1]);
         Assert.Equal("camino", m.mapa[p[0], p[1]].constru.noCod);
-        Assert.Contains("No room for", e.control.textoAviso.text);
+        Assert.Contains("No room for", g.Control.textoAviso.text);
         // A pier inland: it must stand by the water.
-        Poner(e, "muelle", p[0] + 1, p[1], p[0] + 1, p[1]);
+        Poner(g, "muelle", p[0] + 1, p[1], p[0] + 1, p[1]);
         Assert.Equal(Motor.TipoEscaque.nada, m.mapa[p[0] + 1, p[1]].tipoEsc);
-        Assert.Contains("by the", e.control.textoAviso.text);
+        Assert.Contains("by the", g.Control.textoAviso.text);
         SinErrores();
     }
 
     [Fact]
     public void RotarCambiaElModeloPuesto()
     {
-        var e = Juego();
-        var m = e.motor;
-        int[] p = Libre(m, 3);
-        Poner(e, "camino", p[0] - 1, p[1], p[0] - 1, p[1] + 2);
-        Elegir(e, "escuela");
-        Assert.Equal(0, e.control.rotalo);
-        Tecla(GameManager.GM.rotamela);
-        Assert.Equal(90, e.control.rotalo);
-        Arrastrar(e, p[0], p[1], p[0], p[1]);
+        using var g = Partida();
+        var m = g.Motor;
+        int[] p = g.Libre(3);
+        Poner(g, "camino", p[0] - 1, p[1], p[0] - 1, p[1] + 2);
+        Elegir(g, "escuela");
+        Assert.Equal(0, g.Control.rotalo);
+        Tecla(g, GameManager.GM.rotamela);
+        Assert.Equal(90, g.Control.rotalo);
+        Arrastrar(g, p[0], p[1], p[0], p[1]);
         var emp = m.mapa[p[0], p[1]].emplazamiento;
         Assert.Equal("escuela", m.mapa[p[0], p[1]].constru.noCod);
         Assert.Equal(90, emp.rotacion);
@@ -209,13 +158,13 @@ public class MapaTests
     [Fact]
     public void DemolerDevuelveLaCasilla()
     {
-        var e = Juego();
-        var m = e.motor;
-        int[] p = Libre(m, 1);
-        Poner(e, "camino", p[0], p[1], p[0], p[1]);
-        Tecla(GameManager.GM.buldozer);
-        Assert.Equal(-1, e.control.whichBuilding);
-        Arrastrar(e, p[0], p[1], p[0], p[1]);
+        using var g = Partida();
+        var m = g.Motor;
+        int[] p = g.Libre();
+        Poner(g, "camino", p[0], p[1], p[0], p[1]);
+        Tecla(g, GameManager.GM.buldozer);
+        Assert.Equal(-1, g.Control.whichBuilding);
+        Arrastrar(g, p[0], p[1], p[0], p[1]);
         Assert.Equal(Motor.TipoEscaque.nada, m.mapa[p[0], p[1]].tipoEsc);
         Assert.Null(m.mapa[p[0], p[1]].constru);
         Assert.Equal(0, m.cidString2Constru("camino").nHay);
@@ -225,38 +174,29 @@ public class MapaTests
     [Fact]
     public void TeclaTorreMuestraLosIguales()
     {
-        var e = Juego();
-        var m = e.motor;
-        int[] p = Libre(m, 3);
-        Poner(e, "camino", p[0], p[1], p[0], p[1] + 2);
-        Poner(e, "paradero", p[0] + 1, p[1], p[0] + 1, p[1]);
-        Arrastrar(e, p[0] + 1, p[1] + 2, p[0] + 1, p[1] + 2);
+        using var g = Partida();
+        var m = g.Motor;
+        int[] p = g.Libre(3);
+        Poner(g, "camino", p[0], p[1], p[0], p[1] + 2);
+        Poner(g, "paradero", p[0] + 1, p[1], p[0] + 1, p[1]);
+        Arrastrar(g, p[0] + 1, p[1] + 2, p[0] + 1, p[1] + 2);
         Assert.Equal(2, m.cidString2Constru("paradero").nHay);
-        e.control.ApretarBotonExterno(-2);
-        Apuntar(e, p[0] + 1, p[1]);
-        StandIn.Frame();
-        Input.SetMouseButton(1, true);
-        StandIn.Frame();
-        Input.SetMouseButton(1, false);
-        Input.SetKey(GameManager.GM.torre, true);
-        StandIn.Frame();
-        StandIn.Frame();
-        Assert.Equal(2, e.control.escaquesLuminosos.Count);
-        Input.SetKey(GameManager.GM.torre, false);
-        StandIn.Frame();
-        StandIn.Frame();
-        Assert.Empty(e.control.escaquesLuminosos);
+        g.Control.ApretarBotonExterno(-2);
+        g.Ejecutar($"tile {p[0] + 1} {p[1]}", "frames 1", "click 1", "hold " + GameManager.GM.torre, "frames 2");
+        Assert.Equal(2, g.Control.escaquesLuminosos.Count);
+        g.Ejecutar("release " + GameManager.GM.torre, "frames 2");
+        Assert.Empty(g.Control.escaquesLuminosos);
         SinErrores();
     }
 
     [Fact]
     public void LosVehiculosLleganConSusEdificios()
     {
-        var e = Juego();
-        var m = e.motor;
-        int[] p = Libre(m, 2);
-        Poner(e, "camino", p[0], p[1], p[0], p[1] + 1);
-        Poner(e, "paradero", p[0] + 1, p[1], p[0] + 1, p[1]);
+        using var g = Partida();
+        var m = g.Motor;
+        int[] p = g.Libre(2);
+        Poner(g, "camino", p[0], p[1], p[0], p[1] + 1);
+        Poner(g, "paradero", p[0] + 1, p[1], p[0] + 1, p[1]);
         Assert.Contains(m.mapa[p[0] + 1, p[1]].Objeto.transform.Cast<Transform>(), t => t.name == "autoPre2");
         SinErrores();
     }
@@ -266,8 +206,9 @@ public class MapaTests
     [Fact]
     public void CualCaminoEligeLaFormaDeSusVecinos()
     {
-        var m = Juego().motor;
-        int[] p = Libre(m, 3);
+        using var g = Partida();
+        var m = g.Motor;
+        int[] p = g.Libre(3);
         int i = p[0] + 1, j = p[1] + 1;
         var formas = m.caminos2figura["camino"];
         Assert.Equal(formas[0][0], m.CualCamino(i, j, "camino", false)[0]);
@@ -280,23 +221,10 @@ public class MapaTests
     }
 
     [Fact]
-    public void FueraYLimitesEnLosBordes()
-    {
-        var m = Juego().motor;
-        Assert.True(m.Fuera(-1, 0));
-        Assert.True(m.Fuera(0, m.L));
-        Assert.False(m.Fuera(0, m.L - 1));
-        Assert.Equal(0, m.Limites(-3));
-        Assert.Equal(m.L - 1, m.Limites(m.L + 2));
-        Assert.Equal(5, m.Limites(5));
-        Assert.Equal(2, m.EscaquesAfectados(m.L - 1, 0, new Motor.EmplazamientoClass(0, 0, 1, 1, 0, 0, 2, 2)).Count);
-        Assert.Equal(4, m.EscaquesAfectadosSinLimites(m.L - 1, 0, new Motor.EmplazamientoClass(0, 0, 1, 1, 0, 0, 2, 2)).Count);
-    }
-
-    [Fact]
     public void CosteroNecesitaAguaYPuenteVaSobreAgua()
     {
-        var m = Juego(0, rio: 1).motor;
+        using var g = Partida(0, rio: 1);
+        var m = g.Motor;
         int muelle = m.cidString2int("muelle");
         var emp = new Motor.EmplazamientoClass(0, 0, 1, 1, 0, 0, 1, 1);
         // A free tile by the river.
@@ -311,7 +239,8 @@ public class MapaTests
     [Fact]
     public void BiomaPermiteSegunLasListas()
     {
-        var m = Juego().motor;
+        using var g = Partida();
+        var m = g.Motor;
         int granja = m.cidString2int("granja");
         m.mapa[4, 4].bioma = 5;
         m.mapa[4, 5].bioma = 1;

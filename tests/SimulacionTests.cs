@@ -5,34 +5,21 @@ using System.Linq;
 using System.Text.Json;
 using UnityEngine;
 using Xunit;
-using Random = UnityEngine.Random;
 
 // Jobs 12-15 and 18 (the simulation of Motor.6.cs), and the branches of its rules.
 public class SimulacionTests : IDisposable
 {
-    readonly string carpeta = Path.Combine(Path.GetTempPath(), "sim_" + Guid.NewGuid().ToString("N"));
-    Escena e;
+    Juego g;
     Motor m;
 
-    public void Dispose()
-    {
-        if (Directory.Exists(carpeta)) Directory.Delete(carpeta, true);
-    }
+    public void Dispose() { g?.Dispose(); }
 
     // A new game on map 0 (30x30, no river or sea), started.
     void Partida()
     {
-        StandIn.Reset();
-        Random.InitState(7);
-        e = Escena.Nueva(new Opciones { mapa = 0, tamano = 30, rio = 0, mar = 0, ciudad = "Prueba", datos = carpeta });
-        m = e.motor;
-        Frames(2);
-    }
-
-    void Frames(int n)
-    {
-        for (int k = 0; k < n; k++) StandIn.Frame();
-        Assert.True(StandIn.Exceptions.Count == 0, string.Join("\n", StandIn.Exceptions.Take(2)));
+        g = new Juego(new Opciones { mapa = 0, tamano = 30, rio = 0, mar = 0, ciudad = "Prueba" }, 7);
+        m = g.Motor;
+        g.Ejecutar("frames 1");
     }
 
     // Runs frames until the condition holds (at most n).
@@ -40,12 +27,12 @@ public class SimulacionTests : IDisposable
     {
         for (int k = 0; k < n && !condicion(); k++)
         {
-            StandIn.Frame();
+            g.Ejecutar("frames 1");
             // A path reached opens its paused notice; the player closes it.
-            if (e.objetos["menuLogrado"].activeSelf)
+            if (g.O("menuLogrado").activeSelf)
             {
-                e.objetos["menuLogrado"].SetActive(false);
-                e.control.ResumeX();
+                g.O("menuLogrado").SetActive(false);
+                g.Control.ResumeX();
             }
         }
         Assert.Empty(StandIn.Exceptions);
@@ -86,11 +73,11 @@ public class SimulacionTests : IDisposable
         Limpiar(3, 8, 3, 8);
         Poner("granja", 3, 3);
         Poner("carbonera", 6, 6);
-        float contador = e.control.contador, madera = Stock("madera"), carbon = Stock("carbon"), comida = Stock("comida");
-        string fecha = e.control.contamigos.text;
-        Hasta(() => e.control.contador == contador + 1, 400);
-        Assert.NotEqual(fecha, e.control.contamigos.text);
-        Assert.Equal(m.Contador2Fecha(contador + 1), e.control.contamigos.text);
+        float contador = g.Control.contador, madera = Stock("madera"), carbon = Stock("carbon"), comida = Stock("comida");
+        string fecha = g.Control.contamigos.text;
+        Hasta(() => g.Control.contador == contador + 1, 400);
+        Assert.NotEqual(fecha, g.Control.contamigos.text);
+        Assert.Equal(m.Contador2Fecha(contador + 1), g.Control.contamigos.text);
         // Month 13 is February of the second year, in the game's language, with the hour.
         m.horaDia = 14.5f;
         Assert.Equal("February 2  14:30", m.Contador2Fecha(13));
@@ -152,12 +139,12 @@ public class SimulacionTests : IDisposable
         m.mapa[4, 5].edad = 20;
         m.mapa[4, 5].recurso.cantidad = 7;
         float madera = Stock("madera");
-        float contador = e.control.contador;
-        Hasta(() => e.control.contador == contador + 1, 400);
+        float contador = g.Control.contador;
+        Hasta(() => g.Control.contador == contador + 1, 400);
         Assert.Same(m.mapa[4, 5].recurso, m.misNaturalezaExplotada2[new Motor.Coordenadas(5, 5)].recurso);
         Assert.Equal(2f, m.mapa[4, 5].recurso.cantidad);
         Assert.Equal(madera + 5, Stock("madera"));
-        Hasta(() => e.control.contador == contador + 2, 400);
+        Hasta(() => g.Control.contador == contador + 2, 400);
         // Used up: it starts again young and full, and the sawmill has nothing old enough left.
         Assert.Equal(madera + 7, Stock("madera"));
         Assert.Equal("arbol", m.mapa[4, 5].recurso.nombreCodigo);
@@ -194,18 +181,19 @@ public class SimulacionTests : IDisposable
         Poner("cabanha", 4, 4);
         Poner("abandonado", 6, 6);
         m.ActualizaVariablesGlobales();
-        Assert.Equal(8f, e.control.MiVG("poblacion"));
-        Assert.Equal(0f, e.control.MiVG("bienestar"));
+        Assert.Equal(8f, g.Control.MiVG("poblacion"));
+        Assert.Equal(0f, g.Control.MiVG("bienestar"));
         // The first unlocks of a game are announced only after a few looks (vecesQueHeMirado).
-        Frames(350);
+        g.Ejecutar("frames 350");
         Assert.DoesNotContain(C("plaza"), m.construsPosibles);
         Poner("cabanha", 4, 5);
-        Frames(150);
-        Assert.Equal(12f, e.control.MiVG("poblacion"));
+        g.Ejecutar("frames 150");
+        Assert.Equal(12f, g.Control.MiVG("poblacion"));
         Assert.Contains(C("plaza"), m.construsPosibles);
         Assert.Contains(C("plaza").cid, m.construsYaDesbloqueadas);
-        Assert.True(e.objetos["fondoArribaAviso"].activeSelf);
-        Assert.Contains(e.control.NombreConstru("plaza"), e.objetos["textoArribaAviso"].GetComponent<TMPro.TMP_Text>().text);
+        Assert.True(g.O("fondoArribaAviso").activeSelf);
+        Assert.Contains(g.Control.NombreConstru("plaza"), g.O("textoArribaAviso").GetComponent<TMPro.TMP_Text>().text);
+        Assert.Empty(StandIn.Exceptions);
     }
 
     [Fact]
@@ -215,13 +203,14 @@ public class SimulacionTests : IDisposable
         Limpiar(2, 12, 2, 12);
         for (int j = 3; j <= 8; j++) Poner("camino", 4, j);
         Poner("camino", 10, 10);
-        Frames(60);
+        g.Ejecutar("frames 60");
         for (int j = 3; j <= 8; j++) Assert.Equal(1, m.mapa[4, j].conectividad);
         Assert.Equal(0, m.mapa[10, 10].conectividad);
         Poner("camino", 10, 9);
         for (int i = 5; i <= 10; i++) Poner("camino", i, 8);
-        Frames(60);
+        g.Ejecutar("frames 60");
         Assert.Equal(1, m.mapa[10, 10].conectividad);
+        Assert.Empty(StandIn.Exceptions);
     }
 
     [Fact]
@@ -229,9 +218,9 @@ public class SimulacionTests : IDisposable
     {
         Partida();
         m.autoSaveCada = 1;
-        e.control.contador = m.empeceContador + 11;
-        Hasta(() => e.control.contador == m.empeceContador + 12, 400);
-        string[] archivos = Directory.GetFiles(Path.Combine(carpeta, "Saves"), "autosave_Prueba_*.json");
+        g.Control.contador = m.empeceContador + 11;
+        Hasta(() => g.Control.contador == m.empeceContador + 12, 400);
+        string[] archivos = Directory.GetFiles(Path.Combine(g.Datos, "Saves"), "autosave_Prueba_*.json");
         Assert.Single(archivos);
         using JsonDocument partida = JsonDocument.Parse(File.ReadAllText(archivos[0]));
         Assert.Equal("Prueba", partida.RootElement.GetProperty("nombreCiudad").GetString());
@@ -239,10 +228,10 @@ public class SimulacionTests : IDisposable
         Assert.Equal(Stock("madera"), partida.RootElement.GetProperty("recursos").GetProperty("madera").GetSingle());
         // The next autosave replaces it when old ones are deleted.
         m.borrarAutoSaves = true;
-        e.control.contador = m.empeceContador + 23;
-        Hasta(() => e.control.contador == m.empeceContador + 24, 400);
-        Assert.Equal(Path.Combine(carpeta, "Saves", "autosave_Prueba_" + (int)e.control.contador + ".json"),
-            Directory.GetFiles(Path.Combine(carpeta, "Saves"), "autosave_Prueba_*.json").Single());
+        g.Control.contador = m.empeceContador + 23;
+        Hasta(() => g.Control.contador == m.empeceContador + 24, 400);
+        Assert.Equal(Path.Combine(g.Datos, "Saves", "autosave_Prueba_" + (int)g.Control.contador + ".json"),
+            Directory.GetFiles(Path.Combine(g.Datos, "Saves"), "autosave_Prueba_*.json").Single());
     }
 
     [Fact]
@@ -302,7 +291,7 @@ public class SimulacionTests : IDisposable
     public void Reglas_Bloqueado_VariableGlobalConteoPreYYaDesbloqueado()
     {
         Partida();
-        Motor.VariableGlobalClass poblacion = e.control.StringVg2Vg("poblacion");
+        Motor.VariableGlobalClass poblacion = g.Control.StringVg2Vg("poblacion");
         Motor.ConstruClass plaza = C("plaza"), carbonera = C("carbonera");
         m.construsYaDesbloqueadas.Clear();
         m.construsYaPreDesbloqueadas.Clear();
