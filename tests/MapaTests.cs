@@ -171,6 +171,23 @@ public class MapaTests
         SinErrores();
     }
 
+    // An extractor demolished and built again on the same tile within the month.
+    [Fact]
+    public void AserraderoDemolidoSeVuelveAConstruir()
+    {
+        using var g = Partida();
+        var m = g.Motor;
+        // Trees must be a year old before a sawmill may take them.
+        g.Ejecutar("frames 1900");
+        var p = Enumerable.Range(0, 40).Select(k => g.Libre(2, k)).First(q =>
+            Enumerable.Range(q[0] - 3, 8).Any(a => Enumerable.Range(q[1] - 3, 8).Any(b => m.mapa[a, b].tipoEsc == Motor.TipoEscaque.naturaleza)));
+        Poner(g, "camino", p[0] - 1, p[1], p[0] - 1, p[1]);
+        string tile = $"tile {p[0]} {p[1]}", valor = $"value Motor.mapa.{p[0]},{p[1]}.constru";
+        Assert.Equal("aserradero\nnull\naserradero\n", g.Ejecutar("key I", "key Alpha1", tile, "click 0", valor,
+            "key B", tile, "click 0", valor, "key I", "key Alpha1", tile, "click 0", valor));
+        SinErrores();
+    }
+
     [Fact]
     public void TeclaTorreMuestraLosIguales()
     {

@@ -49,6 +49,8 @@ public class PoliticasTests
     {
         using var g = Partida();
         Assert.Equal(0, g.Motor.nivelPoliticas);
+        // A new game's menu: every level locked, the first naming what unlocks it.
+        Assert.Contains("Locked. Build a neighbours' council", g.Ejecutar("print reperePolitica"));
         Poner(g, "juntaVecinos");
         Assert.Equal(1, g.Motor.nivelPoliticas);
         // The three level-1 policies, and levels 2 and 3 locked
