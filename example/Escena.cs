@@ -5,6 +5,7 @@ using System.Linq;
 using System.Reflection;
 using TMPro;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
@@ -18,6 +19,8 @@ public class Opciones
     public string ciudad;
     public SystemLanguage? idioma;
     public bool prologo;
+    // The main menu's and the inspector's testing and camera settings.
+    public bool probando, bombing, bordes, alreves;
     public List<string> mods;
     public string datos;
 }
@@ -31,7 +34,9 @@ public class Escena
 {
     // The interface. A node is "name: Components {child} {child}"; "-" after the name means it
     // starts hidden, "#tag" gives its tag. A node without a name is called after its parent and
-    // its index ("fondoInfoYeyuna.3"). Every node under a canvas gets a RectTransform.
+    // its index ("fondoInfoYeyuna.3"). Every node under a canvas gets a RectTransform. The pause
+    // overlay's buttons sit beside its panels: the end of a game (Control.Victoria) hides menuPausa
+    // and shows menuVictoria with them.
     const string Interfaz = @"
 elCanvasTotal: Canvas CanvasScaler GraphicRaycaster RayCastero PauseMenu
  {UIjuego:
@@ -42,22 +47,22 @@ elCanvasTotal: Canvas CanvasScaler GraphicRaycaster RayCastero PauseMenu
    {fondoInfo: {textoInfo: TMP}}
    {fondoAviso-: Image {textoAviso: TMP}}
    {fondoArribaAviso-: Image {textoArribaAviso: TMP}}
-   {fondoInfoYeyuna-: {{TMP} {Image}} {TMP} {TMP} {TMP} {TMP} {TMP} {TMP} {TMP} {TMP} {TMP} {TMP} {TMP} {TMP} {TMP}
+   {fondoInfoYeyuna-: {{TMP} {Image}} {TMP} {TMP} {TMP} {TMP} {TMP} {TMP} {TMP} {TMP} {TMP} {TMP} {TMP LinksInfoPost} {TMP LinksInfoPost} {TMP}
      {prevInfo: Image} {repereYeyuna: ajustaMask {textoInfoPost: TMP LinksInfoPost}}
      {textoHistoricoAtras-: {textoAtras: TMP LinksInfoPost}}}
    {fondoInfoNatruaYeyuna-: {{TMP}}}
    {prePreConstru-: {TMP} {Image} {TMP}}
    {fondoTutorial: {Image} {tutorialAca:}
      {fondoChicoTutorial: {textoTutorial: TMP LinksTutorial} {nextTutorial: TMP LinksTutorial} {prevTutorial: TMP LinksTutorial}
-       {nextTutorialFlecha: Image} {prevTutorialFlecha: Image}}}
-   {vuelveTutorial-:}
+       {nextTutorialFlecha: Image} {prevTutorialFlecha: Image}} {cerrarTutorial: Button}}
+   {vuelveTutorial-: Button}
    {flechaTutorial-: flechita}
-   {nombreCiudadObjeto: {TMP}}
+   {nombreCiudadObjeto: Button {TMP}}
    {barraMenuses-:}
    {botonVitesse0: Image Button Tip} {botonVitesse1: Image Button Tip} {botonVitesse2: Image Button Tip}
    {botonVitesse22: Image Button Tip} {botonVitesse3: Image Button Tip} {botonLayers: Image Button Tip} {botonMiniMapa: Image Button Tip}
-   {botonMain: Tip} {botonUI: Tip} {botonPoli: Tip} {botonLogros: Tip} {botonAyuya: Tip} {botonMenuMenu: Tip}
-   {setDay: Tip} {setNight: Tip} {setPause: Tip} {botonDemoler: Tip} {botonInfo: Tip}
+   {botonMain: Button Tip} {botonUI: Button Tip} {botonPoli: Button Tip} {botonLogros: Button Tip} {botonAyuya: Button Tip} {botonMenuMenu: Button Tip}
+   {setDay: Tip} {setNight: Tip} {setPause: Tip} {botonDemoler: Button Tip} {botonInfo: Button Tip}
    {contamigos: TMP} {textoCamara: Text} {versiones: TMP}
    {elMiniMapa-: {circulo:}}
    {rotaFondo-: {TMP}}
@@ -65,12 +70,13 @@ elCanvasTotal: Canvas CanvasScaler GraphicRaycaster RayCastero PauseMenu
    {weaPaCambiar-: {cambiandoNombre: TMP_InputField {NuevoNombreObjeto: TMP}}}
    {menuPolitica-: {reperePolitica:}}
    {menuLogros-: {repereLogro:} {textoLogritos: TMP} {ObjetivoEstrellas: TMP} {textoLogros: TMP}}
-   {menuLogrado-: {repereLogrado:}}
+   {menuLogrado-: {repereLogrado:} {cerrarLogrado: Button}}
    {menuAyudaConstrus-: {repereUrbepedia:} {filtrosVL: TMP_Dropdown} {filtrosVG: TMP_Dropdown} {filtrosRec: TMP_Dropdown}}}}
  {pauseMenuUI-: CanvasGroup
-  {menuPausa: {botonResume: Button} {botonTerminaNormal:} {botonTerminaPrologue-:} {botonFidbak-:} {versiones2: TMP}}
+  {menuPausa: {versiones2: TMP} {botonOpciones: Button}}
+  {botonResume: Button} {botonTerminaNormal: Button} {botonTerminaPrologue-: Button} {botonFidbak-: Button}
   {menuPausaA-:} {menuPausaO-:} {menuHotkeys-:}
-  {menuOpciones-: {acaChantoLosIdiomas: TMP_Dropdown} {skolkaFuente: TMP}
+  {menuOpciones-: {acaChantoLosIdiomas: TMP_Dropdown} {skolkaFuente: TMP} {eslaiderFuente: Slider}
     {eslaider: Slider} {eslaiderMusica: Slider} {eslaiderAbsoluto: Slider} {sfx: Slider} {musica: Slider} {maestro: Slider}
     {autoSaveFreqDropdown: TMP_Dropdown} {autoSaveDelDropdown: TMP_Dropdown} {calidadDropdown: TMP_Dropdown}}
   {menuVictoria-: {TMP} {logrosTime: TMP} {logrosTime2: TMP} {logrosTime2Res: TMP} {logrosPob: TMP} {logrosPobRes: TMP}
@@ -161,6 +167,8 @@ bomba1:";
         if (o.ciudad != null) datos.nombreCiudad = o.ciudad;
         if (o.idioma.HasValue) datos.idioma = o.idioma.Value;
         datos.prologue = o.prologo;
+        datos.mueveBordes = o.bordes;
+        datos.mueveAlreves = o.alreves;
         if (o.mods != null) datos.modsActivados = o.mods;
         e.raices.Add(new GameObject("GameManager", typeof(GameManager)));
 
@@ -177,6 +185,7 @@ bomba1:";
         var cam = e.camara.AddComponent<Camera>();
         cam.orthographic = true;
         cam.orthographicSize = 30f;
+        cam.cullingMask = ~(1 << LayerMask.NameToLayer("miniMap"));
         e.inicializar = e.camara.AddComponent<Inicializar>();
         e.control = e.camara.AddComponent<Control>();
         e.motor = e.camara.AddComponent<Motor>();
@@ -212,6 +221,18 @@ bomba1:";
         // at 100 inhabitants.
         e.control.tailleFuente = 1f;
         e.motor.poblacionLimite = 100;
+        e.motor.mostrarProbando = o.probando;
+        e.motor.bombing = o.bombing;
+        e.objetos["arbol"].GetComponent<Arbol>().edad = 50;
+        // A pedestrian of each of the seven kinds that Motor.PonerPeaton picks from.
+        e.control.pedestrians = Enumerable.Range(0, 7).Select(k => e.Crear("peaton" + k + ":", null, false, true)).ToArray();
+        // The minimap squares on the layer that the normal view hides and the layers view shows;
+        // the minimap camera draws the layers view's layers.
+        e.objetos["cuadroMiniMapa"].layer = LayerMask.NameToLayer("miniMap");
+        e.objetos["CamaraMiniMapa"].GetComponent<Camera>().cullingMask = 1 << LayerMask.NameToLayer("miniMap") | 1 << LayerMask.NameToLayer("miniMap2");
+        e.Llenar(e.objetos["fondoInfoYeyuna.11"].GetComponent<LinksInfoPost>());
+        e.Llenar(e.objetos["fondoInfoYeyuna.12"].GetComponent<LinksInfoPost>());
+        e.Conectar();
         e.control.audioClipArray = Enumerable.Range(0, 10).Select(k => new AudioClip { name = "clic" + k }).ToArray();
         e.inicializar.CamMiniMapa = e.objetos["CamaraMiniMapa"].GetComponent<Camera>();
         e.pausa.canvasGrupo = e.objetos["pauseMenuUI"].GetComponent<CanvasGroup>();
@@ -231,6 +252,39 @@ bomba1:";
         e.camara.transform.position = new Vector3(medio, 0f, medio) - e.camara.transform.forward * 300f;
         e.camara.SetActive(true);
         return e;
+    }
+
+    // The listeners that the editor gives the controls: a button's onClick, a dropdown's or a
+    // slider's onValueChanged.
+    void Conectar()
+    {
+        Control c = control;
+        var tabla = new Dictionary<string, Delegate> {
+            { "botonVitesse0", (UnityAction)(() => c.cambiarVitesse(0)) }, { "botonVitesse1", (UnityAction)(() => c.cambiarVitesse(1)) },
+            // Each button's speed is the one that lights it in cambiarVitesse.
+            { "botonVitesse2", (UnityAction)(() => c.cambiarVitesse(-1)) }, { "botonVitesse22", (UnityAction)(() => c.cambiarVitesse(2)) },
+            { "botonVitesse3", (UnityAction)(() => c.cambiarVitesse(3)) }, { "botonLayers", (UnityAction)c.CambiarCamara },
+            { "botonMiniMapa", (UnityAction)c.VerEsconderMiniMapa }, { "botonMain", (UnityAction)pausa.Pause },
+            { "botonUI", (UnityAction)(() => c.MostrarEsconderUI()) }, { "botonPoli", (UnityAction)c.VerEsconderPoliticas },
+            { "botonLogros", (UnityAction)(() => c.VerEsconderLogros()) }, { "botonAyuya", (UnityAction)c.VerEsconderAyudaConstrus },
+            { "botonMenuMenu", (UnityAction)c.SeleccionarMenuses }, { "nombreCiudadObjeto", (UnityAction)c.VerWeaPaCambiarNombre },
+            { "botonDemoler", (UnityAction)(() => c.ApretarBotonExterno(-1)) }, { "botonInfo", (UnityAction)(() => c.ApretarBotonExterno(-2)) },
+            { "cerrarTutorial", (UnityAction)c.CerrarTutorial }, { "vuelveTutorial", (UnityAction)c.VolverTutorial },
+            // The level-reached notice paused the game (AvisarLogrado): closing it resumes.
+            { "cerrarLogrado", (UnityAction)(() => { c.menuLogrado.SetActive(false); c.ResumeX(); }) },
+            { "botonResume", (UnityAction)(() => pausa.Resume()) }, { "botonTerminaNormal", (UnityAction)pausa.QuitGame },
+            { "botonTerminaPrologue", (UnityAction)c.Estim }, { "botonFidbak", (UnityAction)c.Fidbac },
+            { "botonOpciones", (UnityAction)(() => { c.menuPausa.SetActive(false); c.menuOpciones.SetActive(true); }) },
+            { "acaChantoLosIdiomas", (UnityAction<int>)c.CambiarIdioma }, { "filtrosVL", (UnityAction<int>)c.AgregarFiltroVL },
+            { "filtrosVG", (UnityAction<int>)c.AgregarFiltroVG }, { "filtrosRec", (UnityAction<int>)c.AgregarFiltroProduccion },
+            { "eslaiderFuente", (UnityAction<float>)c.CambiaFuenteMax },
+        };
+        foreach (var t in tabla)
+        {
+            if (t.Value is UnityAction clic) objetos[t.Key].GetComponent<Button>().onClick.AddListener(clic);
+            else if (t.Value is UnityAction<int> opcion) objetos[t.Key].GetComponent<TMP_Dropdown>().onValueChanged.AddListener(opcion);
+            else objetos[t.Key].GetComponent<Slider>().onValueChanged.AddListener((UnityAction<float>)t.Value);
+        }
     }
 
     // A blank sprite, as the editor's art would be.

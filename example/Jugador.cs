@@ -4,6 +4,7 @@ using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using System.Text;
+using System.Text.RegularExpressions;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -43,12 +44,20 @@ public class Jugador
                 Input.SetMouseButton(b, true); Frames(1); Input.SetMouseButton(b, false); Frames(1);
                 return "";
             case "scroll": Input.SetScroll(F(p[1])); Frames(1); return "";
-            case "button": Boton(resto).OnPointerClick(new PointerEventData(EventSystem.current)); return "";
+            case "button":
+                // "button NAME K": the K-th shown button that matches (1 when K is left out).
+                int k = 1;
+                if (p.Length > 2 && int.TryParse(p[p.Length - 1], out k)) resto = resto.Substring(0, resto.LastIndexOf(' ')); else k = 1;
+                Boton(resto, k).OnPointerClick(new PointerEventData(EventSystem.current));
+                return "";
             case "hover":
                 foreach (var h in Propios(Buscar(resto)).OfType<IPointerEnterHandler>()) h.OnPointerEnter(new PointerEventData(EventSystem.current));
                 return "";
             case "link":
+                // Only a link that the shown text holds, as the game writes it: <link=ID> or <link="ID">.
                 var o = Buscar(p[1]);
+                if (!o.activeInHierarchy || !Regex.IsMatch(o.GetComponent<TMP_Text>()?.text ?? "", "<link *= *\"?" + Regex.Escape(p[2]) + "\"?>", RegexOptions.IgnoreCase))
+                    throw new ArgumentException("no link " + p[2] + " in " + p[1]);
                 foreach (var mb in Propios(o))
                     mb.GetType().GetMethod("ClicLink")?.Invoke(mb, new object[] { p[2] });
                 return "";
@@ -58,6 +67,13 @@ public class Jugador
                 string tecleado = resto.Substring(p[1].Length).Trim();
                 campo.GetComponent<TMP_InputField>().text = tecleado;
                 foreach (var t in campo.GetComponentsInChildren<TMP_Text>(true)) t.text = tecleado;
+                return "";
+            case "choose":
+                // A shown dropdown's option by its index, or a shown slider's value.
+                var control = Buscar(p[1]);
+                if (!control.activeInHierarchy) throw new ArgumentException(p[1] + " is not shown");
+                var lista = control.GetComponent<TMP_Dropdown>();
+                if (lista != null) lista.value = int.Parse(p[2]); else control.GetComponent<Slider>().value = F(p[2]);
                 return "";
             case "call": return Llamar(p[1], p.Skip(2).ToArray());
             case "frames": Frames(int.Parse(p[1])); return "";
@@ -97,14 +113,14 @@ public class Jugador
     }
 
     // An active Button: by its object's name, or the text, sprite or tooltip it shows.
-    Button Boton(string nombre)
+    Button Boton(string nombre, int k)
     {
         foreach (var b in escena.Todos<Button>())
         {
             var tip = b.GetComponent<TooltipTrigger>();
             if (b.name == nombre || Texto(b.gameObject) == nombre || (b.image != null && b.image.sprite != null && b.image.sprite.name == nombre)
                 || (tip != null && ((tip.header ?? "") == nombre || (tip.content ?? "").StartsWith(nombre))))
-                return b;
+                if (--k == 0) return b;
         }
         throw new ArgumentException("no button " + nombre);
     }

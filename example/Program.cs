@@ -25,6 +25,10 @@ public static class Program
                 case "--prologue": o.prologo = true; break;
                 case "--mods": o.mods = args[++k].Split(',', StringSplitOptions.RemoveEmptyEntries).ToList(); break;
                 case "--data": o.datos = args[++k]; break;
+                case "--testing": o.probando = true; break;
+                case "--bombing": o.bombing = true; break;
+                case "--edge-pan": o.bordes = true; break;
+                case "--invert-drag": o.alreves = true; break;
                 default: Console.Error.WriteLine("unknown option " + args[k]); return 2;
             }
         }

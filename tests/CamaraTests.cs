@@ -13,6 +13,9 @@ public class CamaraTests
 
     static Transform Cam => Camera.main.transform;
 
+    // How far the camera went to its right since p.
+    static float ADerecha(Vector3 p) { Vector3 d = Cam.position - p, r = Cam.right; return d.x * r.x + d.y * r.y + d.z * r.z; }
+
     // Job 16: the hour goes on with time and with the light key; the sun and the building lights
     // follow night and day.
     [Fact]
@@ -52,7 +55,7 @@ public class CamaraTests
     {
         using var j = new Juego(Mapa());
         float s = j.Motor.stepInicial, e = j.Motor.escaquesPorTurnoInicial;
-        j.Ejecutar("call Control.cambiarVitesse 2");
+        j.Ejecutar("button botonVitesse22");
         Assert.Equal((s / 2, e * 2), (j.Motor.step, j.Motor.escaquesPorTurno));
         Assert.Equal("botonVitesse22On", O(j, "botonVitesse22").GetComponent<Image>().sprite.name);
         j.Ejecutar("key Equals");
@@ -65,17 +68,22 @@ public class CamaraTests
         Assert.Equal(s, j.Motor.step);
     }
 
-    // Job 20: pan with the keys and a middle drag, zoom with the wheel, rotate and tilt.
+    // Job 20: pan with the keys, a middle drag (inverted by the option) and the screen edge (with
+    // the option), zoom with the wheel, rotate and tilt.
     [Fact]
     public void MoverZoomGirarInclinar()
     {
-        using var j = new Juego(Mapa());
+        using var j = new Juego(new Opciones { mapa = 0, tamano = 30, rio = 0, mar = 0, bordes = true, alreves = true });
+        j.Ejecutar("mouse 960 540");
         Vector3 p = Cam.position;
         j.Ejecutar("hold RightArrow", "frames 10", "release RightArrow", "frames 20");
         Assert.True((p + Cam.right * 5 - Cam.position).magnitude < (p - Cam.position).magnitude && Cam.position.y == p.y);
         p = Cam.position;
-        j.Ejecutar("mouse 960 540", "hold Mouse2", "frames 1", "mouse 1160 540", "frames 1", "release Mouse2");
-        Assert.NotEqual(p, Cam.position);
+        j.Ejecutar("hold Mouse2", "frames 1", "mouse 1160 540", "frames 1", "release Mouse2");
+        Assert.True(ADerecha(p) < 0);
+        p = Cam.position;
+        j.Ejecutar("mouse 0 540", "frames 5", "mouse 960 540");
+        Assert.True(ADerecha(p) < 0);
         float tamano = Camera.main.orthographicSize;
         j.Ejecutar("scroll 1", "frames 60");
         Assert.Equal(tamano - 10, Camera.main.orthographicSize, 1);
@@ -120,16 +128,19 @@ public class CamaraTests
 
     static int Capa(string n) => 1 << LayerMask.NameToLayer(n);
 
-    // Job 23: the layers key shows only the minimap layers and back; with alerts off, the ground
-    // view also hides the alerts.
+    // Job 23: the layers key shows only the minimap layers, where the minimap squares are, and
+    // the button goes back; with alerts off, the ground view also hides the alerts.
     [Fact]
     public void CapasYAlertas()
     {
         using var j = new Juego(Mapa());
+        int cuadro = 1 << O(j, "cuadroMiniMapa").layer;
+        Assert.Equal(0, Camera.main.cullingMask & cuadro);
         j.Ejecutar("key L");
         Assert.Equal(Capa("miniMap") | Capa("miniMap2"), Camera.main.cullingMask);
+        Assert.Equal(cuadro, Camera.main.cullingMask & cuadro);
         Assert.Equal("botonLayersOn", O(j, "botonLayers").GetComponent<Image>().sprite.name);
-        j.Ejecutar("key L");
+        j.Ejecutar("button botonLayers");
         Assert.Equal(~Capa("miniMap"), Camera.main.cullingMask);
         j.Motor.verAlertas = false;
         j.Ejecutar("key LeftControl");
@@ -137,7 +148,7 @@ public class CamaraTests
     }
 
     // Job 24: the minimap key shows the minimap, its camera takes one look, the marker follows
-    // the view; the key again hides it.
+    // the view; the button hides it.
     [Fact]
     public void MiniMapa()
     {
@@ -146,12 +157,13 @@ public class CamaraTests
         j.Ejecutar("key N");
         Assert.True(O(j, "elMiniMapa").activeSelf && camara.activeSelf);
         Assert.Equal("botonMiniMapaOn", O(j, "botonMiniMapa").GetComponent<Image>().sprite.name);
+        Assert.Equal(Capa("miniMap") | Capa("miniMap2"), camara.GetComponent<Camera>().cullingMask);
         j.Ejecutar("frames 10");
         Assert.False(camara.activeSelf);
         var marca = O(j, "circulo").GetComponent<RectTransform>().anchoredPosition;
         j.Ejecutar("hold RightArrow", "frames 30", "release RightArrow", "frames 5");
         Assert.NotEqual(marca, O(j, "circulo").GetComponent<RectTransform>().anchoredPosition);
-        j.Ejecutar("key N");
+        j.Ejecutar("button botonMiniMapa");
         Assert.False(O(j, "elMiniMapa").activeSelf);
     }
 
@@ -161,23 +173,23 @@ public class CamaraTests
     public void InterfazYMenus()
     {
         using var j = new Juego(Mapa());
-        j.Ejecutar("key U");
+        j.Ejecutar("button botonUI");
         Assert.False(O(j, "elCanvas").activeSelf || O(j, "fondoTutorial").activeSelf);
         j.Ejecutar("key U");
         Assert.True(O(j, "elCanvas").activeSelf && O(j, "fondoTutorial").activeSelf);
-        j.Ejecutar("call Control.SeleccionarMenuses");
+        j.Ejecutar("button botonMenuMenu");
         Assert.True(O(j, "barraMenuses").activeSelf && !O(j, "nombreCiudadObjeto").activeSelf);
-        j.Ejecutar("call Control.SeleccionarMenuses");
+        j.Ejecutar("button botonMenuMenu");
         Assert.True(!O(j, "barraMenuses").activeSelf && O(j, "nombreCiudadObjeto").activeSelf);
     }
 
-    // Job 35: the language dropdown's choice (1, Spanish) switches the texts and is saved.
+    // Job 35: the options menu's language dropdown (1, Spanish) switches the texts and is saved.
     [Fact]
     public void CambiarIdioma()
     {
         using var j = new Juego(Mapa());
         string atras = j.Ejecutar("print textoAtras"), capas = O(j, "botonLayers").GetComponent<TooltipTrigger>().content;
-        j.Ejecutar("call Control.CambiarIdioma 1");
+        j.Ejecutar("frames 5", "button botonMain", "button botonOpciones", "choose acaChantoLosIdiomas 1");
         Assert.Equal(SystemLanguage.Spanish, DatosEternos.Instance.idioma);
         Assert.Equal("Spanish", PlayerPrefs.GetString("Idioma"));
         Assert.NotEqual(atras, j.Ejecutar("print textoAtras"));
@@ -186,13 +198,13 @@ public class CamaraTests
         Assert.Empty(StandIn.Exceptions);
     }
 
-    // Job 36: the interface scale sets both canvases' scale, the shown percentage and the saved
-    // setting.
+    // Job 36: the options menu's interface scale sets both canvases' scale, the shown percentage
+    // and the saved setting.
     [Fact]
     public void EscalaDeLaInterfaz()
     {
         using var j = new Juego(Mapa());
-        j.Ejecutar("call Control.CambiaFuenteMax 1.5");
+        j.Ejecutar("frames 5", "key Escape", "button botonOpciones", "choose eslaiderFuente 1.5");
         Assert.Equal("150\n", j.Ejecutar("print skolkaFuente"));
         var escalador = O(j, "elCanvasTotal").GetComponent<CanvasScaler>();
         Assert.Equal((CanvasScaler.ScaleMode.ConstantPixelSize, 1.5f), (escalador.uiScaleMode, escalador.scaleFactor));

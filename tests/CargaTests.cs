@@ -242,17 +242,17 @@ public class CargaTests
         int[] p = Libre(e.motor);
         Construir(e, "camino", p[0], p[1]);
         Construir(e, "protoCabanha", p[0] + 1, p[1]);
-        c.ApretarBotonExterno(-2);
+        juego.Ejecutar("button botonInfo");
         Clic(e, p[0] + 1, p[1], 1);
         string Titulo() => e.objetos["fondoInfoYeyuna"].transform.GetChild(0).GetChild(0).GetComponent<TMPro.TMP_Text>().text;
         Assert.StartsWith(c.NombreConstru("protoCabanha").ToUpper(), Titulo());
-        // The plot's text links to the cabin it upgrades to.
-        Assert.Contains(e.objetos["fondoInfoYeyuna"].GetComponentsInChildren<TMPro.TMP_Text>(), t => t.text.Contains("<LINK=cabanha>"));
-        c.textoInfoPost.GetComponent<LinksInfoPost>().ClicLink("cabanha");
+        // The plot's text links to the cabin it upgrades to, and to nothing else.
+        Assert.Throws<System.ArgumentException>(() => juego.Ejecutar("link fondoInfoYeyuna.11 comisaria"));
+        juego.Ejecutar("link fondoInfoYeyuna.11 cabanha");
         Assert.StartsWith(c.NombreConstru("cabanha").ToUpper(), Titulo());
         Assert.Equal(new[] { "protoCabanha", "cabanha" }, c.historiaClics);
         Assert.True(c.textoHistoricoAtras.activeSelf);
-        e.objetos["textoAtras"].GetComponent<LinksInfoPost>().ClicLink("atras");
+        juego.Ejecutar("link textoAtras atras");
         Assert.StartsWith(c.NombreConstru("protoCabanha").ToUpper(), Titulo());
         Assert.Equal(new[] { "protoCabanha" }, c.historiaClics);
         Assert.False(c.textoHistoricoAtras.activeSelf);

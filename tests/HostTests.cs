@@ -35,6 +35,9 @@ public class HostTests
         using var j = new Juego();
         var salida = j.Ejecutar(System.IO.File.ReadAllLines(Ruta("example/partida.txt")));
         Assert.Contains("May 1", salida);
+        // The plot's link led to the cabin, and the path notice was closed.
+        Assert.Contains("CABIN", salida);
+        Assert.False(j.Control.menuLogrado.activeSelf);
         Assert.EndsWith("cabanha\n", salida);
         Assert.Equal("camino", j.Ejecutar("value Motor.mapa.45,45.constru").Trim());
         Assert.Empty(StandIn.Exceptions);

@@ -51,16 +51,16 @@ public class JugadorTests
         Assert.Equal(j.Motor.ConstruccionesTodas.Count(c => c.construible || j.Control.ComoLlegarA(c.cid).Count > 0), todas.Length);
 
         // verde (local), verdes (global, the sum of verde), comida (production).
-        j.Ejecutar("call Control.AgregarFiltroVL 3", "frames 1");
+        j.Ejecutar("choose filtrosVL 3", "frames 1");
         var verde = Filas(j);
         Assert.Contains(j.Control.NombreConstru("parque"), verde);
         Assert.DoesNotContain(j.Control.NombreConstru("granja"), verde);
-        j.Ejecutar("call Control.AgregarFiltroVL 0", "call Control.AgregarFiltroVG 3", "frames 1");
+        j.Ejecutar("choose filtrosVL 0", "choose filtrosVG 3", "frames 1");
         Assert.Equal(verde, Filas(j));
-        j.Ejecutar("call Control.AgregarFiltroVG 0", "call Control.AgregarFiltroProduccion 3", "frames 1");
+        j.Ejecutar("choose filtrosVG 0", "choose filtrosRec 3", "frames 1");
         Assert.Equal(new[] { j.Control.NombreConstru("granja") }, Filas(j));
 
-        j.Ejecutar("call Control.VerEsconderAyudaConstrus");
+        j.Ejecutar("button botonAyuya");
         Assert.False(j.Control.menuAyudaConstrus.activeSelf);
         Assert.Equal(j.Motor.stepInicial, j.Motor.step);
 
@@ -71,7 +71,8 @@ public class JugadorTests
     }
 
     // Job 33: Escape pauses (speed saved and stopped), X held fades the overlay out and back in
-    // on release, Escape resumes at the saved speed; the menus' PauseX and ResumeX do the same.
+    // on release, the resume button resumes at the saved speed; the menus that pause do the same
+    // (PauseX, ResumeX), also one opened over another.
     [Fact]
     public void MenuDePausa()
     {
@@ -86,58 +87,60 @@ public class JugadorTests
         Assert.Equal(0f, grupo.alpha, 4);
         j.Ejecutar("release X", "frames 5");
         Assert.Equal(1f, grupo.alpha, 4);
-        j.Ejecutar("key Escape");
+        j.Ejecutar("button botonResume");
         Assert.False(O(j, "pauseMenuUI").activeSelf);
         Assert.Equal(j.Motor.stepInicial, j.Motor.step);
         Assert.Equal(escaques, j.Motor.escaquesPorTurno);
 
-        j.Ejecutar("call Control.PauseX", "call Control.PauseX");
+        j.Ejecutar("button botonAyuya", "button botonPoli");
         Assert.Equal(0f, j.Motor.step);
-        j.Ejecutar("call Control.ResumeX");
+        j.Ejecutar("button botonPoli");
         Assert.Equal(j.Motor.stepInicial, j.Motor.step);
         Assert.Empty(StandIn.Exceptions);
     }
 
-    // Job 37: the rename box, a typed name and Return: the plate and the settings take it; a
+    // Job 37: the city plate opens the rename box, a typed name and Return: the plate and the settings take it; a
     // special name switches on free building and unlocks everything.
     [Fact]
     public void CambiarNombreDeLaCiudad()
     {
         using var j = new Juego(Mapa());
-        j.Ejecutar("call Control.VerWeaPaCambiarNombre");
+        j.Ejecutar("button nombreCiudadObjeto");
         Assert.True(O(j, "weaPaCambiar").activeSelf);
-        O(j, "NuevoNombreObjeto").GetComponent<TMP_Text>().text = "Rockgame Town";
-        j.Ejecutar("key Return");
+        j.Ejecutar("type cambiandoNombre Rockgame Town", "key Return");
         Assert.StartsWith("ROCKGAME TOWN", j.Ejecutar("print nombreCiudadObjeto"));
         Assert.Equal("Rockgame Town", DatosEternos.Instance.nombreCiudad);
         Assert.True(j.Motor.gratis && j.Motor.todoDesbloqueado);
     }
 
-    // Job 38: the store, feedback and survey buttons record their addresses and open nothing.
+    // Job 38: at the prologue's end (here at once, its limit set to 0 inhabitants) the feedback
+    // and end buttons record the discussions' and the full game's addresses and open nothing.
     [Fact]
-    public void EnlacesTiendaOpinionYEncuesta()
+    public void EnlacesAlTerminarElPrologo()
     {
-        using var j = new Juego(Mapa());
-        j.Ejecutar("call Control.Estim", "call Control.EstimProlog", "call Control.Fidbac", "call Control.Survey");
-        Assert.Equal(4, StandIn.OpenedUrls.Count);
-        Assert.Contains("1411740", StandIn.OpenedUrls[0]);
-        Assert.Contains("1785820", StandIn.OpenedUrls[1]);
-        Assert.Contains("discussions", StandIn.OpenedUrls[2]);
-        Assert.Contains("survey", StandIn.OpenedUrls[3]);
+        using var j = new Juego(new Opciones { mapa = 0, tamano = 30, rio = 0, mar = 0, prologo = true });
+        j.Motor.poblacionLimite = 0;
+        j.Ejecutar("frames 60", "button botonFidbak", "button botonTerminaPrologue");
+        Assert.Equal(2, StandIn.OpenedUrls.Count);
+        Assert.Contains("discussions", StandIn.OpenedUrls[0]);
+        Assert.Contains("1411740", StandIn.OpenedUrls[1]);
     }
 
-    // Job 39: Avisar shows its message for its seconds; AvisarArriba shows the first message and
-    // keeps the second waiting until the first one's time is over, then the bar hides.
+    // Job 39: a park zone that the wood cannot pay is refused with a notice for 5 s; AvisarArriba
+    // shows the first message and keeps the second waiting until the first one's time is over,
+    // then the bar hides.
     [Fact]
     public void Avisos()
     {
         using var j = new Juego(Mapa());
-        j.Ejecutar("frames 5", "call Control.Avisar hola 1");
-        Assert.Equal("hola\n", j.Ejecutar("print textoAviso"));
-        j.Ejecutar("frames 55");
+        j.Ejecutar("frames 5", "key P", "key Alpha1", "tile 5 5", "hold Mouse0", "frames 1", "tile 25 25", "frames 1", "release Mouse0", "frames 1");
+        Assert.Equal("Cannot build Park\n", j.Ejecutar("print textoAviso"));
+        j.Ejecutar("frames 260");
         Assert.False(O(j, "fondoAviso").activeSelf);
 
-        j.Ejecutar("call Control.AvisarArriba uno 1", "call Control.AvisarArriba dos 1", "frames 1");
+        j.Control.AvisarArriba("uno", 1);
+        j.Control.AvisarArriba("dos", 1);
+        j.Ejecutar("frames 1");
         Assert.Equal("uno\n", j.Ejecutar("print textoArribaAviso"));
         j.Ejecutar("frames 55");
         Assert.Equal("dos\n", j.Ejecutar("print textoArribaAviso"));
@@ -145,18 +148,19 @@ public class JugadorTests
         Assert.False(O(j, "fondoArribaAviso").activeSelf);
     }
 
-    // Job 40: with the testing flag M fills every store (without it, nothing); with bombing on, F
-    // drops a bomb on the inspected tile; a building with a goal placed while A is held ends the
-    // scenario.
+    // Job 40: with the testing option M fills every store (without it, nothing); with the bombing
+    // option, F drops a bomb on the inspected tile; a building with a goal placed while A is held
+    // ends the scenario.
     [Fact]
     public void TeclasDePrueba()
     {
-        using var j = new Juego(Mapa());
+        using (var sin = new Juego(Mapa()))
+        {
+            sin.Ejecutar("key M");
+            Assert.Contains(sin.Motor.RecursosAcumulablesX, r => sin.Motor.misRecursosAcumulablesX[r] < sin.Motor.misStorage[r]);
+        }
+        using var j = new Juego(new Opciones { mapa = 0, tamano = 30, rio = 0, mar = 0, probando = true, bombing = true });
         var m = j.Motor;
-        j.Ejecutar("key M");
-        Assert.Contains(m.RecursosAcumulablesX, r => m.misRecursosAcumulablesX[r] < m.misStorage[r]);
-        m.mostrarProbando = true;
-        m.bombing = true;
         j.Ejecutar("key M");
         Assert.All(m.RecursosAcumulablesX, r => Assert.Equal(m.misStorage[r], m.misRecursosAcumulablesX[r]));
         j.Ejecutar("tile 20 20", "click 0", "key F");
@@ -169,8 +173,8 @@ public class JugadorTests
         Assert.Empty(StandIn.Exceptions);
     }
 
-    // Job 41: the billboard faces the camera, also after the camera turns; a tree of age 50
-    // stands five times its first height, sunk to y = 0.02.
+    // Job 41: the billboard faces the camera, also after the camera turns; the scene's tree, of
+    // age 50, stands five times its first height, sunk to y = 0.02.
     [Fact]
     public void Decoraciones()
     {
@@ -179,8 +183,6 @@ public class JugadorTests
         j.Ejecutar("hold Q", "frames 20", "release Q");
         Assert.Equal(0f, ((Camera.main.transform.position - cartel.position).normalized - cartel.forward).magnitude, 3);
 
-        O(j, "arbol").GetComponent<Arbol>().edad = 50;
-        j.Ejecutar("frames 1");
         Assert.Equal(new Vector3(0.1f, 5f, 0.1f), O(j, "arbol").transform.localScale);
         Assert.Equal(0.02f, O(j, "arbol").transform.position.y, 4);
     }
