@@ -217,8 +217,8 @@ bomba1:";
         e.motor.Rotadores = Enumerable.Range(0, 4).Select(k => e.objetos["Rotador" + k]).ToArray();
         e.motor.bombs = new[] { e.objetos["bomba0"], e.objetos["bomba1"] };
         e.control.canvas = e.objetos["elCanvasTotal"].GetComponent<Canvas>();
-        // Values set in the inspector: the interface at its normal scale, and the prologue ending
-        // at 100 inhabitants.
+        // Values set in the inspector: the interface at its normal scale, the prologue ending at
+        // 100 inhabitants, the testing flags that the start options give, the tree at age 50.
         e.control.tailleFuente = 1f;
         e.motor.poblacionLimite = 100;
         e.motor.mostrarProbando = o.probando;

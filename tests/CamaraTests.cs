@@ -167,8 +167,8 @@ public class CamaraTests
         Assert.False(O(j, "elMiniMapa").activeSelf);
     }
 
-    // Job 25: the interface key hides and shows the interface; the menu bar and the city plate
-    // take turns.
+    // Job 25: the interface button and key hide and show the interface; the menu bar and the city
+    // plate take turns.
     [Fact]
     public void InterfazYMenus()
     {
@@ -177,6 +177,11 @@ public class CamaraTests
         Assert.False(O(j, "elCanvas").activeSelf || O(j, "fondoTutorial").activeSelf);
         j.Ejecutar("key U");
         Assert.True(O(j, "elCanvas").activeSelf && O(j, "fondoTutorial").activeSelf);
+        // A closed tutorial stays closed when the interface comes back, until its return button.
+        j.Ejecutar("button cerrarTutorial", "key U", "key U");
+        Assert.True(!O(j, "fondoTutorial").activeSelf && O(j, "vuelveTutorial").activeSelf);
+        j.Ejecutar("button vuelveTutorial");
+        Assert.True(O(j, "fondoTutorial").activeSelf && !O(j, "vuelveTutorial").activeSelf);
         j.Ejecutar("button botonMenuMenu");
         Assert.True(O(j, "barraMenuses").activeSelf && !O(j, "nombreCiudadObjeto").activeSelf);
         j.Ejecutar("button botonMenuMenu");

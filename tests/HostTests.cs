@@ -43,6 +43,18 @@ public class HostTests
         Assert.Empty(StandIn.Exceptions);
     }
 
+    // "button NAME K" picks the K-th of the buttons that read alike: the second policy row of the
+    // neighbours' council (a special city name unlocks it and builds for free).
+    [Fact]
+    public void ElBotonEligeUnaDeLasFilasIguales()
+    {
+        using var j = new Juego(new Opciones { mapa = 0, tamano = 30, rio = 0, mar = 0 });
+        j.Ejecutar("frames 5", "button nombreCiudadObjeto", "type cambiandoNombre Rockgame", "key Return", "key R", "key Alpha1", "tile 20 20",
+            "click 0", "button Services", "key Alpha4", "tile 21 20", "click 0", "button botonPoli", "button ENACT 2");
+        Assert.Equal(new[] { "ENACT", "REVOKE", "ENACT" }, j.Control.botonesPolitica.Select(b => b.transform.GetChild(1).GetComponentInChildren<TMP_Text>().text));
+        Assert.Empty(StandIn.Exceptions);
+    }
+
     static string Ruta(string relativa)
     {
         for (var d = new System.IO.DirectoryInfo(System.AppContext.BaseDirectory); d != null; d = d.Parent)
