@@ -195,7 +195,7 @@ namespace UnityEngine
 
         public Transform transform { get { return (Transform)components[0]; } }
         public bool activeSelf { get { return activo; } }
-        internal bool activeInHierarchy
+        public bool activeInHierarchy
         {
             get
             {
