@@ -1,0 +1,73 @@
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// Issue 14: the rules data of each map, played from its start.
+public class ReglasTests
+{
+    // The corner of a free w x h block of ground, away from the edge.
+    static int[] Libre(Motor m, int w, int h)
+    {
+        for (int i = 3; i < m.L - w - 3; i++)
+            for (int j = 3; j < m.L - h - 3; j++)
+                if (Enumerable.Range(i, w).All(a => Enumerable.Range(j, h).All(b => m.mapa[a, b].tipoEsc == Motor.TipoEscaque.nada)))
+                    return new[] { i, j };
+        throw new System.Exception("no free ground");
+    }
+
+    static void Hasta(Juego j, System.Func<bool> listo)
+    {
+        for (int k = 0; k < 200 && !listo(); k++) j.Ejecutar("frames 10");
+    }
+
+    [Fact]
+    public void MapasUnoACuatroPoliticaPathEstrellasYVictoria()
+    {
+        string[] logro = { "", "DESIERTO", "ARCHIPIELAGO", "VALDIVIA", "RUINAS" };
+        for (int n = 1; n <= 4; n++)
+        {
+            using var j = new Juego(new Opciones { mapa = n, tamano = 30, rio = 0, mar = 0 });
+            int[] p = Libre(j.Motor, 3, 3);
+            string t = "tile " + p[0] + " ";
+            j.Ejecutar("frames 5", "button Services", "key Alpha2", t + p[1], "click 0", "key K", "button ENACT", "key Escape", "key K");
+            Assert.True(j.Escena.inicializar.politicas[0].activate);
+            j.Ejecutar("key P", t + (p[1] + 2), "click 0", "tile " + (p[0] + 2) + " " + (p[1] + 2), "click 0");
+            Hasta(j, () => j.Motor.pathEstrellas > 0);
+            Assert.Equal("verde", j.Motor.pathTipo);
+            // The other two paths won in earlier games: this victory makes the third star.
+            PlayerPrefs.SetInt("Victoria_" + n + "_industrial", 1);
+            PlayerPrefs.SetInt("Victoria_" + n + "_social", 1);
+            // The notice pauses; Escape lets the policies key close it and resume.
+            j.Ejecutar("key Escape", "key K", "key Escape", "key K");
+            Hasta(j, () => j.Control.menuVictoria.activeSelf);
+            Assert.Equal(1, PlayerPrefs.GetInt("Victoria_" + n + "_verde"));
+            var logros = File.ReadAllLines(Path.Combine(j.Datos, "steam_achievements.txt"));
+            Assert.Contains(logro[n] + "_1", logros);
+            Assert.Contains(logro[n] + "3_1", logros);
+            Assert.Empty(StandIn.Exceptions);
+        }
+    }
+
+    [Fact]
+    public void PrologoTerminaConstruyendo()
+    {
+        using var j = new Juego(new Opciones { mapa = 0, prologo = true, tamano = 30, rio = 0, mar = 0 });
+        int[] p = Libre(j.Motor, 6, 4);
+        for (int k = 0; k < 6; k++)
+            j.Ejecutar("key R", "key Alpha1", "tile " + (p[0] + k) + " " + (p[1] + 1), "click 0",
+                "key H", "key Alpha1", "tile " + (p[0] + k) + " " + p[1], "click 0", "tile " + (p[0] + k) + " " + (p[1] + 2), "click 0");
+        j.Ejecutar("key P", "tile " + (p[0] + 2) + " " + (p[1] + 3), "click 0");
+        Hasta(j, () => j.Motor.gameOver);
+        Assert.Contains("You reached 100 inhabitants", j.Ejecutar("print logrosTime"));
+        Assert.Empty(StandIn.Exceptions);
+    }
+
+    // A 2x2 building is counted per tile: its goal reads in buildings.
+    [Fact]
+    public void MetaDeEdificioGrandeSeCuentaPorEdificio()
+    {
+        using var j = new Juego();
+        Assert.Contains("Sawmill 0 / 1 ", j.Ejecutar("key V", "print menuLogros"));
+    }
+}
