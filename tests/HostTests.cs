@@ -50,7 +50,7 @@ public class HostTests
     {
         using var j = new Juego(new Opciones { mapa = 0, tamano = 30, rio = 0, mar = 0 });
         j.Ejecutar("frames 5", "button nombreCiudadObjeto", "type cambiandoNombre Rockgame", "key Return", "key R", "key Alpha1", "tile 20 20",
-            "click 0", "button Services", "key Alpha4", "tile 21 20", "click 0", "button botonPoli", "button ENACT 2");
+            "click 0", "button Services", "button juntaVecinos", "tile 21 20", "click 0", "button botonPoli", "button ENACT 2");
         Assert.Equal(new[] { "ENACT", "REVOKE", "ENACT" }, j.Control.botonesPolitica.Select(b => b.transform.GetChild(1).GetComponentInChildren<TMP_Text>().text));
         Assert.Empty(StandIn.Exceptions);
     }
