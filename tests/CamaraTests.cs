@@ -216,5 +216,7 @@ public class CamaraTests
         Assert.Equal(1.5f, O(j, "elCanvasTultip").GetComponent<CanvasScaler>().scaleFactor);
         Assert.Equal(1.5f, PlayerPrefs.GetFloat("configuracion_fuente"));
         Assert.Equal(100f, O(j, "fondoTutorial").GetComponent<RectTransform>().anchoredPosition.y);
+        // The building bar moves right at a scale above 1.2.
+        Assert.Equal(90f, O(j, "fondoConstrus").GetComponent<RectTransform>().anchoredPosition.x, 3);
     }
 }

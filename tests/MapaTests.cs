@@ -206,15 +206,24 @@ public class MapaTests
         SinErrores();
     }
 
+    // Job 11: each building that brings a vehicle, built by the player, brings it.
     [Fact]
-    public void LosVehiculosLleganConSusEdificios()
+    public void CadaEdificioTraeSuVehiculo()
     {
-        using var g = Partida();
+        using var g = new Juego(new Opciones { mapa = 0, tamano = 30, rio = 1, mar = 1 }, 11);
         var m = g.Motor;
-        int[] p = g.Libre(2);
-        Poner(g, "camino", p[0], p[1], p[0], p[1] + 1);
-        Poner(g, "paradero", p[0] + 1, p[1], p[0] + 1, p[1]);
-        Assert.Contains(m.mapa[p[0] + 1, p[1]].Objeto.transform.Cast<Transform>(), t => t.name == "autoPre2");
+        // This city's name builds for free.
+        g.Ejecutar("frames 5", "button nombreCiudadObjeto", "type cambiandoNombre Rockgame", "key Return");
+        int[] p = g.Libre(5);
+        Poner(g, "camino", p[0], p[1], p[0] + 4, p[1]);
+        foreach (var (cod, i, j) in new[] { ("hospital", p[0], p[1] + 1), ("clinica", p[0] + 2, p[1] + 1), ("aerodromoPista", p[0] + 3, p[1] + 1), ("paradero", p[0] + 1, p[1] - 1) })
+            Poner(g, cod, i, j, i, j);
+        // The coastal ones on the first tile that takes them, beside the sea or the river.
+        foreach (var cod in new[] { "ferry", "ferry2", "marina", "muelleProfundo" })
+            for (int k = 0; k < m.L * m.L && m.cidString2Constru(cod).nHay == 0; k++)
+                if (m.mapa[k / m.L, k % m.L].tipoEsc == Motor.TipoEscaque.nada) Poner(g, cod, k / m.L, k % m.L, k / m.L, k % m.L);
+        foreach (var vehiculo in new[] { "autoPre2", "ambulancia", "avion", "autoFerries", "autoVeleros", "autoPesquero" })
+            Assert.NotNull(GameObject.Find(vehiculo));
         SinErrores();
     }
 
