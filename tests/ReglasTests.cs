@@ -6,16 +6,6 @@ using Xunit;
 // Issue 14: the rules data of each map, played from its start.
 public class ReglasTests
 {
-    // The corner of a free w x h block of ground, away from the edge.
-    static int[] Libre(Motor m, int w, int h)
-    {
-        for (int i = 3; i < m.L - w - 3; i++)
-            for (int j = 3; j < m.L - h - 3; j++)
-                if (Enumerable.Range(i, w).All(a => Enumerable.Range(j, h).All(b => m.mapa[a, b].tipoEsc == Motor.TipoEscaque.nada)))
-                    return new[] { i, j };
-        throw new System.Exception("no free ground");
-    }
-
     static void Hasta(Juego j, System.Func<bool> listo)
     {
         for (int k = 0; k < 200 && !listo(); k++) j.Ejecutar("frames 10");
@@ -28,9 +18,9 @@ public class ReglasTests
         for (int n = 1; n <= 4; n++)
         {
             using var j = new Juego(new Opciones { mapa = n, tamano = 30, rio = 0, mar = 0 });
-            int[] p = Libre(j.Motor, 3, 3);
+            int[] p = j.Libre(3);
             string t = "tile " + p[0] + " ";
-            j.Ejecutar("frames 5", "button Services", "key Alpha2", t + p[1], "click 0", "key K", "button ENACT", "key Escape", "key K");
+            j.Ejecutar("frames 5", "button Services", "key Alpha2", t + p[1], "click 0", "button botonPoli", "button ENACT", "button botonPoli");
             Assert.True(j.Escena.inicializar.politicas[0].activate);
             j.Ejecutar("key P", t + (p[1] + 2), "click 0", "tile " + (p[0] + 2) + " " + (p[1] + 2), "click 0");
             Hasta(j, () => j.Motor.pathEstrellas > 0);
@@ -38,8 +28,7 @@ public class ReglasTests
             // The other two paths won in earlier games: this victory makes the third star.
             PlayerPrefs.SetInt("Victoria_" + n + "_industrial", 1);
             PlayerPrefs.SetInt("Victoria_" + n + "_social", 1);
-            // The notice pauses; Escape lets the policies key close it and resume.
-            j.Ejecutar("key Escape", "key K", "key Escape", "key K");
+            j.Ejecutar("button cerrarLogrado");
             Hasta(j, () => j.Control.menuVictoria.activeSelf);
             Assert.Equal(1, PlayerPrefs.GetInt("Victoria_" + n + "_verde"));
             var logros = File.ReadAllLines(Path.Combine(j.Datos, "steam_achievements.txt"));
@@ -53,7 +42,7 @@ public class ReglasTests
     public void PrologoTerminaConstruyendo()
     {
         using var j = new Juego(new Opciones { mapa = 0, prologo = true, tamano = 30, rio = 0, mar = 0 });
-        int[] p = Libre(j.Motor, 6, 4);
+        int[] p = j.Libre(6);
         for (int k = 0; k < 6; k++)
             j.Ejecutar("key R", "key Alpha1", "tile " + (p[0] + k) + " " + (p[1] + 1), "click 0",
                 "key H", "key Alpha1", "tile " + (p[0] + k) + " " + p[1], "click 0", "tile " + (p[0] + k) + " " + (p[1] + 2), "click 0");
