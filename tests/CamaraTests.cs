@@ -9,8 +9,6 @@ public class CamaraTests
 {
     static Opciones Mapa(int mar = 0) => new Opciones { mapa = 0, tamano = 30, rio = 0, mar = mar };
 
-    static GameObject O(Juego j, string nombre) => j.Escena.objetos[nombre];
-
     static Transform Cam => Camera.main.transform;
 
     // How far the camera went to its right since p.
@@ -40,12 +38,12 @@ public class CamaraTests
     public void SonidoAmbiente()
     {
         using var j = new Juego(Mapa(1));
-        var naturaleza = O(j, "sonidoNaturaleza").GetComponent<AudioSource>();
+        var naturaleza = j.O("sonidoNaturaleza").GetComponent<AudioSource>();
         j.Ejecutar("frames 100");
         float campo = naturaleza.volume;
         j.Ejecutar("hold LeftArrow", "hold DownArrow", "frames 150", "release LeftArrow", "release DownArrow", "frames 400");
         Assert.True(naturaleza.volume < campo);
-        Assert.Equal("olas", O(j, "chincolMovil").GetComponent<AudioSource>().clip.name);
+        Assert.Equal("olas", j.O("chincolMovil").GetComponent<AudioSource>().clip.name);
         Assert.Empty(StandIn.Exceptions);
     }
 
@@ -57,7 +55,7 @@ public class CamaraTests
         float s = j.Motor.stepInicial, e = j.Motor.escaquesPorTurnoInicial;
         j.Ejecutar("button botonVitesse22");
         Assert.Equal((s / 2, e * 2), (j.Motor.step, j.Motor.escaquesPorTurno));
-        Assert.Equal("botonVitesse22On", O(j, "botonVitesse22").GetComponent<Image>().sprite.name);
+        Assert.Equal("botonVitesse22On", j.O("botonVitesse22").GetComponent<Image>().sprite.name);
         j.Ejecutar("key Equals");
         Assert.Equal(s / 4, j.Motor.step);
         j.Ejecutar("key Minus", "key Minus");
@@ -100,10 +98,10 @@ public class CamaraTests
         j.Ejecutar("key C");
         Assert.False(Camera.main.orthographic);
         Assert.Equal(50f, Cam.eulerAngles.x, 2);
-        Assert.Equal("iso", O(j, "textoCamara").GetComponent<Text>().text);
+        Assert.Equal("iso", j.O("textoCamara").GetComponent<Text>().text);
         j.Ejecutar("hold Q", "frames 10", "release Q", "key Home");
         Assert.True(Camera.main.orthographic);
-        Assert.Equal("per", O(j, "textoCamara").GetComponent<Text>().text);
+        Assert.Equal("per", j.O("textoCamara").GetComponent<Text>().text);
         Assert.Equal(0f, (p - Cam.position).magnitude, 2);
         Assert.Equal(0f, (new Vector3(30f, 45f, 0f) - Cam.eulerAngles).magnitude, 2);
     }
@@ -116,12 +114,16 @@ public class CamaraTests
         using var j = new Juego(Mapa());
         Vector3 p = Cam.position;
         j.Ejecutar("key LeftControl", "frames 40");
-        Assert.False(j.Control.airMode || O(j, "elCanvas").activeSelf);
+        Assert.False(j.Control.airMode || j.O("elCanvas").activeSelf);
         Assert.Equal(0.8f, Cam.position.y, 2);
         Assert.Equal(0f, Cam.eulerAngles.x, 2);
         Assert.True(Camera.main.useOcclusionCulling);
+        // The mouse looks around.
+        float y = Cam.eulerAngles.y;
+        j.Ejecutar("mouse 960 540", "frames 1", "mouse 1060 540", "frames 1");
+        Assert.True(Cam.eulerAngles.y > y);
         j.Ejecutar("key LeftControl", "frames 40");
-        Assert.True(j.Control.airMode && O(j, "elCanvas").activeSelf && Camera.main.orthographic);
+        Assert.True(j.Control.airMode && j.O("elCanvas").activeSelf && Camera.main.orthographic);
         Assert.Equal(0f, (p - Cam.position).magnitude, 2);
         Assert.Empty(StandIn.Exceptions);
     }
@@ -134,12 +136,12 @@ public class CamaraTests
     public void CapasYAlertas()
     {
         using var j = new Juego(Mapa());
-        int cuadro = 1 << O(j, "cuadroMiniMapa").layer;
+        int cuadro = 1 << j.O("cuadroMiniMapa").layer;
         Assert.Equal(0, Camera.main.cullingMask & cuadro);
         j.Ejecutar("key L");
         Assert.Equal(Capa("miniMap") | Capa("miniMap2"), Camera.main.cullingMask);
         Assert.Equal(cuadro, Camera.main.cullingMask & cuadro);
-        Assert.Equal("botonLayersOn", O(j, "botonLayers").GetComponent<Image>().sprite.name);
+        Assert.Equal("botonLayersOn", j.O("botonLayers").GetComponent<Image>().sprite.name);
         j.Ejecutar("button botonLayers");
         Assert.Equal(~Capa("miniMap"), Camera.main.cullingMask);
         j.Motor.verAlertas = false;
@@ -153,18 +155,18 @@ public class CamaraTests
     public void MiniMapa()
     {
         using var j = new Juego(Mapa());
-        var camara = O(j, "CamaraMiniMapa");
+        var camara = j.O("CamaraMiniMapa");
         j.Ejecutar("key N");
-        Assert.True(O(j, "elMiniMapa").activeSelf && camara.activeSelf);
-        Assert.Equal("botonMiniMapaOn", O(j, "botonMiniMapa").GetComponent<Image>().sprite.name);
+        Assert.True(j.O("elMiniMapa").activeSelf && camara.activeSelf);
+        Assert.Equal("botonMiniMapaOn", j.O("botonMiniMapa").GetComponent<Image>().sprite.name);
         Assert.Equal(Capa("miniMap") | Capa("miniMap2"), camara.GetComponent<Camera>().cullingMask);
         j.Ejecutar("frames 10");
         Assert.False(camara.activeSelf);
-        var marca = O(j, "circulo").GetComponent<RectTransform>().anchoredPosition;
+        var marca = j.O("circulo").GetComponent<RectTransform>().anchoredPosition;
         j.Ejecutar("hold RightArrow", "frames 30", "release RightArrow", "frames 5");
-        Assert.NotEqual(marca, O(j, "circulo").GetComponent<RectTransform>().anchoredPosition);
+        Assert.NotEqual(marca, j.O("circulo").GetComponent<RectTransform>().anchoredPosition);
         j.Ejecutar("button botonMiniMapa");
-        Assert.False(O(j, "elMiniMapa").activeSelf);
+        Assert.False(j.O("elMiniMapa").activeSelf);
     }
 
     // Job 25: the interface button and key hide and show the interface; the menu bar and the city
@@ -174,18 +176,18 @@ public class CamaraTests
     {
         using var j = new Juego(Mapa());
         j.Ejecutar("button botonUI");
-        Assert.False(O(j, "elCanvas").activeSelf || O(j, "fondoTutorial").activeSelf);
+        Assert.False(j.O("elCanvas").activeSelf || j.O("fondoTutorial").activeSelf);
         j.Ejecutar("key U");
-        Assert.True(O(j, "elCanvas").activeSelf && O(j, "fondoTutorial").activeSelf);
+        Assert.True(j.O("elCanvas").activeSelf && j.O("fondoTutorial").activeSelf);
         // A closed tutorial stays closed when the interface comes back, until its return button.
         j.Ejecutar("button cerrarTutorial", "key U", "key U");
-        Assert.True(!O(j, "fondoTutorial").activeSelf && O(j, "vuelveTutorial").activeSelf);
+        Assert.True(!j.O("fondoTutorial").activeSelf && j.O("vuelveTutorial").activeSelf);
         j.Ejecutar("button vuelveTutorial");
-        Assert.True(O(j, "fondoTutorial").activeSelf && !O(j, "vuelveTutorial").activeSelf);
+        Assert.True(j.O("fondoTutorial").activeSelf && !j.O("vuelveTutorial").activeSelf);
         j.Ejecutar("button botonMenuMenu");
-        Assert.True(O(j, "barraMenuses").activeSelf && !O(j, "nombreCiudadObjeto").activeSelf);
+        Assert.True(j.O("barraMenuses").activeSelf && !j.O("nombreCiudadObjeto").activeSelf);
         j.Ejecutar("button botonMenuMenu");
-        Assert.True(!O(j, "barraMenuses").activeSelf && O(j, "nombreCiudadObjeto").activeSelf);
+        Assert.True(!j.O("barraMenuses").activeSelf && j.O("nombreCiudadObjeto").activeSelf);
     }
 
     // Job 35: the options menu's language dropdown (1, Spanish) switches the texts and is saved.
@@ -193,12 +195,12 @@ public class CamaraTests
     public void CambiarIdioma()
     {
         using var j = new Juego(Mapa());
-        string atras = j.Ejecutar("print textoAtras"), capas = O(j, "botonLayers").GetComponent<TooltipTrigger>().content;
+        string atras = j.Ejecutar("print textoAtras"), capas = j.O("botonLayers").GetComponent<TooltipTrigger>().content;
         j.Ejecutar("frames 5", "button botonMain", "button botonOpciones", "choose acaChantoLosIdiomas 1");
         Assert.Equal(SystemLanguage.Spanish, DatosEternos.Instance.idioma);
         Assert.Equal("Spanish", PlayerPrefs.GetString("Idioma"));
         Assert.NotEqual(atras, j.Ejecutar("print textoAtras"));
-        Assert.NotEqual(capas, O(j, "botonLayers").GetComponent<TooltipTrigger>().content);
+        Assert.NotEqual(capas, j.O("botonLayers").GetComponent<TooltipTrigger>().content);
         Assert.Contains(SpiffyBit.Localization.Localization.Get("13"), j.Ejecutar("print textoAtras"));
         Assert.Empty(StandIn.Exceptions);
     }
@@ -211,12 +213,12 @@ public class CamaraTests
         using var j = new Juego(Mapa());
         j.Ejecutar("frames 5", "key Escape", "button botonOpciones", "choose eslaiderFuente 1.5");
         Assert.Equal("150\n", j.Ejecutar("print skolkaFuente"));
-        var escalador = O(j, "elCanvasTotal").GetComponent<CanvasScaler>();
+        var escalador = j.O("elCanvasTotal").GetComponent<CanvasScaler>();
         Assert.Equal((CanvasScaler.ScaleMode.ConstantPixelSize, 1.5f), (escalador.uiScaleMode, escalador.scaleFactor));
-        Assert.Equal(1.5f, O(j, "elCanvasTultip").GetComponent<CanvasScaler>().scaleFactor);
+        Assert.Equal(1.5f, j.O("elCanvasTultip").GetComponent<CanvasScaler>().scaleFactor);
         Assert.Equal(1.5f, PlayerPrefs.GetFloat("configuracion_fuente"));
-        Assert.Equal(100f, O(j, "fondoTutorial").GetComponent<RectTransform>().anchoredPosition.y);
+        Assert.Equal(100f, j.O("fondoTutorial").GetComponent<RectTransform>().anchoredPosition.y);
         // The building bar moves right at a scale above 1.2.
-        Assert.Equal(90f, O(j, "fondoConstrus").GetComponent<RectTransform>().anchoredPosition.x, 3);
+        Assert.Equal(90f, j.O("fondoConstrus").GetComponent<RectTransform>().anchoredPosition.x, 3);
     }
 }

@@ -12,31 +12,23 @@ public class JugadorTests
 {
     static Opciones Mapa() => new Opciones { mapa = 0, tamano = 30, rio = 0, mar = 0 };
 
-    static GameObject O(Juego j, string nombre) => j.Escena.objetos[nombre];
-
     // Job 3: the saved effects volume, and 0.5 for the master and music volumes never saved.
     [Fact]
     public void VolumenesDesdeLosAjustesGuardados()
     {
-        StandIn.Reset();
-        string datos = Path.Combine(Path.GetTempPath(), "vol-" + Guid.NewGuid().ToString("N"));
-        Application.persistentDataPath = datos;
+        Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "vol-" + Guid.NewGuid().ToString("N"));
         PlayerPrefs.SetFloat("Volumen", 0.8f);
-        var e = Escena.Nueva(new Opciones { tamano = 30, datos = datos });
-        new Jugador(e).Frames(1);
-
+        using var j = new Juego(new Opciones { tamano = 30, datos = Application.persistentDataPath });
         foreach (var (slider, valor) in new[] { ("eslaider", 0.8f), ("eslaiderAbsoluto", 0.5f), ("eslaiderMusica", 0.5f), ("sfx", 0.8f), ("maestro", 0.5f), ("musica", 0.5f) })
-            Assert.Equal(valor, e.objetos[slider].GetComponent<Slider>().value);
-        Assert.Equal(0.4f, e.camara.GetComponent<AudioSource>().volume, 4);
-        Assert.Equal(0.4f, e.objetos["chincolMovil"].GetComponent<AudioSource>().volume, 4);
-        Assert.Equal(0.125f, e.objetos["MusicPlayer"].GetComponent<AudioSource>().volume, 4);
+            Assert.Equal(valor, j.O(slider).GetComponent<Slider>().value);
+        Assert.Equal(0.4f, j.Escena.camara.GetComponent<AudioSource>().volume, 4);
+        Assert.Equal(0.4f, j.O("chincolMovil").GetComponent<AudioSource>().volume, 4);
+        Assert.Equal(0.125f, j.O("MusicPlayer").GetComponent<AudioSource>().volume, 4);
         Assert.Empty(StandIn.Exceptions);
-        StandIn.Reset();
-        Directory.Delete(datos, true);
     }
 
     static string[] Filas(Juego j) =>
-        O(j, "repereUrbepedia").transform.Cast<Transform>().Select(t => t.GetChild(0).GetComponent<TMP_Text>().text).ToArray();
+        j.O("repereUrbepedia").transform.Cast<Transform>().Select(t => t.GetChild(0).GetComponent<TMP_Text>().text).ToArray();
 
     // Job 32: the Urbepedia key opens the list of every building within reach and pauses; the
     // local variable, global variable and production filters keep the buildings that match.
@@ -77,10 +69,10 @@ public class JugadorTests
     public void MenuDePausa()
     {
         using var j = new Juego(Mapa());
-        var grupo = O(j, "pauseMenuUI").GetComponent<CanvasGroup>();
+        var grupo = j.O("pauseMenuUI").GetComponent<CanvasGroup>();
         float escaques = j.Motor.escaquesPorTurno;
         j.Ejecutar("frames 5", "key Escape");
-        Assert.True(O(j, "pauseMenuUI").activeSelf);
+        Assert.True(j.O("pauseMenuUI").activeSelf);
         Assert.True(j.Motor.estaPausado);
         Assert.Equal(0f, j.Motor.step + j.Motor.escaquesPorTurno);
         j.Ejecutar("hold X", "frames 5");
@@ -88,7 +80,7 @@ public class JugadorTests
         j.Ejecutar("release X", "frames 5");
         Assert.Equal(1f, grupo.alpha, 4);
         j.Ejecutar("button botonResume");
-        Assert.False(O(j, "pauseMenuUI").activeSelf);
+        Assert.False(j.O("pauseMenuUI").activeSelf);
         Assert.Equal(j.Motor.stepInicial, j.Motor.step);
         Assert.Equal(escaques, j.Motor.escaquesPorTurno);
 
@@ -106,7 +98,7 @@ public class JugadorTests
     {
         using var j = new Juego(Mapa());
         j.Ejecutar("button nombreCiudadObjeto");
-        Assert.True(O(j, "weaPaCambiar").activeSelf);
+        Assert.True(j.O("weaPaCambiar").activeSelf);
         j.Ejecutar("type cambiandoNombre Rockgame Town", "key Return");
         Assert.StartsWith("ROCKGAME TOWN", j.Ejecutar("print nombreCiudadObjeto"));
         Assert.Equal("Rockgame Town", DatosEternos.Instance.nombreCiudad);
@@ -136,7 +128,7 @@ public class JugadorTests
         j.Ejecutar("frames 5", "key P", "key Alpha1", "tile 5 5", "hold Mouse0", "frames 1", "tile 25 25", "frames 1", "release Mouse0", "frames 1");
         Assert.Equal("Cannot build Park\n", j.Ejecutar("print textoAviso"));
         j.Ejecutar("frames 260");
-        Assert.False(O(j, "fondoAviso").activeSelf);
+        Assert.False(j.O("fondoAviso").activeSelf);
 
         j.Control.AvisarArriba("uno", 1);
         j.Control.AvisarArriba("dos", 1);
@@ -145,7 +137,7 @@ public class JugadorTests
         j.Ejecutar("frames 55");
         Assert.Equal("dos\n", j.Ejecutar("print textoArribaAviso"));
         j.Ejecutar("frames 255");
-        Assert.False(O(j, "fondoArribaAviso").activeSelf);
+        Assert.False(j.O("fondoArribaAviso").activeSelf);
     }
 
     // Job 40: with the testing option M fills every store (without it, nothing); with the bombing
@@ -168,7 +160,7 @@ public class JugadorTests
         Assert.Equal(new Vector3(j.Motor.itox(20), 0.1f, j.Motor.itox(20)), bomba.transform.position);
 
         j.Ejecutar("key R", "key Alpha1", "tile 21 21", "click 0", "key H", "key Alpha1", "tile 22 22", "hold A", "click 0", "release A");
-        Assert.True(O(j, "menuVictoria").activeSelf);
+        Assert.True(j.O("menuVictoria").activeSelf);
         Assert.True(DatosEternos.Instance.punteada && j.Motor.estaPausado);
         Assert.Empty(StandIn.Exceptions);
     }
@@ -179,11 +171,11 @@ public class JugadorTests
     public void Decoraciones()
     {
         using var j = new Juego(Mapa());
-        var cartel = O(j, "bilweas").transform;
+        var cartel = j.O("bilweas").transform;
         j.Ejecutar("hold Q", "frames 20", "release Q");
         Assert.Equal(0f, ((Camera.main.transform.position - cartel.position).normalized - cartel.forward).magnitude, 3);
 
-        Assert.Equal(new Vector3(0.1f, 5f, 0.1f), O(j, "arbol").transform.localScale);
-        Assert.Equal(0.02f, O(j, "arbol").transform.position.y, 4);
+        Assert.Equal(new Vector3(0.1f, 5f, 0.1f), j.O("arbol").transform.localScale);
+        Assert.Equal(0.02f, j.O("arbol").transform.position.y, 4);
     }
 }
