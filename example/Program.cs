@@ -25,6 +25,7 @@ public static class Program
                 case "--prologue": o.prologo = true; break;
                 case "--mods": o.mods = args[++k].Split(',', StringSplitOptions.RemoveEmptyEntries).ToList(); break;
                 case "--data": o.datos = args[++k]; break;
+                case "--seed": UnityEngine.Random.InitState(int.Parse(args[++k])); break;
                 case "--testing": o.probando = true; break;
                 case "--bombing": o.bombing = true; break;
                 case "--edge-pan": o.bordes = true; break;
