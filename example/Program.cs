@@ -34,6 +34,8 @@ public static class Program
             }
         }
         var jugador = new Jugador(Escena.Nueva(o));
+        // The first frame (every Start) runs before the player can act, as in Unity.
+        jugador.Frames(1);
         string linea;
         while (!jugador.Terminado && (linea = Console.ReadLine()) != null)
         {
