@@ -195,11 +195,10 @@ public class CamaraTests
     public void CambiarIdioma()
     {
         using var j = new Juego(Mapa());
-        string atras = j.Ejecutar("print textoAtras"), capas = j.O("botonLayers").GetComponent<TooltipTrigger>().content;
+        string capas = j.O("botonLayers").GetComponent<TooltipTrigger>().content;
         j.Ejecutar("frames 5", "button botonMain", "button botonOpciones", "choose acaChantoLosIdiomas 1");
         Assert.Equal(SystemLanguage.Spanish, DatosEternos.Instance.idioma);
         Assert.Equal("Spanish", PlayerPrefs.GetString("Idioma"));
-        Assert.NotEqual(atras, j.Ejecutar("print textoAtras"));
         Assert.NotEqual(capas, j.O("botonLayers").GetComponent<TooltipTrigger>().content);
         Assert.Contains(SpiffyBit.Localization.Localization.Get("13"), j.Ejecutar("print textoAtras"));
         Assert.Empty(StandIn.Exceptions);

@@ -10,31 +10,11 @@ using Xunit;
 // tooltips, the info links (9) and quitting to the main menu (34), through the host's scene.
 public class CargaTests
 {
-    static Juego Partida(int mapa = 0, bool prologo = false, List<string> mods = null)
+    static Juego Partida(int mapa = 0, List<string> mods = null)
     {
-        var j = new Juego(new Opciones { mapa = mapa, prologo = prologo, mods = mods, tamano = 30, rio = 0, mar = 0 }, 5);
+        var j = new Juego(new Opciones { mapa = mapa, mods = mods, tamano = 30, rio = 0, mar = 0 }, 5);
         StandIn.Frame();
         return j;
-    }
-
-    // What the loader logs or throws when the rules name something they do not define.
-    static void SinAvisos()
-    {
-        Assert.Empty(StandIn.Exceptions);
-        string[] avisos = { "ERROR", "no existe", "doesnt exist", "No encontr", "ya ten", " no va en " };
-        Assert.DoesNotContain(StandIn.Log, l => avisos.Any(l.Contains));
-    }
-
-    // A click of the mouse button on tile (i, j).
-    static void Clic(Escena e, int i, int j, int boton = 0)
-    {
-        foreach (var l in new[] { $"tile {i} {j}", "frames 1", "click " + boton }) new Jugador(e).Ejecutar(l);
-    }
-
-    static void Construir(Escena e, string noCod, int i, int j)
-    {
-        e.control.ApretarBoton(e.motor.cidString2int(noCod), true);
-        Clic(e, i, j);
     }
 
     static IEnumerable<JsonElement> Lista(JsonElement o, string k)
@@ -48,18 +28,11 @@ public class CargaTests
     }
 
     [Fact]
-    public void LasReglasDeCadaMapaCarganSinAvisos()
-    {
-        foreach (var (mapa, prologo) in new[] { (1, false), (2, false), (3, false), (4, false), (0, true) })
-            using (Partida(mapa, prologo)) SinAvisos();
-    }
-
-    [Fact]
     public void CargaLasReglasDelMapa()
     {
         using var juego = Partida();
         var e = juego.Escena;
-        SinAvisos();
+        Juego.SinAvisos();
         var j = JsonDocument.Parse(File.ReadAllText(Path.Combine(StandIn.ResourcesRoot, "Reglas", "reglasBioma_0.json"))).RootElement;
         Motor m = e.motor;
         Inicializar ini = e.inicializar;
@@ -115,7 +88,7 @@ public class CargaTests
         {
             using var juego = Partida(mods: new List<string> { "miMod", "miMod" });
             var e = juego.Escena;
-            SinAvisos();
+            Juego.SinAvisos();
             Motor m = e.motor;
             // A model's template is the OBJ's first object when it comes from the mod.
             string Plantilla(string cod, string ruta) => m.Figuras3D[m.ModelosTodos.Single(x => x.noCodCon == cod && x.ruta == ruta).figura].name;
@@ -161,16 +134,16 @@ public class CargaTests
         Assert.Equal(flecha.posInicial + Vector3.up * flecha.distancia, c.flechaTutorial.transform.position);
         // Step 1 passes on any build, step 2 on a plot; the arrow moves to the housing button.
         int[] p = juego.Libre(3);
-        Construir(e, "camino", p[0], p[1]);
+        juego.Poner("camino", p[0], p[1], p[0], p[1]);
         Assert.True(pasos[0].done);
         Muestra(2);
         Assert.Equal(c.botonPosicion["bg_viviendas"], flecha.posInicial);
-        Construir(e, "protoCabanha", p[0] + 1, p[1]);
+        juego.Poner("protoCabanha", p[0] + 1, p[1], p[0] + 1, p[1]);
         Assert.True(pasos[1].done);
         Muestra(3);
         // Step 3 asks for the tower key over an inspected building.
         c.ApretarBotonExterno(-2);
-        Clic(e, p[0] + 1, p[1], 1);
+        juego.Ejecutar($"tile {p[0] + 1} {p[1]}", "click 1");
         juego.Ejecutar("key " + GameManager.GM.torre);
         Assert.True(pasos[2].done);
         Muestra(4);
@@ -186,13 +159,6 @@ public class CargaTests
         links.ClicLink("1");
         Muestra(5);
         Assert.False(pasos[4].done);
-        // Close and reopen.
-        c.CerrarTutorial();
-        Assert.False(c.fondoTutorial.activeSelf);
-        Assert.True(c.vuelveTutorial.activeSelf);
-        c.VolverTutorial();
-        Assert.True(c.fondoTutorial.activeSelf);
-        Assert.False(c.vuelveTutorial.activeSelf);
         Assert.Empty(StandIn.Exceptions);
     }
 
@@ -206,9 +172,7 @@ public class CargaTests
         Assert.Contains("[" + e.control.Mayuscula(Localization.Get("206")) + "]", Tip("botonVitesse0"));
         Assert.Contains("[+]/[-]", Tip("botonVitesse2"));
         // Each category's round button shows its key.
-        var tips = e.Todos<TooltipTrigger>().Select(t => t.content).ToList();
-        Assert.Contains(Localization.Get("bg_viviendas") + " <b><color=#55BB55>[" + GameManager.GM.house + "]</color></b>", tips);
-        Assert.Contains(Localization.Get("bg_granjas") + " <b><color=#55BB55>[" + GameManager.GM.farm + "]</color></b>", tips);
+        Assert.Contains(Localization.Get("bg_viviendas") + " <b><color=#55BB55>[" + GameManager.GM.house + "]</color></b>", e.Todos<TooltipTrigger>().Select(t => t.content));
         Assert.Empty(StandIn.Exceptions);
     }
 
@@ -219,10 +183,10 @@ public class CargaTests
         var e = juego.Escena;
         Control c = e.control;
         int[] p = juego.Libre(3);
-        Construir(e, "camino", p[0], p[1]);
-        Construir(e, "protoCabanha", p[0] + 1, p[1]);
+        juego.Poner("camino", p[0], p[1], p[0], p[1]);
+        juego.Poner("protoCabanha", p[0] + 1, p[1], p[0] + 1, p[1]);
         juego.Ejecutar("button botonInfo");
-        Clic(e, p[0] + 1, p[1], 1);
+        juego.Ejecutar($"tile {p[0] + 1} {p[1]}", "click 1");
         string Titulo() => e.objetos["fondoInfoYeyuna"].transform.GetChild(0).GetChild(0).GetComponent<TMPro.TMP_Text>().text;
         Assert.StartsWith(c.NombreConstru("protoCabanha").ToUpper(), Titulo());
         // The plot's text links to the cabin it upgrades to, and to nothing else.

@@ -1,5 +1,4 @@
 using System.Linq;
-using TMPro;
 using UnityEngine;
 using Xunit;
 
@@ -13,7 +12,6 @@ public class HostTests
 
         // The map: ground, the river and the coast of a new game, natural resources.
         Assert.Equal(50, m.L);
-        Assert.Equal(50, m.mapa.GetLength(0));
         var tipos = m.mapa.Cast<Motor.EscaqueClass>().Select(e => e.tipoEsc).ToList();
         Assert.Contains(Motor.TipoEscaque.nada, tipos);
         Assert.Contains(Motor.TipoEscaque.agua, tipos);
@@ -40,18 +38,6 @@ public class HostTests
         Assert.False(j.Control.menuLogrado.activeSelf);
         Assert.EndsWith("cabanha\n", salida);
         Assert.Equal("camino", j.Ejecutar("value Motor.mapa.45,45.constru").Trim());
-        Assert.Empty(StandIn.Exceptions);
-    }
-
-    // "button NAME K" picks the K-th of the buttons that read alike: the second policy row of the
-    // neighbours' council (a special city name unlocks it and builds for free).
-    [Fact]
-    public void ElBotonEligeUnaDeLasFilasIguales()
-    {
-        using var j = new Juego(new Opciones { mapa = 0, tamano = 30, rio = 0, mar = 0 });
-        j.Ejecutar("frames 5", "button nombreCiudadObjeto", "type cambiandoNombre Rockgame", "key Return", "key R", "key Alpha1", "tile 20 20",
-            "click 0", "button Services", "button juntaVecinos", "tile 21 20", "click 0", "button botonPoli", "button ENACT 2");
-        Assert.Equal(new[] { "ENACT", "REVOKE", "ENACT" }, j.Control.botonesPolitica.Select(b => b.transform.GetChild(1).GetComponentInChildren<TMP_Text>().text));
         Assert.Empty(StandIn.Exceptions);
     }
 

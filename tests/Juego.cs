@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using UnityEngine;
+using Xunit;
 
 
 /// <summary>
@@ -48,6 +49,39 @@ public class Juego : IDisposable
     public string Ejecutar(params string[] lineas)
     {
         return string.Concat(lineas.Select(Jugador.Ejecutar));
+    }
+
+    // Runs frames until listo holds (at most n); the player closes the level-reached notice that
+    // pauses the game.
+    public void Hasta(Func<bool> listo, int n = 2000)
+    {
+        for (int k = 0; k < n && !listo(); k++)
+        {
+            if (Control.menuLogrado.activeSelf) Ejecutar("button cerrarLogrado");
+            Jugador.Frames(1);
+        }
+        Assert.Empty(StandIn.Exceptions);
+        Assert.True(listo());
+    }
+
+    // What the loader logs or throws when the rules name something they do not define.
+    public static void SinAvisos()
+    {
+        Assert.Empty(StandIn.Exceptions);
+        string[] avisos = { "ERROR", "no existe", "doesnt exist", "No encontr", "ya ten", " no va en " };
+        Assert.DoesNotContain(StandIn.Log, l => avisos.Any(l.Contains));
+    }
+
+    // Chooses a building (as its button does) and drags it from (i, j) to (i1, j1).
+    public void Poner(string noCod, int i, int j, int i1, int j1)
+    {
+        Control.ApretarBoton(Motor.cidString2int(noCod), true);
+        Arrastrar(i, j, i1, j1);
+    }
+
+    public void Arrastrar(int i, int j, int i1, int j1)
+    {
+        Ejecutar($"tile {i} {j}", "frames 1", "hold Mouse0", "frames 1", $"tile {i1} {j1}", "frames 1", "release Mouse0", "frames 1");
     }
 
     public void Dispose()

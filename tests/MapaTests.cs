@@ -19,17 +19,6 @@ public class MapaTests
 
     static float Madera(Motor m) => m.misRecursosAcumulablesX[m.RecursosAcumulablesX[m.recursoAcumulableString2int("madera")]];
 
-    // Press the left button on (i, j), drag to (i1, j1) and release.
-    static void Arrastrar(Juego g, int i, int j, int i1, int j1) =>
-        g.Ejecutar($"tile {i} {j}", "frames 1", "hold Mouse0", "frames 1", $"tile {i1} {j1}", "frames 1", "release Mouse0", "frames 1");
-
-    // Chooses a building and drags it from (i, j) to (i1, j1).
-    static void Poner(Juego g, string noCod, int i, int j, int i1, int j1) { Elegir(g, noCod); Arrastrar(g, i, j, i1, j1); }
-
-    static void Tecla(Juego g, KeyCode k) => g.Ejecutar("key " + k, "frames 1");
-
-    static void Elegir(Juego g, string noCod) => g.Control.ApretarBoton(g.Motor.cidString2int(noCod), true);
-
     static void SinErrores() => Assert.Empty(StandIn.Exceptions);
 
     [Fact]
@@ -51,7 +40,7 @@ public class MapaTests
     public void TeclaDeCategoriaEligeCaminos()
     {
         using var g = Partida();
-        Tecla(g, GameManager.GM.road);
+        g.Ejecutar("key " + GameManager.GM.road);
         Assert.Equal("caminos", g.Control.tipoSeleccionado.nombreCodificado);
         SinErrores();
     }
@@ -71,30 +60,16 @@ public class MapaTests
         Assert.Contains("BRIDGE", previa);
         Assert.Contains("Cost: 10 <sprite name=\"madera\">", previa);
         Assert.NotEmpty(GameObject.FindGameObjectsWithTag("Respawn"));
-        // A road placed and inspected (right button); the copy key chooses the road again.
+        // A road placed (paid and counted) and inspected (right button); the copy key chooses the
+        // road again.
+        float madera = Madera(j.Motor);
         j.Ejecutar("key Alpha1", "click 0", "click 1");
         Assert.Equal("camino", j.Motor.mapa[p[0], p[1]].constru.noCod);
+        Assert.Equal(1, j.Motor.cidString2Constru("camino").nHay);
+        Assert.Equal(madera - 2, Madera(j.Motor));
         Assert.Equal(-2, j.Control.whichBuilding);
         j.Ejecutar("key " + GameManager.GM.copy);
         Assert.Equal(j.Motor.cidString2int("camino"), j.Control.whichBuilding);
-        SinErrores();
-    }
-
-    [Fact]
-    public void ConstruirPagaYOcupaLaCasilla()
-    {
-        using var g = Partida();
-        var m = g.Motor;
-        int[] p = g.Libre();
-        float antes = Madera(m);
-        Elegir(g, "camino");
-        // The ghost of the chosen building follows the mouse.
-        g.Ejecutar($"tile {p[0]} {p[1]}", "frames 1");
-        Assert.NotEmpty(GameObject.FindGameObjectsWithTag("Respawn"));
-        Arrastrar(g, p[0], p[1], p[0], p[1]);
-        Assert.Equal(Motor.TipoEscaque.camino, m.mapa[p[0], p[1]].tipoEsc);
-        Assert.Equal(1, m.cidString2Constru("camino").nHay);
-        Assert.Equal(antes - 2, Madera(m));
         SinErrores();
     }
 
@@ -104,7 +79,7 @@ public class MapaTests
         using var g = Partida();
         var m = g.Motor;
         int[] p = g.Libre(4);
-        Poner(g, "camino", p[0], p[1], p[0] + 3, p[1]);
+        g.Poner("camino", p[0], p[1], p[0] + 3, p[1]);
         for (int k = 0; k < 4; k++) Assert.Equal(Motor.TipoEscaque.camino, m.mapa[p[0] + k, p[1]].tipoEsc);
         // The ends are road ends turned to their neighbour (+x: 90, -x: 270), the middle a straight
         // road turned along x.
@@ -121,13 +96,13 @@ public class MapaTests
         using var g = Partida();
         var m = g.Motor;
         int[] p = g.Libre();
-        Poner(g, "camino", p[0], p[1], p[0], p[1]);
+        g.Poner("camino", p[0], p[1], p[0], p[1]);
         // A house on the road: no room.
-        Poner(g, "protoCabanha", p[0], p[1], p[0], p[1]);
+        g.Poner("protoCabanha", p[0], p[1], p[0], p[1]);
         Assert.Equal("camino", m.mapa[p[0], p[1]].constru.noCod);
         Assert.Contains("No room for", g.Control.textoAviso.text);
         // A pier inland: it must stand by the water.
-        Poner(g, "muelle", p[0] + 1, p[1], p[0] + 1, p[1]);
+        g.Poner("muelle", p[0] + 1, p[1], p[0] + 1, p[1]);
         Assert.Equal(Motor.TipoEscaque.nada, m.mapa[p[0] + 1, p[1]].tipoEsc);
         Assert.Contains("by the", g.Control.textoAviso.text);
         SinErrores();
@@ -139,12 +114,12 @@ public class MapaTests
         using var g = Partida();
         var m = g.Motor;
         int[] p = g.Libre(3);
-        Poner(g, "camino", p[0] - 1, p[1], p[0] - 1, p[1] + 2);
-        Elegir(g, "escuela");
+        g.Poner("camino", p[0] - 1, p[1], p[0] - 1, p[1] + 2);
+        g.Control.ApretarBoton(m.cidString2int("escuela"), true);
         Assert.Equal(0, g.Control.rotalo);
-        Tecla(g, GameManager.GM.rotamela);
+        g.Ejecutar("key " + GameManager.GM.rotamela);
         Assert.Equal(90, g.Control.rotalo);
-        Arrastrar(g, p[0], p[1], p[0], p[1]);
+        g.Arrastrar(p[0], p[1], p[0], p[1]);
         var emp = m.mapa[p[0], p[1]].emplazamiento;
         Assert.Equal("escuela", m.mapa[p[0], p[1]].constru.noCod);
         Assert.Equal(90, emp.rotacion);
@@ -161,10 +136,10 @@ public class MapaTests
         using var g = Partida();
         var m = g.Motor;
         int[] p = g.Libre();
-        Poner(g, "camino", p[0], p[1], p[0], p[1]);
-        Tecla(g, GameManager.GM.buldozer);
+        g.Poner("camino", p[0], p[1], p[0], p[1]);
+        g.Ejecutar("key " + GameManager.GM.buldozer);
         Assert.Equal(-1, g.Control.whichBuilding);
-        Arrastrar(g, p[0], p[1], p[0], p[1]);
+        g.Arrastrar(p[0], p[1], p[0], p[1]);
         Assert.Equal(Motor.TipoEscaque.nada, m.mapa[p[0], p[1]].tipoEsc);
         Assert.Null(m.mapa[p[0], p[1]].constru);
         Assert.Equal(0, m.cidString2Constru("camino").nHay);
@@ -181,7 +156,7 @@ public class MapaTests
         g.Ejecutar("frames 1900");
         var p = Enumerable.Range(0, 40).Select(k => g.Libre(2, k)).First(q =>
             Enumerable.Range(q[0] - 3, 8).Any(a => Enumerable.Range(q[1] - 3, 8).Any(b => m.mapa[a, b].tipoEsc == Motor.TipoEscaque.naturaleza)));
-        Poner(g, "camino", p[0] - 1, p[1], p[0] - 1, p[1]);
+        g.Poner("camino", p[0] - 1, p[1], p[0] - 1, p[1]);
         string tile = $"tile {p[0]} {p[1]}", valor = $"value Motor.mapa.{p[0]},{p[1]}.constru";
         Assert.Equal("aserradero\nnull\naserradero\n", g.Ejecutar("key I", "key Alpha1", tile, "click 0", valor,
             "key B", tile, "click 0", valor, "key I", "key Alpha1", tile, "click 0", valor));
@@ -194,9 +169,9 @@ public class MapaTests
         using var g = Partida();
         var m = g.Motor;
         int[] p = g.Libre(3);
-        Poner(g, "camino", p[0], p[1], p[0], p[1] + 2);
-        Poner(g, "paradero", p[0] + 1, p[1], p[0] + 1, p[1]);
-        Arrastrar(g, p[0] + 1, p[1] + 2, p[0] + 1, p[1] + 2);
+        g.Poner("camino", p[0], p[1], p[0], p[1] + 2);
+        g.Poner("paradero", p[0] + 1, p[1], p[0] + 1, p[1]);
+        g.Arrastrar(p[0] + 1, p[1] + 2, p[0] + 1, p[1] + 2);
         Assert.Equal(2, m.cidString2Constru("paradero").nHay);
         g.Control.ApretarBotonExterno(-2);
         g.Ejecutar($"tile {p[0] + 1} {p[1]}", "frames 1", "click 1", "hold " + GameManager.GM.torre, "frames 2");
@@ -215,13 +190,13 @@ public class MapaTests
         // This city's name builds for free.
         g.Ejecutar("frames 5", "button nombreCiudadObjeto", "type cambiandoNombre Rockgame", "key Return");
         int[] p = g.Libre(5);
-        Poner(g, "camino", p[0], p[1], p[0] + 4, p[1]);
+        g.Poner("camino", p[0], p[1], p[0] + 4, p[1]);
         foreach (var (cod, i, j) in new[] { ("hospital", p[0], p[1] + 1), ("clinica", p[0] + 2, p[1] + 1), ("aerodromoPista", p[0] + 3, p[1] + 1), ("paradero", p[0] + 1, p[1] - 1) })
-            Poner(g, cod, i, j, i, j);
+            g.Poner(cod, i, j, i, j);
         // The coastal ones on the first tile that takes them, beside the sea or the river.
         foreach (var cod in new[] { "ferry", "ferry2", "marina", "muelleProfundo" })
             for (int k = 0; k < m.L * m.L && m.cidString2Constru(cod).nHay == 0; k++)
-                if (m.mapa[k / m.L, k % m.L].tipoEsc == Motor.TipoEscaque.nada) Poner(g, cod, k / m.L, k % m.L, k / m.L, k % m.L);
+                if (m.mapa[k / m.L, k % m.L].tipoEsc == Motor.TipoEscaque.nada) g.Poner(cod, k / m.L, k % m.L, k / m.L, k % m.L);
         foreach (var vehiculo in new[] { "autoPre2", "ambulancia", "avion", "autoFerries", "autoVeleros", "autoPesquero" })
             Assert.NotNull(GameObject.Find(vehiculo));
         SinErrores();

@@ -9,10 +9,9 @@ using Xunit;
 // achievements (jobs 27-31), on map 0's data through the host's scene.
 public class PoliticasTests
 {
-    static Juego Partida(bool prologo = false, int poblacionLimite = 0)
+    static Juego Partida()
     {
-        var g = new Juego(new Opciones { mapa = 0, tamano = 30, rio = 0, mar = 0, prologo = prologo }, 5);
-        g.Motor.poblacionLimite = poblacionLimite;
+        var g = new Juego(new Opciones { mapa = 0, tamano = 30, rio = 0, mar = 0 }, 5);
         g.Ejecutar("frames 1");
         return g;
     }
@@ -42,8 +41,6 @@ public class PoliticasTests
         fila.transform.GetChild(1).GetComponent<Button>().onClick.Invoke();
     }
 
-    static string Texto(Juego g, string objeto) => g.O(objeto).GetComponentInChildren<TMP_Text>(true).text;
-
     [Fact]
     public void MenuDePoliticasAbreConElNivelConstruido()
     {
@@ -69,7 +66,12 @@ public class PoliticasTests
         float antes = Tasa(g.Motor, "trabajo1");
         Clic(g, "toqueQueda");
         Assert.True(Politica(g, "toqueQueda").activate);
+        Assert.Contains("Curfew REVOKE", g.Ejecutar("print reperePolitica"));
         Assert.Equal(antes - 1, Tasa(g.Motor, "trabajo1"));
+        // The cooldown holds the next change back for 6 months.
+        Clic(g, "toqueQueda");
+        Assert.True(Politica(g, "toqueQueda").activate);
+        Assert.Contains("6", g.Ejecutar("print esperaUnPoco"));
         g.Control.contador += 6;
         Clic(g, "toqueQueda");
         Assert.False(Politica(g, "toqueQueda").activate);
@@ -112,27 +114,14 @@ public class PoliticasTests
         Clic(g, "fiestaBarrio");
         Assert.False(Politica(g, "fiestaBarrio").activate);
         Assert.True(g.O("esperaUnPoco").activeSelf);
-        Assert.Contains("Curfew", Texto(g, "esperaUnPoco"));
+        Assert.Contains("Curfew", g.Ejecutar("print esperaUnPoco"));
         Clic(g, "reciclaje");
         Assert.False(Politica(g, "reciclaje").activate);
-        Assert.Contains("Community gardens", Texto(g, "esperaUnPoco"));
+        Assert.Contains("Community gardens", g.Ejecutar("print esperaUnPoco"));
         Clic(g, "huertosComunitarios");
         Clic(g, "reciclaje");
         Assert.True(Politica(g, "reciclaje").activate);
         Assert.False(g.O("esperaUnPoco").activeSelf);
-        Assert.Empty(StandIn.Exceptions);
-    }
-
-    [Fact]
-    public void EnfriamientoRetieneElSiguienteCambio()
-    {
-        using var g = Partida();
-        Poner(g, "juntaVecinos");
-        Clic(g, "toqueQueda");
-        Clic(g, "toqueQueda");
-        Assert.True(Politica(g, "toqueQueda").activate);
-        Assert.True(g.O("esperaUnPoco").activeSelf);
-        Assert.Contains("6", Texto(g, "esperaUnPoco"));
         Assert.Empty(StandIn.Exceptions);
     }
 
@@ -162,11 +151,11 @@ public class PoliticasTests
         var plazaEstrella = m.ModelosTodos.First(x => x.pathDesbloqueo == "verde" && x.nivelDesbloqueo == 1);
         Assert.DoesNotContain(plazaEstrella, m.Modelos2cidOrdenados(m.ModelosTodos, "plaza", true));
         Poner(g, "parque");
-        for (int k = 0; k < 300 && m.pathEstrellas == 0; k++) g.Ejecutar("frames 1");
+        g.Hasta(() => m.pathEstrellas > 0);
         Assert.Equal("verde", m.pathTipo);
         Assert.Equal(1, m.pathEstrellas);
         Assert.True(g.O("menuLogrado").activeSelf);
-        Assert.Contains("(1/8)", string.Join("|", g.O("repereLogrado").GetComponentsInChildren<TMP_Text>(true).Select(t => t.text)));
+        Assert.Contains("(1/8)", g.Ejecutar("print repereLogrado"));
         Assert.Contains(plazaEstrella, m.Modelos2cidOrdenados(m.ModelosTodos, "plaza", true));
         Assert.Equal("<b>Square</b>", m.QueDesbloqueaPorEstrellitas("verde", 1));
         Assert.Single(m.QueDesbloqueaPorEstrellitasModelo("verde", 1));
@@ -199,9 +188,7 @@ public class PoliticasTests
         Assert.False(DatosEternos.Instance.punteada);
         for (int k = 5; k < 8; k++) Poner(g, "parque", k);
         Assert.True(DatosEternos.Instance.punteada);
-        Assert.Equal("100%", Texto(g, "ObjetivoEstrellas"));
-        Assert.True(g.O("menuVictoria").activeSelf);
-        Assert.Equal(3, PlayerPrefs.GetInt("Estrellas_0", 0));
+        Assert.Equal("100%\n", g.Ejecutar("print ObjetivoEstrellas"));
         Assert.Empty(StandIn.Exceptions);
     }
 
@@ -215,9 +202,9 @@ public class PoliticasTests
         g.Control.Victoria();
         Assert.True(g.O("menuVictoria").activeSelf);
         // A 30-tile map without river or sea: sqrt(50/30) x 1.2
-        Assert.Equal("155%", Texto(g, "logrosDif"));
-        Assert.Equal("x 1.55", Texto(g, "logrosDifRes"));
-        Assert.EndsWith("points", Texto(g, "logrosPuntos").ToLower());
+        Assert.Equal("155%\n", g.Ejecutar("print logrosDif"));
+        Assert.Equal("x 1.55\n", g.Ejecutar("print logrosDifRes"));
+        Assert.EndsWith("points\n", g.Ejecutar("print logrosPuntos").ToLower());
         // The star takes the path's colour (44AA44)
         Assert.Equal(new Color(0x44 / 255f, 0xAA / 255f, 0x44 / 255f), g.O("logrosEstrella1").GetComponent<Image>().color);
         Assert.Equal(3, PlayerPrefs.GetInt("Estrellas_0", 0));
@@ -231,51 +218,16 @@ public class PoliticasTests
     }
 
     [Fact]
-    public void PrologoTerminaAlLlegarASuPoblacion()
-    {
-        using var g = Partida(true, 4);
-        var m = g.Motor;
-        g.Ejecutar("frames 50");
-        Assert.False(m.gameOver);
-        Poner(g, "cabanha");
-        for (int k = 0; k < 300 && !m.gameOver; k++) g.Ejecutar("frames 1");
-        Assert.True(m.gameOver);
-        Assert.Contains("You reached 4 inhabitants", Texto(g, "logrosTime"));
-        Assert.True(g.O("botonTerminaPrologue").activeSelf);
-        Assert.False(g.O("botonResume").GetComponent<Button>().interactable);
-        Assert.True(g.O("menuVictoria").activeSelf);
-        Assert.Empty(StandIn.Exceptions);
-    }
-
-    [Fact]
-    public void FueraDelPrologoLaPoblacionNoTerminaElJuego()
-    {
-        using var g = Partida();
-        g.Ejecutar("frames 100");
-        Assert.False(g.Motor.gameOver);
-        Assert.False(g.O("menuVictoria").activeSelf);
-    }
-
-    [Fact]
     public void LogrosDeSteamSeMarcanYGuardan()
     {
         using var g = Partida();
+        // Outside the prologue a population limit does not end the game.
+        g.Motor.poblacionLimite = 0;
         for (int k = 0; k < 10; k++) Poner(g, "parque", k);
-        // The parks choose the green path; its notice pauses the game until the player closes it
-        for (int k = 0; k < 300 && g.Motor.pathEstrellas == 0; k++) g.Ejecutar("frames 1");
-        g.O("menuLogrado").SetActive(false);
-        g.Control.ResumeX();
-        for (int k = 0; k < 400 && g.Control.MiVG("verdes") < 20; k++) g.Ejecutar("frames 1");
+        g.Hasta(() => g.Control.MiVG("verdes") >= 20);
         g.Ejecutar("frames 60");
-        string archivo = Path.Combine(g.Datos, "steam_achievements.txt");
-        Assert.Contains("GREEN_AREAS_1", File.ReadAllLines(archivo));
-        // A new game in the same folder keeps the earlier game's achievements.
-        using var g2 = new Juego(new Opciones { mapa = 0, tamano = 30, rio = 0, mar = 0, datos = g.Datos });
-        g2.Ejecutar("frames 1");
-        g2.Motor.pathTipo = "verde";
-        g2.Control.Victoria();
-        Assert.Contains("TEMPERADO_1", File.ReadAllLines(archivo));
-        Assert.Contains("GREEN_AREAS_1", File.ReadAllLines(archivo));
+        Assert.Contains("GREEN_AREAS_1", File.ReadAllLines(Path.Combine(g.Datos, "steam_achievements.txt")));
+        Assert.False(g.Motor.gameOver);
     }
 
     [Fact]

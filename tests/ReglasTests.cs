@@ -3,14 +3,9 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Issue 14: the rules data of each map, played from its start.
+// Issue 14: the rules data of each map, loaded without warnings and played from its start.
 public class ReglasTests
 {
-    static void Hasta(Juego j, System.Func<bool> listo)
-    {
-        for (int k = 0; k < 200 && !listo(); k++) j.Ejecutar("frames 10");
-    }
-
     [Fact]
     public void MapasUnoACuatroPoliticaPathEstrellasYVictoria()
     {
@@ -23,18 +18,17 @@ public class ReglasTests
             j.Ejecutar("frames 5", "button Services", "key Alpha2", t + p[1], "click 0", "button botonPoli", "button ENACT", "button botonPoli");
             Assert.True(j.Escena.inicializar.politicas[0].activate);
             j.Ejecutar("key P", t + (p[1] + 2), "click 0", "tile " + (p[0] + 2) + " " + (p[1] + 2), "click 0");
-            Hasta(j, () => j.Motor.pathEstrellas > 0);
+            j.Hasta(() => j.Motor.pathEstrellas > 0);
             Assert.Equal("verde", j.Motor.pathTipo);
             // The other two paths won in earlier games: this victory makes the third star.
             PlayerPrefs.SetInt("Victoria_" + n + "_industrial", 1);
             PlayerPrefs.SetInt("Victoria_" + n + "_social", 1);
-            j.Ejecutar("button cerrarLogrado");
-            Hasta(j, () => j.Control.menuVictoria.activeSelf);
+            j.Hasta(() => j.Control.menuVictoria.activeSelf);
             Assert.Equal(1, PlayerPrefs.GetInt("Victoria_" + n + "_verde"));
             var logros = File.ReadAllLines(Path.Combine(j.Datos, "steam_achievements.txt"));
             Assert.Contains(logro[n] + "_1", logros);
             Assert.Contains(logro[n] + "3_1", logros);
-            Assert.Empty(StandIn.Exceptions);
+            Juego.SinAvisos();
         }
     }
 
@@ -46,10 +40,14 @@ public class ReglasTests
         for (int k = 0; k < 6; k++)
             j.Ejecutar("key R", "key Alpha1", "tile " + (p[0] + k) + " " + (p[1] + 1), "click 0",
                 "key H", "key Alpha1", "tile " + (p[0] + k) + " " + p[1], "click 0", "tile " + (p[0] + k) + " " + (p[1] + 2), "click 0");
+        Assert.False(j.Motor.gameOver);
         j.Ejecutar("key P", "tile " + (p[0] + 2) + " " + (p[1] + 3), "click 0");
-        Hasta(j, () => j.Motor.gameOver);
+        j.Hasta(() => j.Motor.gameOver);
         Assert.Contains("You reached 100 inhabitants", j.Ejecutar("print logrosTime"));
-        Assert.Empty(StandIn.Exceptions);
+        // The end button takes the place of the resume button.
+        Assert.True(j.O("botonTerminaPrologue").activeSelf);
+        Assert.False(j.O("botonResume").GetComponent<UnityEngine.UI.Button>().interactable);
+        Juego.SinAvisos();
     }
 
     // A 2x2 building is counted per tile: its goal reads in buildings.

@@ -22,23 +22,6 @@ public class SimulacionTests : IDisposable
         g.Ejecutar("frames 1");
     }
 
-    // Runs frames until the condition holds (at most n).
-    void Hasta(Func<bool> condicion, int n)
-    {
-        for (int k = 0; k < n && !condicion(); k++)
-        {
-            g.Ejecutar("frames 1");
-            // A path reached opens its paused notice; the player closes it.
-            if (g.O("menuLogrado").activeSelf)
-            {
-                g.O("menuLogrado").SetActive(false);
-                g.Control.ResumeX();
-            }
-        }
-        Assert.Empty(StandIn.Exceptions);
-        Assert.True(condicion());
-    }
-
     Motor.RecursosAcumulablesClass Rec(string cod) => m.RecursosAcumulablesX[m.recursoAcumulableString2int(cod)];
     float Stock(string cod) => m.misRecursosAcumulablesX[Rec(cod)];
     Motor.ConstruClass C(string cod) => m.cidString2Constru(cod);
@@ -74,16 +57,13 @@ public class SimulacionTests : IDisposable
         Poner("granja", 3, 3);
         Poner("carbonera", 6, 6);
         float contador = g.Control.contador, madera = Stock("madera"), carbon = Stock("carbon"), comida = Stock("comida");
-        string fecha = g.Control.contamigos.text;
-        Hasta(() => g.Control.contador == contador + 1, 400);
-        Assert.NotEqual(fecha, g.Control.contamigos.text);
+        g.Hasta(() => g.Control.contador == contador + 1);
         Assert.Equal(m.Contador2Fecha(contador + 1), g.Control.contamigos.text);
         // Month 13 is February of the second year, in the game's language, with the hour.
         m.horaDia = 14.5f;
         Assert.Equal("February 2  14:30", m.Contador2Fecha(13));
         SpiffyBit.Localization.Localization.Language = SystemLanguage.Spanish;
         Assert.Equal("Febrero 2  14:30", m.Contador2Fecha(13));
-        SpiffyBit.Localization.Localization.Language = SystemLanguage.English;
         // A 2x2 farm produces for each of its squares.
         Assert.Equal(comida + 5 * 4, Stock("comida"));
         Assert.Equal(carbon + 3, Stock("carbon"));
@@ -118,11 +98,11 @@ public class SimulacionTests : IDisposable
         Poner("protoCabanha", 3, 4);
         // No road within 2 of this one.
         Poner("protoCabanha", 22, 22);
-        Hasta(() => En(3, 4) == "cabanha", 300);
+        g.Hasta(() => En(3, 4) == "cabanha");
         Assert.Equal(1, C("cabanha").nHay);
         Assert.Equal("protoCabanha", En(22, 22));
-        Hasta(() => m.mapa[22, 22].miPaciencia > 0, 200);
-        Hasta(() => En(22, 22) == "abandonado", 800);
+        g.Hasta(() => m.mapa[22, 22].miPaciencia > 0);
+        g.Hasta(() => En(22, 22) == "abandonado");
         Assert.Equal(0, C("protoCabanha").nHay);
         Assert.Equal(1, C("abandonado").nHay);
         Assert.Equal("cabanha", En(3, 4));
@@ -140,19 +120,19 @@ public class SimulacionTests : IDisposable
         m.mapa[4, 5].recurso.cantidad = 7;
         float madera = Stock("madera");
         float contador = g.Control.contador;
-        Hasta(() => g.Control.contador == contador + 1, 400);
+        g.Hasta(() => g.Control.contador == contador + 1);
         Assert.Same(m.mapa[4, 5].recurso, m.misNaturalezaExplotada2[new Motor.Coordenadas(5, 5)].recurso);
         Assert.Equal(2f, m.mapa[4, 5].recurso.cantidad);
         Assert.Equal(madera + 5, Stock("madera"));
-        Hasta(() => g.Control.contador == contador + 2, 400);
+        g.Hasta(() => g.Control.contador == contador + 2);
         // Used up: it starts again young and full, and the sawmill has nothing old enough left.
         Assert.Equal(madera + 7, Stock("madera"));
         Assert.Equal("arbol", m.mapa[4, 5].recurso.nombreCodigo);
         Assert.Equal(50f, m.mapa[4, 5].recurso.cantidad);
         Assert.True(m.mapa[4, 5].edad < m.edadMinimaParaExplotar);
         Assert.Null(m.misNaturalezaExplotada2[new Motor.Coordenadas(5, 5)].recurso);
-        Hasta(() => m.mapa[4, 5].edad > m.edadMinimaParaExplotar, 2000);
-        Hasta(() => m.misNaturalezaExplotada2[new Motor.Coordenadas(5, 5)].recurso == m.mapa[4, 5].recurso, 400);
+        g.Hasta(() => m.mapa[4, 5].edad > m.edadMinimaParaExplotar);
+        g.Hasta(() => m.misNaturalezaExplotada2[new Motor.Coordenadas(5, 5)].recurso == m.mapa[4, 5].recurso);
     }
 
     [Fact]
@@ -219,7 +199,7 @@ public class SimulacionTests : IDisposable
         Partida();
         m.autoSaveCada = 1;
         g.Control.contador = m.empeceContador + 11;
-        Hasta(() => g.Control.contador == m.empeceContador + 12, 400);
+        g.Hasta(() => g.Control.contador == m.empeceContador + 12);
         string[] archivos = Directory.GetFiles(Path.Combine(g.Datos, "Saves"), "autosave_Prueba_*.json");
         Assert.Single(archivos);
         using JsonDocument partida = JsonDocument.Parse(File.ReadAllText(archivos[0]));
@@ -229,7 +209,7 @@ public class SimulacionTests : IDisposable
         // The next autosave replaces it when old ones are deleted.
         m.borrarAutoSaves = true;
         g.Control.contador = m.empeceContador + 23;
-        Hasta(() => g.Control.contador == m.empeceContador + 24, 400);
+        g.Hasta(() => g.Control.contador == m.empeceContador + 24);
         Assert.Equal(Path.Combine(g.Datos, "Saves", "autosave_Prueba_" + (int)g.Control.contador + ".json"),
             Directory.GetFiles(Path.Combine(g.Datos, "Saves"), "autosave_Prueba_*.json").Single());
     }
