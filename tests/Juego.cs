@@ -72,10 +72,10 @@ public class Juego : IDisposable
         Assert.DoesNotContain(StandIn.Log, l => avisos.Any(l.Contains));
     }
 
-    // Chooses a building (as its button does) and drags it from (i, j) to (i1, j1).
+    // Chooses a building with its category's button and its own, and drags it from (i, j) to (i1, j1).
     public void Poner(string noCod, int i, int j, int i1, int j1)
     {
-        Control.ApretarBoton(Motor.cidString2int(noCod), true);
+        Ejecutar("button cat_" + Motor.cidString2Constru(noCod).tipo.nombreCodificado, "button " + noCod);
         Arrastrar(i, j, i1, j1);
     }
 

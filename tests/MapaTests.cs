@@ -173,8 +173,7 @@ public class MapaTests
         g.Poner("paradero", p[0] + 1, p[1], p[0] + 1, p[1]);
         g.Arrastrar(p[0] + 1, p[1] + 2, p[0] + 1, p[1] + 2);
         Assert.Equal(2, m.cidString2Constru("paradero").nHay);
-        g.Control.ApretarBotonExterno(-2);
-        g.Ejecutar($"tile {p[0] + 1} {p[1]}", "frames 1", "click 1", "hold " + GameManager.GM.torre, "frames 2");
+        g.Ejecutar("button botonInfo", $"tile {p[0] + 1} {p[1]}", "frames 1", "click 1", "hold " + GameManager.GM.torre, "frames 2");
         Assert.Equal(2, g.Control.escaquesLuminosos.Count);
         g.Ejecutar("release " + GameManager.GM.torre, "frames 2");
         Assert.Empty(g.Control.escaquesLuminosos);
