@@ -81,7 +81,7 @@ elCanvasTotal: Canvas CanvasScaler GraphicRaycaster RayCastero PauseMenu
     {autoSaveFreqDropdown: TMP_Dropdown} {autoSaveDelDropdown: TMP_Dropdown} {calidadDropdown: TMP_Dropdown}}
   {menuVictoria-: {TMP} {logrosTime: TMP} {logrosTime2: TMP} {logrosTime2Res: TMP} {logrosPob: TMP} {logrosPobRes: TMP}
     {logrosFel: TMP} {logrosFelRes: TMP} {logrosDif: TMP} {logrosDifRes: TMP} {logrosPuntos: TMP}
-    {logrosEstrella1: Image} {logrosEstrella2: Image} {logrosEstrella3: Image}}}
+    {logrosEstrella1: Image} {logrosEstrella2: Image} {logrosEstrella3: Image} {botonEstimProlog: Button} {botonSurvey: Button}}}
  {SliderVolumenMain: SliderVolumenMain} {SliderVolumenMueves: SliderVolumenMueves}
 elCanvasTultip: Canvas CanvasScaler {tooltipBoton-:}
 EventSystem: EventSystem
@@ -274,6 +274,8 @@ bomba1:";
             { "cerrarLogrado", (UnityAction)(() => { c.menuLogrado.SetActive(false); c.ResumeX(); }) },
             { "botonResume", (UnityAction)(() => pausa.Resume()) }, { "botonTerminaNormal", (UnityAction)pausa.QuitGame },
             { "botonTerminaPrologue", (UnityAction)c.Estim }, { "botonFidbak", (UnityAction)c.Fidbac },
+            // The end screen's store page of the prologue and survey.
+            { "botonEstimProlog", (UnityAction)c.EstimProlog }, { "botonSurvey", (UnityAction)c.Survey },
             { "botonOpciones", (UnityAction)(() => { c.menuPausa.SetActive(false); c.menuOpciones.SetActive(true); }) },
             { "acaChantoLosIdiomas", (UnityAction<int>)c.CambiarIdioma }, { "filtrosVL", (UnityAction<int>)c.AgregarFiltroVL },
             { "filtrosVG", (UnityAction<int>)c.AgregarFiltroVG }, { "filtrosRec", (UnityAction<int>)c.AgregarFiltroProduccion },

@@ -106,16 +106,18 @@ public class JugadorTests
     }
 
     // Job 38: at the prologue's end (here at once, its limit set to 0 inhabitants) the feedback
-    // and end buttons record the discussions' and the full game's addresses and open nothing.
+    // and end buttons, and the end screen's prologue store and survey buttons, record their addresses.
     [Fact]
     public void EnlacesAlTerminarElPrologo()
     {
         using var j = new Juego(new Opciones { mapa = 0, tamano = 30, rio = 0, mar = 0, prologo = true });
         j.Motor.poblacionLimite = 0;
-        j.Ejecutar("frames 60", "button botonFidbak", "button botonTerminaPrologue");
-        Assert.Equal(2, StandIn.OpenedUrls.Count);
+        j.Ejecutar("frames 60", "button botonFidbak", "button botonTerminaPrologue", "button botonEstimProlog", "button botonSurvey");
+        Assert.Equal(4, StandIn.OpenedUrls.Count);
         Assert.Contains("discussions", StandIn.OpenedUrls[0]);
         Assert.Contains("1411740", StandIn.OpenedUrls[1]);
+        Assert.Contains("1785820", StandIn.OpenedUrls[2]);
+        Assert.Contains("survey", StandIn.OpenedUrls[3]);
     }
 
     // Job 39: a park zone that the wood cannot pay is refused with a notice for 5 s; AvisarArriba
