@@ -88,6 +88,27 @@ public class SimulacionTests : IDisposable
         Assert.False(m.misRecursosAcumulablesTasaBruta.ContainsKey(Rec("madera")));
     }
 
+    // The basic-work row of the resource panel turns red only once the services that use basic
+    // work bring its rate to 5 or less, and back when one is demolished.
+    [Fact]
+    public void Job12_TrabajoBasicoEnRojoSoloSiLoGastanLosServicios()
+    {
+        Partida();
+        bool Rojo() => g.Control.listaCadaRecursoSlike.Find(r => r.GetComponent<TooltipTrigger>().header == "Basic work")
+            .transform.GetChild(3).GetComponent<UnityEngine.UI.Image>().sprite == g.Control.cuadroRojo;
+        float contador = g.Control.contador;
+        g.Hasta(() => g.Control.contador == contador + 1);
+        Assert.False(Rojo());
+        int[] p = g.Libre(5);
+        g.Poner("camino", p[0], p[1], p[0] + 4, p[1]);
+        foreach (var (cod, k) in new[] { ("feria", 0), ("feria", 1), ("feria", 2), ("vulcanizacion", 3), ("vulcanizacion", 4) })
+            g.Poner(cod, p[0] + k, p[1] + 1, p[0] + k, p[1] + 1);
+        g.Hasta(Rojo);
+        g.Ejecutar("key " + GameManager.GM.buldozer);
+        g.Arrastrar(p[0] + 4, p[1] + 1, p[0] + 4, p[1] + 1);
+        g.Hasta(() => !Rojo());
+    }
+
     [Fact]
     public void Job13_CasaConSusNecesidadesMejoraYSinEllasSeAbandona()
     {
