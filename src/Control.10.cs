@@ -380,7 +380,7 @@ public partial class Control : MonoBehaviour {
 		botonVitesse2.GetComponent<TooltipTrigger> ().content = Get ("202") + " <color=#55BB55><b>[" + key2s(GameManager.GM.masRapido.ToString ()) + "]/[" + key2s(GameManager.GM.masLento.ToString ()) + "]</b></color> " + Get ("205") + "/" + Get ("205p");
 		botonVitesse22.GetComponent<TooltipTrigger> ().content = Get ("203") + " <color=#55BB55><b>[" + key2s(GameManager.GM.masRapido.ToString ()) + "]/[" + key2s(GameManager.GM.masLento.ToString ()) + "]</b></color> " + Get ("205") + "/" + Get ("205p");
 		botonVitesse3.GetComponent<TooltipTrigger> ().content = Get ("204") + " <color=#55BB55><b>[" + key2s(GameManager.GM.masRapido.ToString ()) + "]/[" + key2s(GameManager.GM.masLento.ToString ()) + "]</b></color> " + Get ("205") + "/" + Get ("205p");
-		botonDemoler.GetComponent<TooltipTrigger> ().content = Get ("207") + " <color=#55BB55><b>[" + key2s(GameManager.GM.buldozer.ToString ()) + "]</b></b>";
+		botonDemoler.GetComponent<TooltipTrigger> ().content = Get ("207") + " <color=#55BB55><b>[" + key2s(GameManager.GM.buldozer.ToString ()) + "]</b></color>";
 		botonInfo.GetComponent<TooltipTrigger> ().content = Get ("208") + " <color=#55BB55><b>[" + Get("212") + "]</b></color>";
 		botonMain.GetComponent<TooltipTrigger> ().content = Get ("247") + " <color=#55BB55><b>[ESC]</b></color>";
 		botonUI.GetComponent<TooltipTrigger> ().content = Mayuscula(Get ("228")) + " <color=#55BB55><b>[" + key2s(GameManager.GM.mostrarUI.ToString ()) + "]</b></color>";

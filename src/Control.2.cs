@@ -707,7 +707,7 @@ public partial class Control : MonoBehaviour
                                         {
                                             MotorSc.Destruir(coords[0], coords[1]);
 
-                                            if (i == MotorSc.caminoReali && j == MotorSc.caminoRealj)
+                                            if (coords[0] == MotorSc.caminoReali && coords[1] == MotorSc.caminoRealj)
                                             {
                                                 MotorSc.CambiarCaminoReal();
                                             }

@@ -63,8 +63,7 @@ public partial class Control : MonoBehaviour
 
             if (DatosEternos.Instance.mueveBordes && !MotorSc.estaPausado)
             {
-                // Edge scrolling skips LimitePosicion, unlike keyboard panning, so it can carry
-                // the camera past the bounds that clamp is meant to hold.
+                // Edge scrolling is clamped by LimitePosicion after the moves, as keyboard panning is.
                 if (Input.mousePosition.x >= Screen.width - mDelta)
                 {
                     Vector3 vertical = -Vector3.Cross(transform.forward.normalized, transform.up.normalized);
@@ -90,6 +89,7 @@ public partial class Control : MonoBehaviour
                     Vector3 horizontal = new Vector3(transform.forward.normalized.x, 0, transform.forward.normalized.z);
                     transform.position = transform.position - horizontal * Camera.main.orthographicSize / 13;
                 }
+                transform.position = new Vector3(LimitePosicion(transform.position.x), transform.position.y, LimitePosicion(transform.position.z));
             }
 
 
@@ -542,10 +542,8 @@ public partial class Control : MonoBehaviour
         int nCuantosTocan = 0;
         foreach (KeyValuePair<Motor.VariableGlobalClass, float> miVG in MotorSc.misVariablesGlobales)
         {
-            // This test uses Value > 0 while PoneVariablesGlobales counts Value != 0. A negative
-            // value that is not always shown therefore shifts the indexes out of step with the
-            // built entries.
-            if (miVG.Key.mostrarSiempre || miVG.Value > 0)
+            // The same test as PoneVariablesGlobales, so each value goes to its own entry.
+            if (miVG.Key.mostrarSiempre || miVG.Value != 0)
             {
                 listaCadaVGSlike[nCuantosTocan].transform.GetChild(0).GetComponent<TMP_Text>().text = Float2KMComas(miVG.Value, false, false);
                 nCuantosTocan ++;

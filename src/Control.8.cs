@@ -508,6 +508,7 @@ public partial class Control : MonoBehaviour
                             Motor.ConstruClass constru = MotorSc.cidString2Constru(eln.what, true);
                             if (constru == null)
                             {
+                                Destroy(eseLogroPol);
                                 continue;
                             }
                             elnom = NombreConstru(constru.noCod);

@@ -133,7 +133,7 @@ public partial class Control : MonoBehaviour
                             queDesbloquea = "\n" + SpiffyBit.Localization.Localization.Get("iunlockModels") + " " + queDesbloquea;
                         }
                         AgregaPaths();
-                        AvisarLogrado("(" + 1.ToString() + "/" + 8.ToString() + ") " + SpiffyBit.Localization.Localization.Get("ipathChosen") + " <b>" + Mayuscula(SpiffyBit.Localization.Localization.Get("path_name_" + MotorSc.pathTipo)) + "</b>");
+                        AvisarLogrado("(" + 1.ToString() + "/" + 8.ToString() + ") " + SpiffyBit.Localization.Localization.Get("ipathChosen") + " <b>" + Mayuscula(SpiffyBit.Localization.Localization.Get("path_name_" + MotorSc.pathTipo)) + "</b>" + queDesbloquea);
                         Sonar(7);
                         break;
                     }
@@ -158,7 +158,7 @@ public partial class Control : MonoBehaviour
                         if(hayLogrosProximoNivel){
                             if(queDesbloquea2.Length>0){queDesbloquea2="\n"+queDesbloquea2;}
                             AgregaPaths();
-                            AvisarLogrado("(" + MotorSc.pathEstrellas.ToString() + "/" + 8.ToString() + ") " + Remplazador(SpiffyBit.Localization.Localization.Get("ireachedLevel"),MotorSc.pathEstrellas.ToString(),"<b>" + Mayuscula(SpiffyBit.Localization.Localization.Get("path_name_" + MotorSc.pathTipo)) + "</b>","","",""));
+                            AvisarLogrado("(" + MotorSc.pathEstrellas.ToString() + "/" + 8.ToString() + ") " + Remplazador(SpiffyBit.Localization.Localization.Get("ireachedLevel"),MotorSc.pathEstrellas.ToString(),"<b>" + Mayuscula(SpiffyBit.Localization.Localization.Get("path_name_" + MotorSc.pathTipo)) + "</b>","","","") + queDesbloquea2);
                             Sonar(7);
                         }else{
                             if(queDesbloquea2.Length>0){
@@ -345,14 +345,14 @@ public partial class Control : MonoBehaviour
             logrosPob.GetComponent<TMP_Text>().text = pob.ToString() ?? "";
             logrosFel.GetComponent<TMP_Text>().text = feli.ToString() ?? "";
             logrosDif.GetComponent<TMP_Text>().text = (Mathf.Round(dif * 100)).ToString() + "%";
-            logrosPobRes.GetComponent<TMP_Text>().text = Mathf.Round(pob/10).ToString() + " " + SpiffyBit.Localization.Localization.Get("61").ToLower();
+            logrosPobRes.GetComponent<TMP_Text>().text = Mathf.Round(pob/1000).ToString() + " " + SpiffyBit.Localization.Localization.Get("61").ToLower();
             logrosFelRes.GetComponent<TMP_Text>().text = "x " + feli.ToString();
             logrosDifRes.GetComponent<TMP_Text>().text = "x " + dif.ToString();
             logrosTime2Res.GetComponent<TMP_Text>().text = "x " + ((Mathf.Round(Time2Dificultad(contador) * 10))/10f).ToString();
-            // Population is divided by 10 here, not by 1000 as in Victoria, so the same city
-            // scores differently depending on which path ends the game. Example: pob 12400, feli
-            // 1.5, dif 0.8, factor 1.3 → 1240 × 1.5 × 0.8 × 1.3 = 1934.4 → 1934.
-            int puntos = (int)Mathf.Round(Mathf.Round(pob/10) * feli * dif * Mathf.Round(Time2Dificultad(contador) * 10)/10f);
+            // Population is divided by 1000 as in Victoria, so the same city scores the same
+            // whichever path ends the game. Example: pob 12400, feli 1.5, dif 0.8, factor 1.3 →
+            // 12 × 1.5 × 0.8 × 1.3 = 18.72 → 19.
+            int puntos = (int)Mathf.Round(Mathf.Round(pob/1000) * feli * dif * Mathf.Round(Time2Dificultad(contador) * 10)/10f);
             logrosPuntos.GetComponent<TMP_Text>().text = puntos.ToString() + " " + SpiffyBit.Localization.Localization.Get("61").ToLower();
             int bioma = DatosEternos.Instance.biomaElecto;
             if(estrellasT>=1){logrosEstrella3.GetComponent<Image>().sprite = estrellaBlanca;}

@@ -57,7 +57,7 @@ public class Inicializar : MonoBehaviour
             FileInfo[] fileInfo = info.GetFiles("newBuildings*.txt");
             foreach (FileInfo file in fileInfo)
             {
-                StreamReader fichero = new StreamReader(file.ToString());
+                using StreamReader fichero = new StreamReader(file.ToString());
                 construsClasesTodas dinamitar = JsonUtility.FromJson<construsClasesTodas>(fichero.ReadToEnd());
                 List<construsClases>  ModsReglas = dinamitar.construs.ToList();
                 fichero.Close();
@@ -108,10 +108,13 @@ public class Inicializar : MonoBehaviour
             FileInfo[] fileInfo = info.GetFiles("replace*.txt");
             foreach (FileInfo file in fileInfo)
             {
-                StreamReader fichero = new StreamReader(file.ToString());
+                using StreamReader fichero = new StreamReader(file.ToString());
                 while (!fichero.EndOfStream) {
                     string linea = fichero.ReadLine();
                     String[] pedacitos = linea.Split(',');
+                    if(pedacitos.Length < 3) {
+                        continue;
+                    }
                     if(modReemplaza.ContainsKey(pedacitos[1])) {
                         Debug.Log("ERROR: " + pedacitos[1] + " has already been replaced by another model");
                     } else {
@@ -541,7 +544,7 @@ public class Inicializar : MonoBehaviour
                 // entra means the model comes from a mod folder, either because a mod appended it
                 // or because the whole building came from a mod. In that case the lights are
                 // searched as files beside it.
-                if(siquedan <= conteincoX || separador <= document) {
+                if(siquedan <= conteincoX || separador <= total.IndexOf(constru)) {
                     entra = true;
                 }
                 // A replaced model takes its lights from files next to the replacement, ignoring
@@ -703,7 +706,7 @@ public class Inicializar : MonoBehaviour
                 bool nodirectory = false;
                 // Mod buildings already carry prefixed road paths, so they are loaded as files
                 // directly instead of going through the replacement map.
-                if(separador <= document) {
+                if(separador <= total.IndexOf(constru)) {
                     nodirectory = true;
                 }
                 List<List<int>> singular = new List<List<int>>();
@@ -814,6 +817,8 @@ public class Inicializar : MonoBehaviour
                 Motor.ConstruClass toEmpow = motorSc.cidString2Constru(newUpgrade[1], true);
                 if(toEmpow == null) {
                     Debug.Log("ERROR: Can't find " + newUpgrade[1]);
+                    acumulo++;
+                    continue;
                 }
 
                 int pivot;
@@ -850,7 +855,7 @@ public class Inicializar : MonoBehaviour
         }
 
         // Entries whose pivot never appeared, including those with no pivot field, go to the front
-        // of the target's chain.
+        // of the target's chain; an entry whose target is not on this map is passed over.
         acumulo = 0;
         foreach(string x in from) {
             if(identificados.Contains(acumulo)) {
@@ -859,6 +864,10 @@ public class Inicializar : MonoBehaviour
             }
             string[] newUpgrade = x.Split(',');
             Motor.ConstruClass toEmpow = motorSc.cidString2Constru(newUpgrade[1], true);
+            if(toEmpow == null) {
+                acumulo++;
+                continue;
+            }
             toEmpow.evoluciona.Insert(0, newUpgrade[0]);
             toEmpow.evolucionaVisual.Insert(0, newUpgrade[0]);
             acumulo++;

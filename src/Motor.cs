@@ -471,7 +471,7 @@ public partial class Motor : MonoBehaviour
             if (sesgoArriba == 0) { break; }
 
             if (DatosEternos.Instance.rioElecto == 1 && repes == 1) { sesgoArriba = 1; sesgoAbajo = 1; } //al repe rehaces los sesgos para el segundo río
-            if (DatosEternos.Instance.rioElecto == 2) { sesgoArriba = 1; sesgoAbajo = 2; }
+            if (DatosEternos.Instance.rioElecto == 2 && repes == 1) { sesgoArriba = 1; sesgoAbajo = 2; }
             if (DatosEternos.Instance.rioElecto == 3 && repes == 1) { sesgoArriba = 1; sesgoAbajo = 2; }
 
             if (repes > 0) { otroLado = sepa; }

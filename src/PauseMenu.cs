@@ -80,6 +80,7 @@ public class PauseMenu : MonoBehaviour{
         MotorSc.ControlSc.PasaTutorial("esc");
         pauseMenuUI.SetActive(true);
         UIjuego.SetActive(false);
+        desiredAlpha=1;
         // Saved before zeroing; zeroing first would make Resume restore a frozen simulation.
         stepAntes=MotorSc.step;
         escaquesPorTurnoAntes=MotorSc.escaquesPorTurno;

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.Json;
+using System.Text.Json.Nodes;
 using SpiffyBit.Localization;
 using UnityEngine;
 using Xunit;
@@ -86,31 +87,64 @@ public class CargaTests
         Application.streamingAssetsPath = raiz;
         try
         {
-            using var juego = Partida(mods: new List<string> { "miMod", "miMod" });
-            var e = juego.Escena;
-            Juego.SinAvisos();
-            Motor m = e.motor;
-            // A model's template is the OBJ's first object when it comes from the mod.
-            string Plantilla(string cod, string ruta) => m.Figuras3D[m.ModelosTodos.Single(x => x.noCodCon == cod && x.ruta == ruta).figura].name;
-            var villa = m.cidString2Constru("villaMod");
-            Assert.Equal(m.ConstruccionesTodas.Count - 1, villa.cid);
-            Assert.Equal("villaMod", Plantilla("villaMod", "miMod/3dModels/villaMod"));
-            Assert.Equal(5f, villa.pre.Values.Single());
-            Assert.Equal("protoMod", Plantilla("protoCabanha", "miMod/3dModels/protoMod"));
-            Assert.Equal(2, m.ModelosTodos.Count(x => x.noCodCon == "protoCabanha"));
-            // The replaced model keeps its place and takes the mod's mesh; the others stay built in.
-            Assert.Equal("casaMod", Plantilla("casa", "casa"));
-            Assert.NotEqual("casaMod", Plantilla("casa", "casa2"));
-            Assert.Equal(new[] { "casa", "villaMod" }, m.cidString2Constru("cabanha").evoluciona);
-            Assert.Equal(new[] { "villaMod", "cabanha" }, m.cidString2Constru("protoCabanha").evoluciona);
-            Assert.Equal(new[] { "villaMod", "cabanha" }, m.cidString2Constru("protoCabanha").evolucionaVisual);
-            // Its icon comes from the mod's icons folder (not the generic "mod" picture).
-            Assert.NotEqual("mod", villa.preview.name);
-            Assert.Single(DatosEternos.Instance.modsActivados);
+            using (var juego = Partida(mods: new List<string> { "miMod", "miMod" }))
+            {
+                var e = juego.Escena;
+                Juego.SinAvisos();
+                Motor m = e.motor;
+                // A model's template is the OBJ's first object when it comes from the mod.
+                string Plantilla(string cod, string ruta) => m.Figuras3D[m.ModelosTodos.Single(x => x.noCodCon == cod && x.ruta == ruta).figura].name;
+                var villa = m.cidString2Constru("villaMod");
+                Assert.Equal(m.ConstruccionesTodas.Count - 1, villa.cid);
+                Assert.Equal("villaMod", Plantilla("villaMod", "miMod/3dModels/villaMod"));
+                Assert.Equal(5f, villa.pre.Values.Single());
+                Assert.Equal("protoMod", Plantilla("protoCabanha", "miMod/3dModels/protoMod"));
+                Assert.Equal(2, m.ModelosTodos.Count(x => x.noCodCon == "protoCabanha"));
+                // The replaced model keeps its place and takes the mod's mesh; the others stay built in.
+                Assert.Equal("casaMod", Plantilla("casa", "casa"));
+                Assert.NotEqual("casaMod", Plantilla("casa", "casa2"));
+                Assert.Equal(new[] { "casa", "villaMod" }, m.cidString2Constru("cabanha").evoluciona);
+                Assert.Equal(new[] { "villaMod", "cabanha" }, m.cidString2Constru("protoCabanha").evoluciona);
+                Assert.Equal(new[] { "villaMod", "cabanha" }, m.cidString2Constru("protoCabanha").evolucionaVisual);
+                // Its icon comes from the mod's icons folder (not the generic "mod" picture).
+                Assert.NotEqual("mod", villa.preview.name);
+                Assert.Single(DatosEternos.Instance.modsActivados);
+            }
+
+            // Rules in which map 0 leaves out the vegetable garden that a path needs and two mod
+            // upgrades name; a blank line ends the replace file. The mod's building still takes its
+            // model from the mod, the other upgrades are placed, and the path rows are all listed.
+            string recursos = Path.Combine(raiz, "Resources");
+            foreach (string f in Directory.GetFiles(StandIn.ResourcesRoot, "*", SearchOption.AllDirectories))
+            {
+                string copia = Path.Combine(recursos, Path.GetRelativePath(StandIn.ResourcesRoot, f));
+                Directory.CreateDirectory(Path.GetDirectoryName(copia));
+                File.Copy(f, copia);
+            }
+            string reglas = Path.Combine(recursos, "Reglas", "reglasBioma_0.json");
+            var r = JsonNode.Parse(File.ReadAllText(reglas));
+            r["construs"].AsArray().Single(x => (string)x["codeName"] == "huerto")["mapUnable"] = new JsonArray(0);
+            r["paths"][0]["needs"].AsArray().Insert(0, JsonNode.Parse(@"{""isBuilding"": true, ""what"": ""huerto"", ""n"": 1}"));
+            File.WriteAllText(reglas, r.ToJsonString());
+            File.AppendAllText(Path.Combine(mod, "replace1.txt"), "\n\n");
+            string nuevos = Path.Combine(mod, "newBuildings1.txt");
+            File.WriteAllText(nuevos, File.ReadAllText(nuevos).Replace(@"""updatesFrom"": [", @"""updatesFrom"": [""huerto,after,casa"", ""huerto"", "));
+            StandIn.ResourcesRoot = recursos;
+            using (var juego = Partida(mods: new List<string> { "miMod" }))
+            {
+                Control c = juego.Control;
+                Motor m = juego.Motor;
+                Assert.Empty(StandIn.Exceptions);
+                Assert.Null(m.cidString2Constru("huerto", false));
+                Assert.Equal("villaMod", m.Figuras3D[m.ModelosTodos.Single(x => x.noCodCon == "villaMod").figura].name);
+                Assert.Equal(new[] { "villaMod", "cabanha" }, m.cidString2Constru("protoCabanha").evoluciona);
+                Assert.Equal(c.repereLogro.transform.childCount, c.listaLogruitos.Count + c.listaLogros.Count(x => x != null));
+            }
         }
         finally
         {
             Application.streamingAssetsPath = null;
+            StandIn.ResourcesRoot = null;
             Directory.Delete(raiz, true);
         }
     }

@@ -161,8 +161,12 @@ public class JugadorTests
         var bomba = GameObject.Find("bomba0(Clone)") ?? GameObject.Find("bomba1(Clone)");
         Assert.Equal(new Vector3(j.Motor.itox(20), 0.1f, j.Motor.itox(20)), bomba.transform.position);
 
+        // Stopped at a population of 12400, the goals' end counts it as the paths' end does: 12.
+        j.Ejecutar("button botonVitesse0");
+        m.misVariablesGlobales[m.misVariablesGlobales.Keys.Single(v => v.nombreCodificado == "poblacion")] = 12400;
         j.Ejecutar("key R", "key Alpha1", "tile 21 21", "click 0", "key H", "key Alpha1", "tile 22 22", "hold A", "click 0", "release A");
         Assert.True(j.O("menuVictoria").activeSelf);
+        Assert.StartsWith("12 ", j.Control.logrosPobRes.GetComponent<TMP_Text>().text);
         Assert.True(DatosEternos.Instance.punteada && j.Motor.estaPausado);
         Assert.Empty(StandIn.Exceptions);
     }

@@ -31,6 +31,10 @@ public class MapaTests
         }
         using (var g = Partida(0, rio: 4))
             Assert.Contains(Escaques(g.Motor), c => c.tipoEsc == Motor.TipoEscaque.agua && !c.aguaBase);
+        // River choice 2: the first river is the wide one, at least 6 tiles across on every row.
+        using (var g = Partida(0, rio: 2))
+            for (int i = 0; i < g.Motor.L; i++)
+                Assert.True(Enumerable.Range(0, g.Motor.L).Count(j => g.Motor.mapa[i, j].aguaBase) >= 6);
         using (var g = Partida(0))
             Assert.DoesNotContain(Escaques(g.Motor), c => c.tipoEsc == Motor.TipoEscaque.agua);
         SinErrores();

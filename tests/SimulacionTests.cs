@@ -194,6 +194,11 @@ public class SimulacionTests : IDisposable
         Assert.Contains(C("plaza").cid, m.construsYaDesbloqueadas);
         Assert.True(g.O("fondoArribaAviso").activeSelf);
         Assert.Contains(g.Control.NombreConstru("plaza"), g.O("textoArribaAviso").GetComponent<TMPro.TMP_Text>().text);
+        // A negative variable that is not always shown is written in its own entry of the panel.
+        m.misVariablesGlobales[m.misVariablesGlobales.Keys.Single(v => v.nombreCodificado == "verdes")] = -2;
+        g.Control.PoneVariablesGlobales();
+        g.Control.TextoGlobales();
+        Assert.Equal(g.Control.Float2KMComas(-2), g.Control.listaCadaVGSlike[2].transform.GetChild(0).GetComponent<TMPro.TMP_Text>().text);
         Assert.Empty(StandIn.Exceptions);
     }
 
