@@ -6,7 +6,7 @@ using System.Text.Json;
 using UnityEngine;
 using Xunit;
 
-// Jobs 12-15 and 18 (the simulation of Motor.6.cs), and the branches of its rules.
+// Jobs 12-15 and 18 (the simulation of Motor.Simulacion.cs), and the branches of its rules.
 public class SimulacionTests : IDisposable
 {
     Juego g;

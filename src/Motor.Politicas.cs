@@ -160,7 +160,7 @@ public partial class Motor : MonoBehaviour
         float dif = dificultadBioma[bioma];
         dif *= Mathf.Sqrt(50f / LReal);
         dif *= 1.2f - 0.2f * Mathf.Min(recIniciales, 3f);
-        // Without river or sea the buildings that need water are not offered (Control.7.cs:61)
+        // Without river or sea the buildings that need water are not offered (actualizaTutorial)
         if (rio == misRios.sinRio && mar == misMares.sinMar) dif *= 1.2f;
         if (mar == 2) dif *= 1.1f;
         if (sinNieve) dif *= 0.9f;

@@ -8,7 +8,7 @@ using UnityEngine;
 public partial class Motor : MonoBehaviour
 {
     // Work a city has even with nobody working yet; AgregaTrabajoMinimo adds it to the trabajo0 rate.
-    // It stays above the 5 at which the resource panel shows that rate in red (Control.4.cs
+    // It stays above the 5 at which the resource panel shows that rate in red (Control.Botones.cs
     // TextoRecursos2), so the row turns red only once the services that use basic work bring it there.
     const float trabajoMinimo = 10f;
 
