@@ -3,8 +3,8 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Issue 8: day and night, ambient sound, speed, camera and view modes, language and interface
-// scale (jobs 16, 17, 19-25, 35, 36), through the host's scene and the player's commands.
+// Day and night, ambient sound, speed, camera and view modes, language and interface scale,
+// through the host's scene and the player's commands.
 public class CamaraTests
 {
     static Opciones Mapa(int mar = 0) => new Opciones { mapa = 0, tamano = 30, rio = 0, mar = mar };
@@ -14,7 +14,7 @@ public class CamaraTests
     // How far the camera went to its right since p.
     static float ADerecha(Vector3 p) { Vector3 d = Cam.position - p, r = Cam.right; return d.x * r.x + d.y * r.y + d.z * r.z; }
 
-    // Job 16: the hour goes on with time and with the light key; the sun and the building lights
+    // The hour goes on with time and with the light key; the sun and the building lights
     // follow night and day.
     [Fact]
     public void DiaYNoche()
@@ -32,7 +32,7 @@ public class CamaraTests
         Assert.True(j.Motor.sol.transform.forward.y < 0);
     }
 
-    // Job 17: over the countryside the nature layer plays at its full share; over the sea its
+    // Over the countryside the nature layer plays at its full share; over the sea its
     // share falls and the one-shot sound is the water's.
     [Fact]
     public void SonidoAmbiente()
@@ -47,7 +47,7 @@ public class CamaraTests
         Assert.Empty(StandIn.Exceptions);
     }
 
-    // Job 19: a speed button, the faster and slower keys, the pause key and back.
+    // A speed button, the faster and slower keys, the pause key and back.
     [Fact]
     public void VelocidadYPausa()
     {
@@ -66,7 +66,7 @@ public class CamaraTests
         Assert.Equal(s, j.Motor.step);
     }
 
-    // Job 20: pan with the keys, a middle drag (inverted by the option) and the screen edge (with
+    // Pan with the keys, a middle drag (inverted by the option) and the screen edge (with
     // the option), zoom with the wheel, rotate and tilt.
     [Fact]
     public void MoverZoomGirarInclinar()
@@ -89,7 +89,7 @@ public class CamaraTests
         Assert.True(Cam.eulerAngles.y > 45.5f && Cam.eulerAngles.x > 30.5f);
     }
 
-    // Job 21: the perspective key and back, then the initial view.
+    // The perspective key and back, then the initial view.
     [Fact]
     public void IsometricoPerspectivaYVistaInicial()
     {
@@ -106,7 +106,7 @@ public class CamaraTests
         Assert.Equal(0f, (new Vector3(30f, 45f, 0f) - Cam.eulerAngles).magnitude, 2);
     }
 
-    // Job 22: down to the ground in front of the camera, the interface hidden, and back up to
+    // Down to the ground in front of the camera, the interface hidden, and back up to
     // the same view.
     [Fact]
     public void ModoAereoYTerrestre()
@@ -130,7 +130,7 @@ public class CamaraTests
 
     static int Capa(string n) => 1 << LayerMask.NameToLayer(n);
 
-    // Job 23: the layers key shows only the minimap layers, where the minimap squares are, and
+    // The layers key shows only the minimap layers, where the minimap squares are, and
     // the button goes back; with alerts off, the ground view also hides the alerts.
     [Fact]
     public void CapasYAlertas()
@@ -149,7 +149,7 @@ public class CamaraTests
         Assert.Equal(~(Capa("miniMap") | Capa("alertas")), Camera.main.cullingMask);
     }
 
-    // Job 24: the minimap key shows the minimap, its camera takes one look, the marker follows
+    // The minimap key shows the minimap, its camera takes one look, the marker follows
     // the view; the button hides it.
     [Fact]
     public void MiniMapa()
@@ -169,7 +169,7 @@ public class CamaraTests
         Assert.False(j.O("elMiniMapa").activeSelf);
     }
 
-    // Job 25: the interface button and key hide and show the interface; the menu bar and the city
+    // The interface button and key hide and show the interface; the menu bar and the city
     // plate take turns.
     [Fact]
     public void InterfazYMenus()
@@ -190,7 +190,7 @@ public class CamaraTests
         Assert.True(!j.O("barraMenuses").activeSelf && j.O("nombreCiudadObjeto").activeSelf);
     }
 
-    // Job 35: the options menu's language dropdown (1, Spanish) switches the texts and is saved.
+    // The options menu's language dropdown (1, Spanish) switches the texts and is saved.
     [Fact]
     public void CambiarIdioma()
     {
@@ -204,7 +204,7 @@ public class CamaraTests
         Assert.Empty(StandIn.Exceptions);
     }
 
-    // Job 36: the options menu's interface scale sets both canvases' scale, the shown percentage
+    // The options menu's interface scale sets both canvases' scale, the shown percentage
     // and the saved setting.
     [Fact]
     public void EscalaDeLaInterfaz()

@@ -7,8 +7,8 @@ using SpiffyBit.Localization;
 using UnityEngine;
 using Xunit;
 
-// Issues 3 and 4: loading a map's rules and mods (jobs 1, 2), the tutorial (26), the hotkey
-// tooltips, the info links (9) and quitting to the main menu (34), through the host's scene.
+// Loading a map's rules and mods, the tutorial, the hotkey tooltips, the info links and quitting
+// to the main menu, through the host's scene.
 public class CargaTests
 {
     static Juego Partida(int mapa = 0, List<string> mods = null)

@@ -6,13 +6,13 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Issue 10: volumes, Urbepedia, pause menu, renaming, links, notices, testing keys, decorations
-// (jobs 3, 32, 33, 37-41), through the host's scene and the player's commands.
+// Volumes, Urbepedia, pause menu, renaming, links, notices, testing keys, decorations, through
+// the host's scene and the player's commands.
 public class JugadorTests
 {
     static Opciones Mapa() => new Opciones { mapa = 0, tamano = 30, rio = 0, mar = 0 };
 
-    // Job 3: the saved effects volume, and 0.5 for the master and music volumes never saved.
+    // The saved effects volume, and 0.5 for the master and music volumes never saved.
     [Fact]
     public void VolumenesDesdeLosAjustesGuardados()
     {
@@ -30,7 +30,7 @@ public class JugadorTests
     static string[] Filas(Juego j) =>
         j.O("repereUrbepedia").transform.Cast<Transform>().Select(t => t.GetChild(0).GetComponent<TMP_Text>().text).ToArray();
 
-    // Job 32: the Urbepedia key opens the list of every building within reach and pauses; the
+    // The Urbepedia key opens the list of every building within reach and pauses; the
     // local variable, global variable and production filters keep the buildings that match.
     [Fact]
     public void UrbepediaYSusFiltros()
@@ -62,7 +62,7 @@ public class JugadorTests
         Assert.Empty(StandIn.Exceptions);
     }
 
-    // Job 33: Escape pauses (speed saved and stopped), X held fades the overlay out and back in
+    // Escape pauses (speed saved and stopped), X held fades the overlay out and back in
     // on release, the resume button resumes at the saved speed; the menus that pause do the same
     // (PauseX, ResumeX), also one opened over another.
     [Fact]
@@ -91,7 +91,7 @@ public class JugadorTests
         Assert.Empty(StandIn.Exceptions);
     }
 
-    // Job 37: the city plate opens the rename box, a typed name and Return: the plate and the settings take it; a
+    // The city plate opens the rename box, a typed name and Return: the plate and the settings take it; a
     // special name switches on free building and unlocks everything.
     [Fact]
     public void CambiarNombreDeLaCiudad()
@@ -105,7 +105,7 @@ public class JugadorTests
         Assert.True(j.Motor.gratis && j.Motor.todoDesbloqueado);
     }
 
-    // Job 38: at the prologue's end (here at once, its limit set to 0 inhabitants) the feedback
+    // At the prologue's end (here at once, its limit set to 0 inhabitants) the feedback
     // and end buttons, and the end screen's prologue store and survey buttons, record their addresses.
     [Fact]
     public void EnlacesAlTerminarElPrologo()
@@ -120,7 +120,7 @@ public class JugadorTests
         Assert.Contains("survey", StandIn.OpenedUrls[3]);
     }
 
-    // Job 39: a park zone that the wood cannot pay is refused with a notice for 5 s; AvisarArriba
+    // A park zone that the wood cannot pay is refused with a notice for 5 s; AvisarArriba
     // shows the first message and keeps the second waiting until the first one's time is over,
     // then the bar hides.
     [Fact]
@@ -142,7 +142,7 @@ public class JugadorTests
         Assert.False(j.O("fondoArribaAviso").activeSelf);
     }
 
-    // Job 40: with the testing option M fills every store (without it, nothing); with the bombing
+    // With the testing option M fills every store (without it, nothing); with the bombing
     // option, F drops a bomb on the inspected tile; a building with a goal placed while A is held
     // ends the scenario.
     [Fact]
@@ -171,7 +171,7 @@ public class JugadorTests
         Assert.Empty(StandIn.Exceptions);
     }
 
-    // Job 41: the billboard faces the camera, also after the camera turns; the scene's tree, of
+    // The billboard faces the camera, also after the camera turns; the scene's tree, of
     // age 50, stands five times its first height, sunk to y = 0.02.
     [Fact]
     public void Decoraciones()

@@ -3,8 +3,8 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Issue 5: a new game's map, building, demolishing, the tower key, vehicles (jobs 1, 4-8, 10,
-// 11), through the host's scene and the player's input.
+// A new game's map, building, demolishing, the tower key, vehicles, through the host's scene and
+// the player's input.
 public class MapaTests
 {
     static Juego Partida(int mapa = 0, int rio = 0, int mar = 0)
@@ -184,7 +184,7 @@ public class MapaTests
         SinErrores();
     }
 
-    // Job 11: each building that brings a vehicle, built by the player, brings it.
+    // Each building that brings a vehicle, built by the player, brings it.
     [Fact]
     public void CadaEdificioTraeSuVehiculo()
     {

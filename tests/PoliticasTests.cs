@@ -5,8 +5,8 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Issue 7: policies, paths and stars, building goals, victory and the prologue's end, Steam
-// achievements (jobs 27-31), on map 0's data through the host's scene.
+// Policies, paths and stars, building goals, victory and the prologue's end, Steam achievements,
+// on map 0's data through the host's scene.
 public class PoliticasTests
 {
     static Juego Partida()

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Issue 14: the rules data of each map, loaded without warnings and played from its start.
+// The rules data of each map, loaded without warnings and played from its start.
 public class ReglasTests
 {
     [Fact]

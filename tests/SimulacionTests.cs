@@ -6,7 +6,7 @@ using System.Text.Json;
 using UnityEngine;
 using Xunit;
 
-// Jobs 12-15 and 18 (the simulation of Motor.Simulacion.cs), and the branches of its rules.
+// The simulation of Motor.Simulacion.cs, and the branches of its rules.
 public class SimulacionTests : IDisposable
 {
     Juego g;
@@ -50,7 +50,7 @@ public class SimulacionTests : IDisposable
     }
 
     [Fact]
-    public void Job12_MesPasaFechaAvanzaYElStockSubeYBaja()
+    public void MesPasaFechaAvanzaYElStockSubeYBaja()
     {
         Partida();
         Limpiar(3, 8, 3, 8);
@@ -71,7 +71,7 @@ public class SimulacionTests : IDisposable
     }
 
     [Fact]
-    public void Job12_ElStockNoPasaDelAlmacenajeNiBajaDeCero()
+    public void ElStockNoPasaDelAlmacenajeNiBajaDeCero()
     {
         Partida();
         var tasa = new Dictionary<Motor.RecursosAcumulablesClass, float> { { Rec("madera"), 10000f } };
@@ -91,7 +91,7 @@ public class SimulacionTests : IDisposable
     // The basic-work row of the resource panel turns red only once the services that use basic
     // work bring its rate to 5 or less, and back when one is demolished.
     [Fact]
-    public void Job12_TrabajoBasicoEnRojoSoloSiLoGastanLosServicios()
+    public void TrabajoBasicoEnRojoSoloSiLoGastanLosServicios()
     {
         Partida();
         bool Rojo() => g.Control.listaCadaRecursoSlike.Find(r => r.GetComponent<TooltipTrigger>().header == "Basic work")
@@ -110,7 +110,7 @@ public class SimulacionTests : IDisposable
     }
 
     [Fact]
-    public void Job13_CasaConSusNecesidadesMejoraYSinEllasSeAbandona()
+    public void CasaConSusNecesidadesMejoraYSinEllasSeAbandona()
     {
         Partida();
         Limpiar(2, 6, 2, 6);
@@ -130,7 +130,7 @@ public class SimulacionTests : IDisposable
     }
 
     [Fact]
-    public void Job13_ElAserraderoAgotaLosArbolesYVuelvenACrecer()
+    public void ElAserraderoAgotaLosArbolesYVuelvenACrecer()
     {
         Partida();
         Limpiar(0, 12, 0, 12);
@@ -157,7 +157,7 @@ public class SimulacionTests : IDisposable
     }
 
     [Fact]
-    public void Job13_SinModeloQueQuepaLaFrustracionBaja()
+    public void SinModeloQueQuepaLaFrustracionBaja()
     {
         Partida();
         Limpiar(2, 6, 2, 6);
@@ -172,7 +172,7 @@ public class SimulacionTests : IDisposable
     }
 
     [Fact]
-    public void Job14_LasVariablesGlobalesCambianYDesbloqueanConAviso()
+    public void LasVariablesGlobalesCambianYDesbloqueanConAviso()
     {
         Partida();
         Limpiar(2, 8, 2, 8);
@@ -203,7 +203,7 @@ public class SimulacionTests : IDisposable
     }
 
     [Fact]
-    public void Job15_LaConexionSeExtiendeDesdeElPrimerCamino()
+    public void LaConexionSeExtiendeDesdeElPrimerCamino()
     {
         Partida();
         Limpiar(2, 12, 2, 12);
@@ -220,7 +220,7 @@ public class SimulacionTests : IDisposable
     }
 
     [Fact]
-    public void Job18_ElAutoguardadoEscribeSuArchivo()
+    public void ElAutoguardadoEscribeSuArchivo()
     {
         Partida();
         m.autoSaveCada = 1;
