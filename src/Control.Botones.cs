@@ -31,7 +31,7 @@ public partial class Control : MonoBehaviour
 		GameObject[] array = GameObject.FindGameObjectsWithTag("botonConstru");
 		for (int i = 0; i < array.Length; i++)
 		{
-			UnityEngine.Object.Destroy(array[i]);
+			Destroy(array[i]);
 		}
 		bool flag = false;
 		// When exactly one building has been marked as seen, every building walked below is added
@@ -54,18 +54,18 @@ public partial class Control : MonoBehaviour
 				// Categories go leftwards from x = -200 in steps of 58: the first at -200, the
 				// second at -258, the third at -316. num2 keeps the x of the last category for the
 				// panel width below.
-				num2 = -200f - (float)(num4 * 58);
+				num2 = -200f - num4 * 58;
 				bool flag3 = false;
 				// A category is shown if it is either possible or only visible; both give the same
 				// round button, the difference is not shown here.
 				if (this.MotorSc.tiposPosibles.Contains(tipoc))
 				{
-					button = UnityEngine.Object.Instantiate<Button>(this.elBotonRedondo, new Vector3(num2, 75f, 0f), Quaternion.identity);
+					button = Instantiate(this.elBotonRedondo, new Vector3(num2, 75f, 0f), Quaternion.identity);
 					flag3 = true;
 				}
 				else if (this.MotorSc.tiposVisibles.Contains(tipoc))
 				{
-					button = UnityEngine.Object.Instantiate<Button>(this.elBotonRedondo, new Vector3(num2, 75f, 0f), Quaternion.identity);
+					button = Instantiate(this.elBotonRedondo, new Vector3(num2, 75f, 0f), Quaternion.identity);
 					flag3 = true;
 				}
 				if (flag3)
@@ -140,15 +140,15 @@ public partial class Control : MonoBehaviour
 					// num7 is negative, so subtracting it pushes these buttons right by the
 					// category row width. For example num4 = 3, num7 = -316 gives 58 * 4 + 316 =
 					// 548.
-					num2 = 58f * ((float)num4 + 1f) - num7;
+					num2 = 58f * (num4 + 1f) - num7;
 					if (this.MotorSc.construsPosibles.Contains(con))
 					{
-						elbor = UnityEngine.Object.Instantiate<Button>(this.elBoton, new Vector3(num2, 133f, 0f), Quaternion.identity);
+						elbor = Instantiate(this.elBoton, new Vector3(num2, 133f, 0f), Quaternion.identity);
 						flag5 = true;
 					}
 					else
 					{
-						elbor = UnityEngine.Object.Instantiate<Button>(this.elBotonDesactivado, new Vector3(num2, 133f, 0f), Quaternion.identity);
+						elbor = Instantiate(this.elBotonDesactivado, new Vector3(num2, 133f, 0f), Quaternion.identity);
 					}
 					flag4 = true;
 					num4++;
@@ -158,8 +158,8 @@ public partial class Control : MonoBehaviour
 					// Category buildings wrap every num3 (12) buttons into a new row 58 higher.
 					// The fourteenth button (num5 = 13) is row 1, column 1, at x = 58 * 2 + num7.
 					int num9 = num5 / num3;
-					num2 = 58f * ((float)(num5 % num3) + 1f) + num7;
-					elbor = UnityEngine.Object.Instantiate<Button>(this.elBoton, new Vector3(num2, 133f + 58f * (float)num9, 0f), Quaternion.identity);
+					num2 = 58f * (num5 % num3 + 1f) + num7;
+					elbor = Instantiate(this.elBoton, new Vector3(num2, 133f + 58f * num9, 0f), Quaternion.identity);
 					if (con.preview != null)
 					{
 						elbor.GetComponent<Image>().sprite = con.preview;
