@@ -23,52 +23,52 @@ public partial class Control : MonoBehaviour
 		this.listaTodosBotonesCuadrados = new List<Button>();
 		this.edificiosDesbloqueados = this.MotorSc.construsVisibles.Count;
 		Button button = null;
-		float num2 = 0f;
-		int num3 = 12;
+		float posX = 0f;
+		int botonesPorFila = 12;
 		this.botonesDeConstru = new List<GameObject>();
 		// Old buttons are found by tag, so every button created here must get the "botonConstru"
 		// tag or it survives the next rebuild as a duplicate.
-		GameObject[] array = GameObject.FindGameObjectsWithTag("botonConstru");
-		for (int i = 0; i < array.Length; i++)
+		GameObject[] botonesViejos = GameObject.FindGameObjectsWithTag("botonConstru");
+		for (int i = 0; i < botonesViejos.Length; i++)
 		{
-			Destroy(array[i]);
+			Destroy(botonesViejos[i]);
 		}
-		bool flag = false;
+		bool marcarHechas = false;
 		// When exactly one building has been marked as seen, every building walked below is added
 		// to construsHechas, so no red dot appears on the first build.
 		if (this.MotorSc.construsHechas.Count == 1)
 		{
-			flag = true;
+			marcarHechas = true;
 		}
-		int num4 = 0;
-		int num5 = 0;
-		bool flag2 = true;
+		int cuantosArriba = 0;
+		int cuantosEnCategoria = 0;
+		bool primerBoton = true;
 		// Collects categories that contain a buildable building not yet seen. The category loop
 		// runs before this list is filled, so during that loop it is always empty and category
 		// buttons never get the red-dot branch.
-		List<Motor.TiposConstrusClass> list = new List<Motor.TiposConstrusClass>();
+		List<Motor.TiposConstrusClass> tiposConNuevas = new List<Motor.TiposConstrusClass>();
 		if (this.MotorSc.construsVisibles != null)
 		{
 			foreach (Motor.TiposConstrusClass tipoc in this.MotorSc.TiposConstrusX)
 			{
 				// Categories go leftwards from x = -200 in steps of 58: the first at -200, the
-				// second at -258, the third at -316. num2 keeps the x of the last category for the
+				// second at -258, the third at -316. posX keeps the x of the last category for the
 				// panel width below.
-				num2 = -200f - num4 * 58;
-				bool flag3 = false;
+				posX = -200f - cuantosArriba * 58;
+				bool mostrarCategoria = false;
 				// A category is shown if it is either possible or only visible; both give the same
 				// round button, the difference is not shown here.
 				if (this.MotorSc.tiposPosibles.Contains(tipoc))
 				{
-					button = Instantiate(this.elBotonRedondo, new Vector3(num2, 75f, 0f), Quaternion.identity);
-					flag3 = true;
+					button = Instantiate(this.elBotonRedondo, new Vector3(posX, 75f, 0f), Quaternion.identity);
+					mostrarCategoria = true;
 				}
 				else if (this.MotorSc.tiposVisibles.Contains(tipoc))
 				{
-					button = Instantiate(this.elBotonRedondo, new Vector3(num2, 75f, 0f), Quaternion.identity);
-					flag3 = true;
+					button = Instantiate(this.elBotonRedondo, new Vector3(posX, 75f, 0f), Quaternion.identity);
+					mostrarCategoria = true;
 				}
-				if (flag3)
+				if (mostrarCategoria)
 				{
 					button.GetComponent<Image>().sprite = tipoc.icono;
 					button.transform.SetParent(this.fondoConstrus.transform, false);
@@ -88,14 +88,14 @@ public partial class Control : MonoBehaviour
 					{
 						this.ApretarBotonCategoria(tipoc);
 					});
-					Text componentInChildren = button.GetComponentInChildren<Text>();
-					if (!list.Contains(tipoc))
+					Text etiqueta = button.GetComponentInChildren<Text>();
+					if (!tiposConNuevas.Contains(tipoc))
 					{
-						componentInChildren.text = "";
+						etiqueta.text = "";
 					}
 					else
 					{
-						componentInChildren.text = "";
+						etiqueta.text = "";
 						ColorBlock colors = button.GetComponent<Button>().colors;
 						this.PonerPuntoRojo(button);
 						button.GetComponent<Button>().colors = colors;
@@ -112,54 +112,54 @@ public partial class Control : MonoBehaviour
 					{
 						this.botonPosicion.Add("bg_" + tipoc.nombreCodificado, button.transform.position);
 					}
-					num4++;
+					cuantosArriba++;
 				}
 			}
-			float num6 = 0f;
+			float corrimiento = 0f;
 			// Shifts the panel right for large font scales on screens narrower than 2:1. For
 			// example tailleFuente 1.4 gives (1.4 - 1.2) * 500 = 100.
 			if (this.tailleFuente > 1.2f && (float)Screen.width / (float)Screen.height < 2f)
 			{
-				num6 = (this.tailleFuente - 1.2f) * 500f;
+				corrimiento = (this.tailleFuente - 1.2f) * 500f;
 			}
 			// Width spans from the last category's x back to the origin. With three categories
-			// num2 = -316, so width = 316 - 44 = 272.
-			this.fondoConstrus.GetComponent<RectTransform>().sizeDelta = new Vector2(-num2 - 44f, 50f);
-			this.fondoConstrus.GetComponent<RectTransform>().anchoredPosition = new Vector2(-60f + num6, this.fondoConstrus.GetComponent<RectTransform>().anchoredPosition.y);
-			// num7 keeps the leftmost category x as the reference for square buttons.
-			float num7 = num2;
+			// posX = -316, so width = 316 - 44 = 272.
+			this.fondoConstrus.GetComponent<RectTransform>().sizeDelta = new Vector2(-posX - 44f, 50f);
+			this.fondoConstrus.GetComponent<RectTransform>().anchoredPosition = new Vector2(-60f + corrimiento, this.fondoConstrus.GetComponent<RectTransform>().anchoredPosition.y);
+			// xIzquierda keeps the leftmost category x as the reference for square buttons.
+			float xIzquierda = posX;
 			foreach (Motor.ConstruClass con in this.MotorSc.construsVisibles)
 			{
 				Button elbor = null;
-				bool flag4 = false;
-				bool flag5 = false;
-				// Buildings without a category sit in the top row, continuing the count num4 used
+				bool hayBoton = false;
+				bool eliminaTipoSeleccionado = false;
+				// Buildings without a category sit in the top row, continuing the count cuantosArriba used
 				// by the category buttons.
 				if (con.tipo == null)
 				{
-					// num7 is negative, so subtracting it pushes these buttons right by the
-					// category row width. For example num4 = 3, num7 = -316 gives 58 * 4 + 316 =
+					// xIzquierda is negative, so subtracting it pushes these buttons right by the
+					// category row width. For example cuantosArriba = 3, xIzquierda = -316 gives 58 * 4 + 316 =
 					// 548.
-					num2 = 58f * (num4 + 1f) - num7;
+					posX = 58f * (cuantosArriba + 1f) - xIzquierda;
 					if (this.MotorSc.construsPosibles.Contains(con))
 					{
-						elbor = Instantiate(this.elBoton, new Vector3(num2, 133f, 0f), Quaternion.identity);
-						flag5 = true;
+						elbor = Instantiate(this.elBoton, new Vector3(posX, 133f, 0f), Quaternion.identity);
+						eliminaTipoSeleccionado = true;
 					}
 					else
 					{
-						elbor = Instantiate(this.elBotonDesactivado, new Vector3(num2, 133f, 0f), Quaternion.identity);
+						elbor = Instantiate(this.elBotonDesactivado, new Vector3(posX, 133f, 0f), Quaternion.identity);
 					}
-					flag4 = true;
-					num4++;
+					hayBoton = true;
+					cuantosArriba++;
 				}
 				else if (this.tipoSeleccionado != null && con.tipo == this.tipoSeleccionado)
 				{
-					// Category buildings wrap every num3 (12) buttons into a new row 58 higher.
-					// The fourteenth button (num5 = 13) is row 1, column 1, at x = 58 * 2 + num7.
-					int num9 = num5 / num3;
-					num2 = 58f * (num5 % num3 + 1f) + num7;
-					elbor = Instantiate(this.elBoton, new Vector3(num2, 133f + 58f * num9, 0f), Quaternion.identity);
+					// Category buildings wrap every botonesPorFila (12) buttons into a new row 58 higher.
+					// The fourteenth button (cuantosEnCategoria = 13) is row 1, column 1, at x = 58 * 2 + xIzquierda.
+					int fila = cuantosEnCategoria / botonesPorFila;
+					posX = 58f * (cuantosEnCategoria % botonesPorFila + 1f) + xIzquierda;
+					elbor = Instantiate(this.elBoton, new Vector3(posX, 133f + 58f * fila, 0f), Quaternion.identity);
 					if (con.preview != null)
 					{
 						elbor.GetComponent<Image>().sprite = con.preview;
@@ -172,8 +172,8 @@ public partial class Control : MonoBehaviour
 					EventTrigger.Entry entry = new EventTrigger.Entry();
 					entry.eventID = EventTriggerType.PointerEnter;
 					// ploc is copied into a local so each hover handler keeps its own 1-based slot
-					// instead of the final num5.
-					int ploc = num5 + 1;
+					// instead of the final cuantosEnCategoria.
+					int ploc = cuantosEnCategoria + 1;
 					// On hover, shows the preview panel and advances the tutorial steps tied to
 					// particular buildings by their code name.
 					entry.callback.AddListener(delegate (BaseEventData a)
@@ -228,20 +228,20 @@ public partial class Control : MonoBehaviour
 					{
 						this.botonPosicion.Add("b_" + con.noCod, elbor.transform.position);
 					}
-					flag4 = true;
-					num5++;
+					hayBoton = true;
+					cuantosEnCategoria++;
 				}
-				if (flag)
+				if (marcarHechas)
 				{
 					this.MotorSc.construsHechas.Add(con);
 				}
 				// A building counts toward a category red dot only while buildable and not yet
 				// seen.
-				if (!this.MotorSc.construsHechas.Contains(con) && this.MotorSc.construsPosibles.Contains(con) && !list.Contains(con.tipo))
+				if (!this.MotorSc.construsHechas.Contains(con) && this.MotorSc.construsPosibles.Contains(con) && !tiposConNuevas.Contains(con.tipo))
 				{
-					list.Add(con.tipo);
+					tiposConNuevas.Add(con.tipo);
 				}
-				if (flag4)
+				if (hayBoton)
 				{
 					this.listaTodosBotonesCuadrados.Add(elbor);
 					elbor.transform.SetParent(this.fondoConstrus.transform, false);
@@ -249,36 +249,35 @@ public partial class Control : MonoBehaviour
 					int cid = con.cid;
 					// Only the first square button may pick the default selection, and only when
 					// nothing is selected (-2).
-					if (flag2)
+					if (primerBoton)
 					{
-						flag2 = false;
+						primerBoton = false;
 						if (this.whichBuilding == -2)
 						{
 							this.whichBuilding = cid;
 						}
 					}
-					// eliminaTipoSeleccionado2 is true only for buildable uncategorised buildings;
+					// eliminaTipoSeleccionado is true only for buildable uncategorised buildings;
 					// clicking them clears the selected category and rebuilds the bar.
-					bool eliminaTipoSeleccionado2 = flag5;
 					elbor.GetComponent<Button>().onClick.AddListener(delegate ()
 					{
-						this.ApretarBoton(cid, eliminaTipoSeleccionado2, elbor);
+						this.ApretarBoton(cid, eliminaTipoSeleccionado, elbor);
 					});
-					TextMeshProUGUI componentInChildren2 = elbor.GetComponentInChildren<TextMeshProUGUI>();
-					if (this.MotorSc.construsHechas.Contains(con) | flag || !this.MotorSc.construsPosibles.Contains(con))
+					TextMeshProUGUI etiqueta = elbor.GetComponentInChildren<TextMeshProUGUI>();
+					if (this.MotorSc.construsHechas.Contains(con) | marcarHechas || !this.MotorSc.construsPosibles.Contains(con))
 					{
-						componentInChildren2.text = this.NombreConstru(con.noCod);
+						etiqueta.text = this.NombreConstru(con.noCod);
 					}
 					else
 					{
-						componentInChildren2.text = this.NombreConstru(con.noCod);
+						etiqueta.text = this.NombreConstru(con.noCod);
 						this.PonerPuntoRojo(elbor);
 					}
 					// With a preview sprite the image stands in for the name, so the label is
 					// blanked.
 					if (con.preview != null)
 					{
-						componentInChildren2.text = "";
+						etiqueta.text = "";
 					}
 					if (con.cid == this.whichBuilding)
 					{
