@@ -406,48 +406,48 @@ public partial class Control : MonoBehaviour
 
 	/// <summary>
 	/// Fills resource rows in order, skipping any resource with zero storage and zero rate. Row
-	/// index num only advances for shown resources, so listaCadaRecursoSlike needs at least as many
+	/// index fila only advances for shown resources, so listaCadaRecursoSlike needs at least as many
 	/// rows as shown resources.
 	/// </summary>
 	public void TextoRecursos2()
 	{
-		int num = 0;
-		// Shown rates come from AgregaTrabajoMinimo's adjusted copy, while the skip test above
+		int fila = 0;
+		// Shown rates come from AgregaTrabajoMinimo's adjusted copy, while the skip test below
 		// uses the raw rates.
-		Dictionary<Motor.RecursosAcumulablesClass, float> dictionary = this.MotorSc.AgregaTrabajoMinimo(this.MotorSc.misRecursosAcumulablesTasaX);
+		Dictionary<Motor.RecursosAcumulablesClass, float> tasasAjustadas = this.MotorSc.AgregaTrabajoMinimo(this.MotorSc.misRecursosAcumulablesTasaX);
 		foreach (Motor.RecursosAcumulablesClass recursosAcumulablesClass in this.MotorSc.RecursosAcumulablesX)
 		{
 			if (this.MotorSc.misStorage[recursosAcumulablesClass] != 0f || (this.MotorSc.misRecursosAcumulablesTasaX.ContainsKey(recursosAcumulablesClass) && this.MotorSc.misRecursosAcumulablesTasaX[recursosAcumulablesClass] != 0f))
 			{
-				float num2;
-				if (dictionary.ContainsKey(recursosAcumulablesClass))
+				float tasa;
+				if (tasasAjustadas.ContainsKey(recursosAcumulablesClass))
 				{
-					num2 = dictionary[recursosAcumulablesClass];
+					tasa = tasasAjustadas[recursosAcumulablesClass];
 				}
 				else
 				{
-					num2 = 0f;
+					tasa = 0f;
 				}
-				this.listaCadaRecursoSlike[num].transform.GetChild(0).GetComponent<TMP_Text>().text = this.Float2KM(this.MotorSc.misRecursosAcumulablesX[recursosAcumulablesClass], false);
-				this.listaCadaRecursoSlike[num].transform.GetChild(1).GetComponent<TMP_Text>().text = this.Float2KM(this.MotorSc.misStorage[recursosAcumulablesClass], false);
+				this.listaCadaRecursoSlike[fila].transform.GetChild(0).GetComponent<TMP_Text>().text = this.Float2KM(this.MotorSc.misRecursosAcumulablesX[recursosAcumulablesClass], false);
+				this.listaCadaRecursoSlike[fila].transform.GetChild(1).GetComponent<TMP_Text>().text = this.Float2KM(this.MotorSc.misStorage[recursosAcumulablesClass], false);
 				if (this.MotorSc.misStorage[recursosAcumulablesClass] == 0f)
 				{
-					this.listaCadaRecursoSlike[num].transform.GetChild(1).GetComponent<TMP_Text>().text = "<color=red><b>" + this.Float2KM(this.MotorSc.misStorage[recursosAcumulablesClass], false) + "</b></color>";
+					this.listaCadaRecursoSlike[fila].transform.GetChild(1).GetComponent<TMP_Text>().text = "<color=red><b>" + this.Float2KM(this.MotorSc.misStorage[recursosAcumulablesClass], false) + "</b></color>";
 				}
 				// A row is flagged red for a negative rate, zero storage, or a "trabajo0" rate of
 				// 5 or less.
-				if (num2 < 0f || (num2 <= 5f && recursosAcumulablesClass.nombreCodificado == "trabajo0") || this.MotorSc.misStorage[recursosAcumulablesClass] == 0f)
+				if (tasa < 0f || (tasa <= 5f && recursosAcumulablesClass.nombreCodificado == "trabajo0") || this.MotorSc.misStorage[recursosAcumulablesClass] == 0f)
 				{
-					this.listaCadaRecursoSlike[num].transform.GetChild(3).GetComponent<Image>().sprite = this.cuadroRojo;
-					this.listaCadaRecursoSlike[num].transform.GetChild(4).GetComponent<TMP_Text>().color = new Color(1f, 0.49019608f, 0.29411766f);
+					this.listaCadaRecursoSlike[fila].transform.GetChild(3).GetComponent<Image>().sprite = this.cuadroRojo;
+					this.listaCadaRecursoSlike[fila].transform.GetChild(4).GetComponent<TMP_Text>().color = new Color(1f, 0.49019608f, 0.29411766f);
 				}
 				else
 				{
-					this.listaCadaRecursoSlike[num].transform.GetChild(3).GetComponent<Image>().sprite = this.cuadroVerde;
-					this.listaCadaRecursoSlike[num].transform.GetChild(4).GetComponent<TMP_Text>().color = new Color(0.87058824f, 0.9647059f, 0.20392157f);
+					this.listaCadaRecursoSlike[fila].transform.GetChild(3).GetComponent<Image>().sprite = this.cuadroVerde;
+					this.listaCadaRecursoSlike[fila].transform.GetChild(4).GetComponent<TMP_Text>().color = new Color(0.87058824f, 0.9647059f, 0.20392157f);
 				}
-				this.listaCadaRecursoSlike[num].transform.GetChild(4).GetComponent<TMP_Text>().text = this.Float2KM(num2, true);
-				num++;
+				this.listaCadaRecursoSlike[fila].transform.GetChild(4).GetComponent<TMP_Text>().text = this.Float2KM(tasa, true);
+				fila++;
 			}
 		}
 	}
