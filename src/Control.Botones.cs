@@ -496,7 +496,6 @@ public partial class Control : MonoBehaviour
 			return text + "<color=red>" + Localization.Get("52", null, null) + "</color>";
 		}
 		text = text + "<size=15>" + construClass2.texto + "</size>" + "\n";
-		float num;
 		// Lists each unlock requirement as current / required, red while not met. Requirements
 		// with no matching global variable are left out.
 		if (this.MotorSc.Bloqueado(construClass.desbloquea, construClass.cid, false))
@@ -513,13 +512,9 @@ public partial class Control : MonoBehaviour
 							string[] array = new string[8];
 							array[0] = text;
 							array[1] = " <color=red>";
-							int num2 = 2;
-							num = keyValuePair2.Value;
-							array[num2] = num.ToString();
+							array[2] = keyValuePair2.Value.ToString();
 							array[3] = " / ";
-							int num3 = 4;
-							num = keyValuePair.Value;
-							array[num3] = num.ToString();
+							array[4] = keyValuePair.Value.ToString();
 							array[5] = " ";
 							array[6] = keyValuePair2.Key.nombre;
 							array[7] = "</color>\n";
@@ -530,13 +525,9 @@ public partial class Control : MonoBehaviour
 							string[] array2 = new string[8];
 							array2[0] = text;
 							array2[1] = " ";
-							int num4 = 2;
-							num = keyValuePair2.Value;
-							array2[num4] = num.ToString();
+							array2[2] = keyValuePair2.Value.ToString();
 							array2[3] = " / ";
-							int num5 = 4;
-							num = keyValuePair.Value;
-							array2[num5] = num.ToString();
+							array2[4] = keyValuePair.Value.ToString();
 							array2[5] = " ";
 							array2[6] = keyValuePair2.Key.nombre;
 							array2[7] = "\n";
@@ -553,9 +544,7 @@ public partial class Control : MonoBehaviour
 			{
 				string[] array3 = new string[5];
 				array3[0] = text;
-				int num6 = 1;
-				num = keyValuePair3.Value;
-				array3[num6] = num.ToString();
+				array3[1] = keyValuePair3.Value.ToString();
 				array3[2] = " <sprite name=\"";
 				array3[3] = keyValuePair3.Key.nombreIcono;
 				array3[4] = "\"> ";
@@ -574,9 +563,7 @@ public partial class Control : MonoBehaviour
 				{
 					string[] array4 = new string[5];
 					array4[0] = text;
-					int num7 = 1;
-					num = -keyValuePair4.Value;
-					array4[num7] = num.ToString();
+					array4[1] = (-keyValuePair4.Value).ToString();
 					array4[2] = " <sprite name=\"";
 					array4[3] = keyValuePair4.Key.nombreIcono;
 					array4[4] = "\"> ";
@@ -593,9 +580,7 @@ public partial class Control : MonoBehaviour
 				{
 					string[] array5 = new string[5];
 					array5[0] = text;
-					int num8 = 1;
-					num = keyValuePair5.Value;
-					array5[num8] = num.ToString();
+					array5[1] = keyValuePair5.Value.ToString();
 					array5[2] = "<sprite name=\"";
 					array5[3] = keyValuePair5.Key.nombreIcono;
 					array5[4] = "\"> ";
@@ -610,9 +595,7 @@ public partial class Control : MonoBehaviour
 			{
 				string[] array6 = new string[5];
 				array6[0] = text;
-				int num9 = 1;
-				num = keyValuePair6.Value;
-				array6[num9] = num.ToString();
+				array6[1] = keyValuePair6.Value.ToString();
 				array6[2] = "<sprite name=\"";
 				array6[3] = keyValuePair6.Key.nombreIcono;
 				array6[4] = "\"> ";
@@ -626,9 +609,7 @@ public partial class Control : MonoBehaviour
 			{
 				string[] array7 = new string[5];
 				array7[0] = text;
-				int num10 = 1;
-				num = keyValuePair7.Value;
-				array7[num10] = num.ToString();
+				array7[1] = keyValuePair7.Value.ToString();
 				array7[2] = " ";
 				array7[3] = keyValuePair7.Key.nombre;
 				array7[4] = ", ";
