@@ -501,22 +501,22 @@ public partial class Control : MonoBehaviour
 		if (this.MotorSc.Bloqueado(construClass.desbloquea, construClass.cid, false))
 		{
 			text += " <color=red>Locked</color>\nUnlocked requirements:\n";
-			foreach (KeyValuePair<string, float> keyValuePair in construClass.desbloquea)
+			foreach (KeyValuePair<string, float> requisito in construClass.desbloquea)
 			{
-				foreach (KeyValuePair<Motor.VariableGlobalClass, float> keyValuePair2 in this.MotorSc.misVariablesGlobales)
+				foreach (KeyValuePair<Motor.VariableGlobalClass, float> variableGlobal in this.MotorSc.misVariablesGlobales)
 				{
-					if (keyValuePair2.Key.nombreCodificado == keyValuePair.Key)
+					if (variableGlobal.Key.nombreCodificado == requisito.Key)
 					{
-						if (keyValuePair2.Value < keyValuePair.Value)
+						if (variableGlobal.Value < requisito.Value)
 						{
 							string[] array = new string[8];
 							array[0] = text;
 							array[1] = " <color=red>";
-							array[2] = keyValuePair2.Value.ToString();
+							array[2] = variableGlobal.Value.ToString();
 							array[3] = " / ";
-							array[4] = keyValuePair.Value.ToString();
+							array[4] = requisito.Value.ToString();
 							array[5] = " ";
-							array[6] = keyValuePair2.Key.nombre;
+							array[6] = variableGlobal.Key.nombre;
 							array[7] = "</color>\n";
 							text = string.Concat(array);
 						}
@@ -525,11 +525,11 @@ public partial class Control : MonoBehaviour
 							string[] array2 = new string[8];
 							array2[0] = text;
 							array2[1] = " ";
-							array2[2] = keyValuePair2.Value.ToString();
+							array2[2] = variableGlobal.Value.ToString();
 							array2[3] = " / ";
-							array2[4] = keyValuePair.Value.ToString();
+							array2[4] = requisito.Value.ToString();
 							array2[5] = " ";
-							array2[6] = keyValuePair2.Key.nombre;
+							array2[6] = variableGlobal.Key.nombre;
 							array2[7] = "\n";
 							text = string.Concat(array2);
 						}
@@ -623,14 +623,14 @@ public partial class Control : MonoBehaviour
 			text += "\nNeeds: \n";
 			foreach (KeyValuePair<Motor.VariablesLocalesClass, Motor.RadioClass> keyValuePair8 in construClass.necVa)
 			{
-				string str;
+				string comparacion;
 				if (keyValuePair8.Value.masQue)
 				{
-					str = "at least ";
+					comparacion = "at least ";
 				}
 				else
 				{
-					str = "at most ";
+					comparacion = "at most ";
 				}
 				// A positive umbral counts squares that reach that level; otherwise the amount
 				// itself is stated.
@@ -639,7 +639,7 @@ public partial class Control : MonoBehaviour
 					text = string.Concat(new string[]
 					{
 						text,
-						str,
+						comparacion,
 						" ",
 						keyValuePair8.Value.cuanto.ToString(),
 						" squares with at least ",
@@ -656,7 +656,7 @@ public partial class Control : MonoBehaviour
 					text = string.Concat(new string[]
 					{
 						text,
-						str,
+						comparacion,
 						" ",
 						keyValuePair8.Value.cuanto.ToString(),
 						" ",
@@ -704,20 +704,20 @@ public partial class Control : MonoBehaviour
 				}
 				else
 				{
-					string str;
+					string comparacion;
 					if (keyValuePair9.Value.masQue)
 					{
-						str = "At least ";
+						comparacion = "At least ";
 					}
 					else
 					{
-						str = "At most ";
+						comparacion = "At most ";
 					}
 					text = string.Concat(new string[]
 					{
 						text,
 						"\n",
-						str,
+						comparacion,
 						" ",
 						keyValuePair9.Value.cuanto.ToString(),
 						" <b>",
