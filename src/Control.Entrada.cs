@@ -306,12 +306,12 @@ public partial class Control : MonoBehaviour
         bool nadaMalo = true;
         bool apretoXY = false;
         bool sonidoConstruido = false;
-        bool casoRaro = false;
-        // casoRaro is true only when the pointer is not over any UI element, so clicks on the UI
-        // never reach the map.
+        bool punteroFueraDeUI = false;
+        // punteroFueraDeUI is true only when the pointer is not over any UI element, so clicks on the
+        // UI never reach the map.
         if (!IsPointerOverUIObject())
         {
-            casoRaro = true;
+            punteroFueraDeUI = true;
         }
 
         // An info panel hides on its own once tiempoMuestraInfo has passed, but only while info
@@ -342,13 +342,13 @@ public partial class Control : MonoBehaviour
                 if (oui != ouiAvant || ouj != oujAvant || buildingButtonPressed)
                 {
                     MataDondeEstoy();
-                    int ioh = xtoi(hit.point.x);
-                    int bij = xtoi(hit.point.z);
+                    int iCursor = xtoi(hit.point.x);
+                    int jCursor = xtoi(hit.point.z);
 
-                    absii = ioh;
-                    absjj = bij;
+                    absii = iCursor;
+                    absjj = jCursor;
 
-                    if (whichBuilding >= 0) { MuestraCuadroPreConstruir(whichBuilding, ioh, bij); 
+                    if (whichBuilding >= 0) { MuestraCuadroPreConstruir(whichBuilding, iCursor, jCursor); 
                         // Buildings that are neither line nor zone turn off area dragging, so one
                         // click places a single one.
                         if(!MotorSc.ConstruccionesTodas[whichBuilding].linea && !MotorSc.ConstruccionesTodas[whichBuilding].zona) { hagoAreas = false; } }
@@ -489,7 +489,7 @@ public partial class Control : MonoBehaviour
                                 // is placed for any size.
                                 for (float i = 0; i < valX; i += 1) { for (float j = 0; j < valY; j += 1) { dondeConstruyo = Instantiate(elCubo, new Vector3(oui + i * MotorSc.escala, 0, ouj + j * MotorSc.escala), Quaternion.identity); } }
                             }
-                            PonerConstruFantasma(whichBuilding, ioh, bij);
+                            PonerConstruFantasma(whichBuilding, iCursor, jCursor);
                             // whichBuilding > 0 skips the range preview for building index 0.
                             if(whichBuilding > 0) { PonerAlcance(oui, ouj, MotorSc.ConstruccionesTodas[whichBuilding].alcance, MotorSc.ConstruccionesTodas[whichBuilding].alcance2, whichBuilding); }
                         }
@@ -525,7 +525,7 @@ public partial class Control : MonoBehaviour
 
         if (Input.GetMouseButtonDown(0))
         {
-            if (casoRaro) // clickear en el mapa
+            if (punteroFueraDeUI) // clickear en el mapa
             {
                 cliqueoEnMapa = true;
                 if (Physics.Raycast(Camera.main.ScreenPointToRay(Input.mousePosition), out hit, 1000))
@@ -555,7 +555,7 @@ public partial class Control : MonoBehaviour
         // the left button.
         if (Input.GetMouseButtonUp(0) || Input.GetMouseButton(1))
         {
-            if (casoRaro && Physics.Raycast(Camera.main.ScreenPointToRay(Input.mousePosition), out hit, 1000))
+            if (punteroFueraDeUI && Physics.Raycast(Camera.main.ScreenPointToRay(Input.mousePosition), out hit, 1000))
             {
 
                 i1 = xtoi(hit.point.x);
@@ -623,7 +623,7 @@ public partial class Control : MonoBehaviour
 
         if (nadaMalo)
             {
-            if (casoRaro)
+            if (punteroFueraDeUI)
             {
                 if (cliqueoEnMapa || Input.GetMouseButtonDown(1))
                 {
@@ -795,7 +795,7 @@ public partial class Control : MonoBehaviour
                                 }
                                 else if (whichBuilding == -2) // info
                                 {
-                                    int[] nuijj1 = MotorSc.ijPatio2ijLonko(i, j);
+                                    int[] lonko = MotorSc.ijPatio2ijLonko(i, j);
                                     // This 9 s timeout is raised to 30 s further down when a
                                     // building, yard or road is found.
                                     tiempoMuestraInfo = Time.time + 9f;
@@ -803,16 +803,16 @@ public partial class Control : MonoBehaviour
                                     historiaClics = new List<string>();
                                     MataCubosAlcance();
 
-                                    if (MotorSc.mapa[nuijj1[0], nuijj1[1]].tipoEsc == Motor.TipoEscaque.construccion || MotorSc.mapa[nuijj1[0], nuijj1[1]].tipoEsc == Motor.TipoEscaque.patio || MotorSc.mapa[nuijj1[0], nuijj1[1]].tipoEsc == Motor.TipoEscaque.camino)
+                                    if (MotorSc.mapa[lonko[0], lonko[1]].tipoEsc == Motor.TipoEscaque.construccion || MotorSc.mapa[lonko[0], lonko[1]].tipoEsc == Motor.TipoEscaque.patio || MotorSc.mapa[lonko[0], lonko[1]].tipoEsc == Motor.TipoEscaque.camino)
                                     {
-                                        xInforma = nuijj1[0];
-                                        yInforma = nuijj1[1];
+                                        xInforma = lonko[0];
+                                        yInforma = lonko[1];
                                         recInforma = -2;
-                                        if (MotorSc.mapa[nuijj1[0], nuijj1[1]].tipoEsc == Motor.TipoEscaque.construccion || MotorSc.mapa[nuijj1[0], nuijj1[1]].tipoEsc == Motor.TipoEscaque.camino)
+                                        if (MotorSc.mapa[lonko[0], lonko[1]].tipoEsc == Motor.TipoEscaque.construccion || MotorSc.mapa[lonko[0], lonko[1]].tipoEsc == Motor.TipoEscaque.camino)
                                         {
-                                            if (MotorSc.mapa[nuijj1[0], nuijj1[1]].constru.preview != null)
+                                            if (MotorSc.mapa[lonko[0], lonko[1]].constru.preview != null)
                                             {
-                                                prevInfo.sprite = MotorSc.mapa[nuijj1[0], nuijj1[1]].constru.preview;
+                                                prevInfo.sprite = MotorSc.mapa[lonko[0], lonko[1]].constru.preview;
                                                 prevInfo.gameObject.SetActive(true);
                                             }
                                             else
@@ -831,11 +831,11 @@ public partial class Control : MonoBehaviour
                                         // history.
                                         if (MotorSc.mapa[i, j].constru != null)
                                         {
-                                            historiaClics.Add(MotorSc.mapa[nuijj1[0], nuijj1[1]].constru.noCod);
+                                            historiaClics.Add(MotorSc.mapa[lonko[0], lonko[1]].constru.noCod);
                                         }
 
-                                        cidInformada = ij2construible(nuijj1[0], nuijj1[1]);
-                                        bool Yeyuna = TextoInformativoYeyuna(nuijj1[0], nuijj1[1], true);
+                                        cidInformada = ij2construible(lonko[0], lonko[1]);
+                                        bool Yeyuna = TextoInformativoYeyuna(lonko[0], lonko[1], true);
                                         if (DondeVoyTutorial() != null)
                                         {
                                             if (DondeVoyTutorial().aKey == "lupaCasa")
@@ -852,7 +852,7 @@ public partial class Control : MonoBehaviour
                                             }
                                         }
 
-                                        PonerAlcance(MotorSc.itox(nuijj1[0]), MotorSc.itox(nuijj1[1]), MotorSc.mapa[nuijj1[0], nuijj1[1]].constru.alcance, MotorSc.mapa[nuijj1[0], nuijj1[1]].constru.alcance2, MotorSc.mapa[nuijj1[0], nuijj1[1]].constru.cid, true); // alcance
+                                        PonerAlcance(MotorSc.itox(lonko[0]), MotorSc.itox(lonko[1]), MotorSc.mapa[lonko[0], lonko[1]].constru.alcance, MotorSc.mapa[lonko[0], lonko[1]].constru.alcance2, MotorSc.mapa[lonko[0], lonko[1]].constru.cid, true); // alcance
 
                                         if (Yeyuna)
                                         {
@@ -873,9 +873,9 @@ public partial class Control : MonoBehaviour
 
                                         
 
-                                        if (MotorSc.mapa[nuijj1[0], nuijj1[1]].tipoEsc == Motor.TipoEscaque.construccion)
+                                        if (MotorSc.mapa[lonko[0], lonko[1]].tipoEsc == Motor.TipoEscaque.construccion)
                                         {
-                                            if (MotorSc.mapa[nuijj1[0], nuijj1[1]].constru.nivelPolitica > 0)
+                                            if (MotorSc.mapa[lonko[0], lonko[1]].constru.nivelPolitica > 0)
                                             {
                                                 esperaUnPoco.SetActive(false);
                                                 menuPolitica.SetActive(true);
@@ -889,14 +889,14 @@ public partial class Control : MonoBehaviour
                                     }
                                     else
                                     {
-                                        xInforma = nuijj1[0];
-                                        yInforma = nuijj1[1];
+                                        xInforma = lonko[0];
+                                        yInforma = lonko[1];
                                         cidInforma = -2;
-                                        iInfo = nuijj1[0];
-                                        jInfo = nuijj1[1];
+                                        iInfo = lonko[0];
+                                        jInfo = lonko[1];
                                         cidInformada = -1;
 
-                                        if (TextoInformativoYeyuna(nuijj1[0], nuijj1[1], true))
+                                        if (TextoInformativoYeyuna(lonko[0], lonko[1], true))
                                         {
                                             fondoInfoYeyuna.SetActive(true);
                                             fondoInfoNatruaYeyuna.SetActive(false);
@@ -922,13 +922,13 @@ public partial class Control : MonoBehaviour
                                 else if (whichBuilding == -3)
                                 {
                                     
-                                    int[] nuijj1 = MotorSc.ijPatio2ijLonko(i, j);
-                                    if (MotorSc.mapa[nuijj1[0], nuijj1[1]].tipoEsc == Motor.TipoEscaque.construccion || MotorSc.mapa[nuijj1[0], nuijj1[1]].tipoEsc == Motor.TipoEscaque.patio || MotorSc.mapa[nuijj1[0], nuijj1[1]].tipoEsc == Motor.TipoEscaque.camino)
+                                    int[] lonko = MotorSc.ijPatio2ijLonko(i, j);
+                                    if (MotorSc.mapa[lonko[0], lonko[1]].tipoEsc == Motor.TipoEscaque.construccion || MotorSc.mapa[lonko[0], lonko[1]].tipoEsc == Motor.TipoEscaque.patio || MotorSc.mapa[lonko[0], lonko[1]].tipoEsc == Motor.TipoEscaque.camino)
                                     {
-                                        cidInforma = MotorSc.cidString2int(MotorSc.mapa[nuijj1[0], nuijj1[1]].constru.noCod);
-                                        xInforma = nuijj1[0];
-                                        yInforma = nuijj1[1];
-                                        MotorSc.ActualizaConstruccion(0, nuijj1[0], nuijj1[1]);
+                                        cidInforma = MotorSc.cidString2int(MotorSc.mapa[lonko[0], lonko[1]].constru.noCod);
+                                        xInforma = lonko[0];
+                                        yInforma = lonko[1];
+                                        MotorSc.ActualizaConstruccion(0, lonko[0], lonko[1]);
                                         
                                 
                                     }
