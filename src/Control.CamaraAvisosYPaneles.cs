@@ -383,7 +383,7 @@ public partial class Control : MonoBehaviour
             Destroy(miObjeto);
         }
 
-        float fPosX = 0;
+        float fPosY = 0;
 
         int nCuantosSonAhora = 0;
 
@@ -402,10 +402,10 @@ public partial class Control : MonoBehaviour
                 algunoDesbloqueado = false;
                 continue;
             }
-            fPosX = -50 * nCuantosSonAhora;
+            fPosY = -50 * nCuantosSonAhora;
 
 
-            var thisRecurso = Instantiate(cuadroRecursoSlike, new Vector3(0, fPosX, 0), Quaternion.identity);
+            var thisRecurso = Instantiate(cuadroRecursoSlike, new Vector3(0, fPosY, 0), Quaternion.identity);
 
             thisRecurso.GetComponent<TooltipTrigger>().header = Localization.Get("resources_" + miR.nombreCodificado);
             // Descriptions shorter than 10 characters are treated as missing, which avoids showing
@@ -438,27 +438,27 @@ public partial class Control : MonoBehaviour
 
         if (algunoDesbloqueado)
         {
-            var thisPoto = Instantiate(potoRecursos, new Vector3(-42.4f, fPosX - 52.3f, 0), Quaternion.identity);
+            var thisPoto = Instantiate(potoRecursos, new Vector3(-42.4f, fPosY - 52.3f, 0), Quaternion.identity);
 
             thisPoto.transform.SetParent(textoRecursos.transform, false);
-            thisPoto.transform.localPosition = new Vector3(-(26.4f + 40.5f), fPosX - 52.3f - 2.4f, 0);
+            thisPoto.transform.localPosition = new Vector3(-(26.4f + 40.5f), fPosY - 52.3f - 2.4f, 0);
         }
         else
         {
-            var thisSoyOtra = Instantiate(recursoBloqueado, new Vector3(-42.4f, fPosX - 52.3f, 0), Quaternion.identity);
+            var thisSoyOtra = Instantiate(recursoBloqueado, new Vector3(-42.4f, fPosY - 52.3f, 0), Quaternion.identity);
 
             thisSoyOtra.transform.SetParent(textoRecursos.transform, false);
-            thisSoyOtra.transform.localPosition = new Vector3(-(26.4f + 16), fPosX - 52.3f, 0);
+            thisSoyOtra.transform.localPosition = new Vector3(-(26.4f + 16), fPosY - 52.3f, 0);
             thisSoyOtra.GetComponent<TooltipTrigger>().content = Localization.Get("301");
 
         }
 
 
-        // The background height follows the last row. For example, three rows end at fPosX = -100,
+        // The background height follows the last row. For example, three rows end at fPosY = -100,
         // giving 2 * 100 + 100 = 300.
-        fondoRecursos.GetComponent<RectTransform>().sizeDelta = new Vector2(250, -2 * fPosX + 100);
+        fondoRecursos.GetComponent<RectTransform>().sizeDelta = new Vector2(250, -2 * fPosY + 100);
 
-        finRecursos = fPosX;
+        finRecursos = fPosY;
     }
 
     public void PasaTutorial(string que)
@@ -495,7 +495,7 @@ public partial class Control : MonoBehaviour
 
         Image thisVG = null;
 
-        float fPosX = 0;
+        float fPosY = 0;
 
         int nCuantosSonAhora = 0;
 
@@ -504,9 +504,9 @@ public partial class Control : MonoBehaviour
         {
             if (miVG.Value != 0 || miVG.Key.mostrarSiempre)
             {
-                fPosX = -50 * nCuantosSonAhora - 0;
+                fPosY = -50 * nCuantosSonAhora - 0;
 
-                thisVG = Instantiate(cuadroVGSlike, new Vector3(0 + 20, fPosX, 0), Quaternion.identity);
+                thisVG = Instantiate(cuadroVGSlike, new Vector3(0 + 20, fPosY, 0), Quaternion.identity);
 
                 thisVG.GetComponent<TooltipTrigger>().content = miVG.Key.nombre;
                 thisVG.transform.GetChild(1).GetComponent<Image>().sprite = miVG.Key.icono;
@@ -533,8 +533,8 @@ public partial class Control : MonoBehaviour
         if (thisVG != null)
             thisVG.GetComponent<Image>().sprite = ultimaVG;
 
-        finVG = fPosX;
-        fondoVariablesGlobales.GetComponent<RectTransform>().sizeDelta = new Vector2(154, 80 - fPosX);
+        finVG = fPosY;
+        fondoVariablesGlobales.GetComponent<RectTransform>().sizeDelta = new Vector2(154, 80 - fPosY);
     }
 
     public void TextoGlobales()
