@@ -257,7 +257,7 @@ public partial class Control : MonoBehaviour
         // Otherwise, find the closest axis value to zero with a constant rate, but do not overstep zero
 
         if (valor != 0)
-            axis = Mathf.Clamp(axis + ((float)valor * vel * delta), -1.0f, 1.0f);
+            axis = Mathf.Clamp(axis + (valor * vel * delta), -1.0f, 1.0f);
         else
             axis = Mathf.Clamp01(Mathf.Abs(axis) - (cero * delta)) * Mathf.Sign(axis);
     }
