@@ -228,7 +228,7 @@ public partial class Control : MonoBehaviour
                 }
 
 
-                // we modify the pitch value according to mouse y movement
+                // we modify the yaw value according to mouse x movement
                 yat += (speedH * Input.GetAxis("Mouse X"));
                 // Pitch is not clamped, so looking past straight up or down is possible.
                 pitch -= (speedV * Input.GetAxis("Mouse Y"));
