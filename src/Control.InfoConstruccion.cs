@@ -441,12 +441,12 @@ public partial class Control : MonoBehaviour
 
                 contadorBucle++;
 
-                // preSirve is computed but the text below depends only on sirve and noDisponible.
-                bool preSirve = MotorSc.Bloqueado(construEv.preDesbloquea, construEv.cid, true);
+                // preBloqueado is computed but the text below uses only bloqueado and noDisponible.
+                bool preBloqueado = MotorSc.Bloqueado(construEv.preDesbloquea, construEv.cid, true);
 
-                bool sirve = MotorSc.Bloqueado(construEv.desbloquea, construEv.cid);
+                bool bloqueado = MotorSc.Bloqueado(construEv.desbloquea, construEv.cid);
                 bool nodisponible = construEv.noDisponible;
-                if (sirve)
+                if (bloqueado)
                 {
                     if (nodisponible)
                     {
@@ -588,16 +588,16 @@ public partial class Control : MonoBehaviour
         }
         else
         {
-            int malla = 1000;
+            int menorSuma = 1000;
             int menorPorteX = 10;
             int menorPorteY = 10;
             foreach (Motor.ModeloClass m in misModelos)
             {
                 // Strict "<" keeps the first model found among equal sums, so the order of the
                 // sorted model list decides ties.
-                if (m.porteX + m.porteY < malla)
+                if (m.porteX + m.porteY < menorSuma)
                 {
-                    malla = m.porteX + m.porteY;
+                    menorSuma = m.porteX + m.porteY;
                     menorPorteX = m.porteX;
                     menorPorteY = m.porteY;
                 }
@@ -618,15 +618,15 @@ public partial class Control : MonoBehaviour
         }
         else
         {
-            int menorPorte = 1;
+            int mayorPorte = 1;
             foreach (Motor.ModeloClass m in misModelos)
             {
-                if ((m.porteX > menorPorte) || (m.porteY > menorPorte))
+                if ((m.porteX > mayorPorte) || (m.porteY > mayorPorte))
                 {
-                    menorPorte = Mathf.Max(m.porteX, m.porteY);
+                    mayorPorte = Mathf.Max(m.porteX, m.porteY);
                 }
             }
-            return menorPorte;
+            return mayorPorte;
         }
     }
 
