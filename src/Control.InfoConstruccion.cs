@@ -75,17 +75,17 @@ public partial class Control : MonoBehaviour
             texto += "\n<color=red>Locked</color>\nUnlocked requirements:\n";
             foreach (KeyValuePair<string, float> entry in laConstru.desbloquea)
             {
-                foreach (KeyValuePair<Motor.VariableGlobalClass, float> a in MotorSc.misVariablesGlobales)
+                foreach (KeyValuePair<Motor.VariableGlobalClass, float> varGlobal in MotorSc.misVariablesGlobales)
                 {
-                    if (a.Key.nombreCodificado == entry.Key)
+                    if (varGlobal.Key.nombreCodificado == entry.Key)
                     {
-                        if (a.Value < entry.Value)
+                        if (varGlobal.Value < entry.Value)
                         {
-                            texto = texto + " <color=red>" + a.Value.ToString() + " / " + entry.Value.ToString() + " " + a.Key.nombre + "</color>\n";
+                            texto = texto + " <color=red>" + varGlobal.Value.ToString() + " / " + entry.Value.ToString() + " " + varGlobal.Key.nombre + "</color>\n";
                         }
                         else
                         {
-                            texto = texto + " " + a.Value.ToString() + " / " + entry.Value.ToString() + " " + a.Key.nombre + "\n";
+                            texto = texto + " " + varGlobal.Value.ToString() + " / " + entry.Value.ToString() + " " + varGlobal.Key.nombre + "\n";
                         }
                     }
                 }
@@ -182,10 +182,10 @@ public partial class Control : MonoBehaviour
             texto = texto.Substring(0, texto.Length - 2);
         }
 
-        string c1;
-        string c2;
-        string c3;
-        string c4;
+        string cambioIzq;
+        string cambioDer;
+        string iniColRange;
+        string cambDerRange;
 
         string hasta;
 
@@ -216,47 +216,47 @@ public partial class Control : MonoBehaviour
                 // Equality always passes either way.
                 if (entry.Value.masQue && conteo < entry.Value.cuanto)
                 {
-                    c1 = "<color="+color+">";
-                    c2 = "</color>";
+                    cambioIzq = "<color="+color+">";
+                    cambioDer = "</color>";
                 }
                 else if (!entry.Value.masQue && conteo > entry.Value.cuanto)
                 {
-                    c1 = "<color=" + color + ">";
-                    c2 = "</color>";
+                    cambioIzq = "<color=" + color + ">";
+                    cambioDer = "</color>";
                 }
                 else
                 {
-                    c1 = "";
-                    c2 = "";
+                    cambioIzq = "";
+                    cambioDer = "";
                 }
 
                 // A radius equal to alcance2 is shown in blue, one equal to alcance in brown;
                 // alcance2 is tested first, so it wins when both radii are equal.
                 if (laConstru.alcance2 == entry.Value.radio)
                 {
-                    c3 = "<color=#0000FF>";
-                    c4 = "</color>";
+                    iniColRange = "<color=#0000FF>";
+                    cambDerRange = "</color>";
                 }
                 else if (laConstru.alcance == entry.Value.radio)
                 {
-                    c3 = "<color=#995500>";
-                    c4 = "</color>";
+                    iniColRange = "<color=#995500>";
+                    cambDerRange = "</color>";
                 }
                 else
                 {
-                    c3 = "";
-                    c4 = "";
+                    iniColRange = "";
+                    cambDerRange = "";
                 }
 
                 if (entry.Value.umbral > 0)
                 {
-                    // c2 closes the warning colour before the radius so the radius can take its
-                    // own colour, then c1 reopens it for the current count.
-                    texto = texto + "\n" + c1 + " " + entry.Value.cuanto.ToString() + hasta + " squares with at least " + entry.Value.umbral.ToString() + " " + entry.Key.nombre + " in a " + c2 + c3 + entry.Value.radio.ToString() + " radius" + c4 + c1 + " (currently " + conteo.ToString() + ")" + c2;
+                    // cambioDer closes the warning colour before the radius so the radius can take
+                    // its own colour, then cambioIzq reopens it for the current count.
+                    texto = texto + "\n" + cambioIzq + " " + entry.Value.cuanto.ToString() + hasta + " squares with at least " + entry.Value.umbral.ToString() + " " + entry.Key.nombre + " in a " + cambioDer + iniColRange + entry.Value.radio.ToString() + " radius" + cambDerRange + cambioIzq + " (currently " + conteo.ToString() + ")" + cambioDer;
                 }
                 else
                 {
-                    texto = texto + "\n" + c1 + " " + entry.Value.cuanto.ToString() + hasta + " " + entry.Key.nombre + " in a " + c2 + c3 + entry.Value.radio.ToString() + " radius" + c4 + c1 + " (currently " + conteo.ToString() + ")" + c2;
+                    texto = texto + "\n" + cambioIzq + " " + entry.Value.cuanto.ToString() + hasta + " " + entry.Key.nombre + " in a " + cambioDer + iniColRange + entry.Value.radio.ToString() + " radius" + cambDerRange + cambioIzq + " (currently " + conteo.ToString() + ")" + cambioDer;
                 }
             }
         }
@@ -269,13 +269,13 @@ public partial class Control : MonoBehaviour
                 float conteo = MotorSc.ConstrusEnUnRadio(i, j, laConstru.noCod, entry.Key, entry.Value.radio);
                 if ((conteo < entry.Value.cuanto && entry.Value.masQue) || (conteo > entry.Value.cuanto && !entry.Value.masQue))
                 {
-                    c1 = "<color=red>";
-                    c2 = "</color>";
+                    cambioIzq = "<color=red>";
+                    cambioDer = "</color>";
                 }
                 else
                 {
-                    c1 = "";
-                    c2 = "";
+                    cambioIzq = "";
+                    cambioDer = "";
                 }
                 if (entry.Value.masQue)
                 {
@@ -288,28 +288,28 @@ public partial class Control : MonoBehaviour
 
                 if (laConstru.alcance2 == entry.Value.radio)
                 {
-                    c3 = "<color=#0000FF>";
-                    c4 = "</color>";
+                    iniColRange = "<color=#0000FF>";
+                    cambDerRange = "</color>";
                 }
                 else if (laConstru.alcance == entry.Value.radio)
                 {
-                    c3 = "<color=#995500>";
-                    c4 = "</color>";
+                    iniColRange = "<color=#995500>";
+                    cambDerRange = "</color>";
                 }
                 else
                 {
-                    c3 = "";
-                    c4 = "";
+                    iniColRange = "";
+                    cambDerRange = "";
                 }
 
                 // A maximum of zero is worded as a ban ("No X") rather than "0 or less".
                 if ((entry.Value.cuanto == 0) && (!entry.Value.masQue))
                 {
-                    texto = texto + "\n" + c1 + "No <b>" + MotorSc.ConstruccionesTodas[MotorSc.cidString2int(entry.Key)].no + "</b> (" + conteo.ToString() + " in a " + c2 + c3 + entry.Value.radio.ToString() + " radius)" + c4;
+                    texto = texto + "\n" + cambioIzq + "No <b>" + MotorSc.ConstruccionesTodas[MotorSc.cidString2int(entry.Key)].no + "</b> (" + conteo.ToString() + " in a " + cambioDer + iniColRange + entry.Value.radio.ToString() + " radius)" + cambDerRange;
                 }
                 else
                 {
-                    texto = texto + "\n" + c1 + " " + entry.Value.cuanto.ToString() + hasta + " <b>" + MotorSc.ConstruccionesTodas[MotorSc.cidString2int(entry.Key)].no + "</b> in a " + c2 + c3 + entry.Value.radio.ToString() + " radius" + c4 + c1 + " (currently " + conteo.ToString() + ")" + c2;
+                    texto = texto + "\n" + cambioIzq + " " + entry.Value.cuanto.ToString() + hasta + " <b>" + MotorSc.ConstruccionesTodas[MotorSc.cidString2int(entry.Key)].no + "</b> in a " + cambioDer + iniColRange + entry.Value.radio.ToString() + " radius" + cambDerRange + cambioIzq + " (currently " + conteo.ToString() + ")" + cambioDer;
                 }
             }
         }
@@ -321,13 +321,13 @@ public partial class Control : MonoBehaviour
                 float conteo = MotorSc.RecursosEnUnRadio(i, j, entry.Key, entry.Value.radio, laConstru.cid);
                 if ((conteo < entry.Value.cuanto && entry.Value.masQue) || (conteo > entry.Value.cuanto && !entry.Value.masQue))
                 {
-                    c1 = "<color=red>";
-                    c2 = "</color>";
+                    cambioIzq = "<color=red>";
+                    cambioDer = "</color>";
                 }
                 else
                 {
-                    c1 = "";
-                    c2 = "";
+                    cambioIzq = "";
+                    cambioDer = "";
                 }
                 if (entry.Value.masQue)
                 {
@@ -340,27 +340,27 @@ public partial class Control : MonoBehaviour
 
                 if (laConstru.alcance2 == entry.Value.radio)
                 {
-                    c3 = "<color=#0000FF>";
-                    c4 = "</color>";
+                    iniColRange = "<color=#0000FF>";
+                    cambDerRange = "</color>";
                 }
                 else if (laConstru.alcance == entry.Value.radio)
                 {
-                    c3 = "<color=#995500>";
-                    c4 = "</color>";
+                    iniColRange = "<color=#995500>";
+                    cambDerRange = "</color>";
                 }
                 else
                 {
-                    c3 = "";
-                    c4 = "";
+                    iniColRange = "";
+                    cambDerRange = "";
                 }
 
                 if ((entry.Value.cuanto == 0) && (!entry.Value.masQue))
                 {
-                    texto = texto + "\n" + c1 + "No natural resources with <b>" + entry.Key.nombre + "</b> (" + conteo.ToString() + " in a " + c2 + c3 + entry.Value.radio.ToString() + " radius)" + c4;
+                    texto = texto + "\n" + cambioIzq + "No natural resources with <b>" + entry.Key.nombre + "</b> (" + conteo.ToString() + " in a " + cambioDer + iniColRange + entry.Value.radio.ToString() + " radius)" + cambDerRange;
                 }
                 else
                 {
-                    texto = texto + "\n" + c1 + " " + entry.Value.cuanto.ToString() + hasta + " natural resources with <b>" + entry.Key.nombre + "</b> in a " + c2 + c3 + entry.Value.radio.ToString() + " radius" + c4 + c1 + " (currently " + conteo.ToString() + ")" + c2;
+                    texto = texto + "\n" + cambioIzq + " " + entry.Value.cuanto.ToString() + hasta + " natural resources with <b>" + entry.Key.nombre + "</b> in a " + cambioDer + iniColRange + entry.Value.radio.ToString() + " radius" + cambDerRange + cambioIzq + " (currently " + conteo.ToString() + ")" + cambioDer;
 
                 }
 
@@ -434,7 +434,7 @@ public partial class Control : MonoBehaviour
             // its stored order.
             var correctOrder = new List<string>(laConstru.evolucionaVisual);
             correctOrder.Reverse();
-            string texto2 = "";
+            string textoMejoras = "";
             foreach (string e in correctOrder)
             {
                 var construEv = MotorSc.ConstruccionesTodas[MotorSc.cidString2int(e)];
@@ -453,11 +453,11 @@ public partial class Control : MonoBehaviour
                         if (preConstruir)
                         {
                             //el evoluciona en este caso no es clickable
-                            texto2 = texto2 + "\n<b><color=#999999>" + construEv.no + "</color></b>\n<color=#777777>Not available in this version";
+                            textoMejoras = textoMejoras + "\n<b><color=#999999>" + construEv.no + "</color></b>\n<color=#777777>Not available in this version";
                         }
                         else
                         {
-                            texto2 = texto2+"\n" + "<u><b><color=#999999>" + "<LINK=" + construEv.noCod + ">" + construEv.no + "</LINK>" + "</color></b></u>\n<color=#777777>Not available in this version";
+                            textoMejoras = textoMejoras+"\n" + "<u><b><color=#999999>" + "<LINK=" + construEv.noCod + ">" + construEv.no + "</LINK>" + "</color></b></u>\n<color=#777777>Not available in this version";
                         }
                         
                     }
@@ -466,35 +466,35 @@ public partial class Control : MonoBehaviour
                         if (preConstruir)
                         {
                             //el evoluciona en este caso no es clickable
-                            texto2 = texto2 + "\n<b><color=#999999>" + construEv.no + "</color></b>\n<color=#777777>To unlock: "; 
+                            textoMejoras = textoMejoras + "\n<b><color=#999999>" + construEv.no + "</color></b>\n<color=#777777>To unlock: "; 
                         }
                         else
                         {
-                            texto2 = texto2 + "\n" + "<u><b><color=#999999>" + "<LINK=" + construEv.noCod + ">" + construEv.no + "</LINK>" + "</color></b></u>\n<color=#777777>To unlock: ";
+                            textoMejoras = textoMejoras + "\n" + "<u><b><color=#999999>" + "<LINK=" + construEv.noCod + ">" + construEv.no + "</LINK>" + "</color></b></u>\n<color=#777777>To unlock: ";
                         }
 
 
                         foreach (KeyValuePair<string, float> entry in MotorSc.ConstruccionesTodas[MotorSc.cidString2int(e)].desbloquea)
                         {
-                            foreach (KeyValuePair<Motor.VariableGlobalClass, float> a in MotorSc.misVariablesGlobales)
+                            foreach (KeyValuePair<Motor.VariableGlobalClass, float> varGlobal in MotorSc.misVariablesGlobales)
                             {
-                                if (a.Key.nombreCodificado == entry.Key)
+                                if (varGlobal.Key.nombreCodificado == entry.Key)
                                 {
-                                    texto2 = texto2 + a.Key.nombre + ": " + entry.Value.ToString() + ", ";
+                                    textoMejoras = textoMejoras + varGlobal.Key.nombre + ": " + entry.Value.ToString() + ", ";
                                 }
                             }
                         }
                         // Removes the trailing ", " after the unlock list; if no desbloquea key
                         // matches a global variable, this cuts two characters off the "To unlock:
                         // " label instead.
-                        texto2 = texto2.Substring(0, texto2.Length - 2);
-                        texto2 += "</color>";
+                        textoMejoras = textoMejoras.Substring(0, textoMejoras.Length - 2);
+                        textoMejoras += "</color>";
                         
                         // On screens taller than 1300 pixels an extra blank line spaces out the
                         // upgrade entries.
                         if (Screen.height > 1300)
                         {
-                            texto2 += "\n";
+                            textoMejoras += "\n";
                         }
                     }
                 }
@@ -522,21 +522,21 @@ public partial class Control : MonoBehaviour
                         masTormentaInfo = " <color=#339900>ready to upgrade but "+MotorSc.recursoFaltanteAcumulable+" </color>";
                     }
                     
-                    texto2 += "\n";
+                    textoMejoras += "\n";
 
                     if (preConstruir)
                     {
-                        texto2 = texto2 + "<b><color=#504030>" + construEv.no + "</color></b>";
+                        textoMejoras = textoMejoras + "<b><color=#504030>" + construEv.no + "</color></b>";
                     }
                     else
                     {
-                        texto2 = texto2 + "<u><b><color=#504030>" + "<LINK=" + construEv.noCod + ">" + construEv.no + "</LINK>" + "</color></b></u>"+ masTormentaInfo;
+                        textoMejoras = textoMejoras + "<u><b><color=#504030>" + "<LINK=" + construEv.noCod + ">" + construEv.no + "</LINK>" + "</color></b></u>"+ masTormentaInfo;
                     }
 
                     
                     if (Screen.height > 1300)
                     {
-                        texto2 += "\n";
+                        textoMejoras += "\n";
                     }
                 }
                 // When the loop reaches the building itself, everything gathered so far is thrown
@@ -545,13 +545,13 @@ public partial class Control : MonoBehaviour
                 // added.
                 if (e == laConstru.noCod)
                 {
-                    texto2 = "";
+                    textoMejoras = "";
                     contadorBucle = 0;
                 }
             }
             if (contadorBucle >0)
             {
-                texto = texto + cabecera + texto2;
+                texto = texto + cabecera + textoMejoras;
             }
         }
         return texto;
@@ -694,11 +694,11 @@ public partial class Control : MonoBehaviour
             if (MotorSc.mapa[xInforma, yInforma].recurso != null)
             {
                 recInforma = MotorSc.recursoString2int(MotorSc.mapa[i, j].recurso.nombreCodigo);
-                Motor.RecursosClass otroRec = MotorSc.RecursosTodos[recInforma];
-                Motor.RecursosClass otroRec2 = MotorSc.mapa[xInforma, yInforma].recurso;
-                if (otroRec.recurso!=null)
+                Motor.RecursosClass rec = MotorSc.RecursosTodos[recInforma];
+                Motor.RecursosClass recActual = MotorSc.mapa[xInforma, yInforma].recurso;
+                if (rec.recurso!=null)
                 {
-                    texto = texto + otroRec.recurso.nombre + ": " + Mathf.Round(otroRec2.cantidad).ToString() + "/" + otroRec.cantidad.ToString() + "\n";
+                    texto = texto + rec.recurso.nombre + ": " + Mathf.Round(recActual.cantidad).ToString() + "/" + rec.cantidad.ToString() + "\n";
                     texto = texto + "Age: " + MotorSc.mapa[i, j].edad.ToString() + " \n";
                     if (MotorSc.mapa[i, j].edad<MotorSc.edadMinimaParaExplotar)
                     {
