@@ -254,7 +254,7 @@ public partial class Control : MonoBehaviour
             }
             // When muestraConstruible is set, the name and description come from this building,
             // but every stat below is read from the building it names.
-            if (construClass2.muestraConstruible != null) { ConstruClass construClass0 = construClass2; construClass2 = MotorSc.ConstruccionesTodas[MotorSc.cidString2int(construClass2.muestraConstruible)]; panel0 = NombreConstru(construClass0.noCod); panel2 = TextoConstru(construClass0.cid); }
+            if (construClass2.muestraConstruible != null) { ConstruClass construMostrada = construClass2; construClass2 = MotorSc.ConstruccionesTodas[MotorSc.cidString2int(construClass2.muestraConstruible)]; panel0 = NombreConstru(construMostrada.noCod); panel2 = TextoConstru(construMostrada.cid); }
             else { panel0 = NombreConstru(construClass2.noCod); panel2 = TextoConstru(construClass2.cid); }
             // Opening the info of this building advances the matching tutorial step.
             if (construClass2.noCod == "poblaPobre")
@@ -327,7 +327,7 @@ public partial class Control : MonoBehaviour
                     iFilas++;
                     // When the first entry of a row makes panel7 longer than 21 characters, a
                     // newline is put at the very start of the whole text, not at the row.
-                    if (iFilas == 1 && panel7.Length > (20+1))
+                    if (iFilas == 1 && panel7.Length > 21)
                      { panel7 = "\n" + panel7;  }
                 }
                 // proVa is not empty here, so at least one ", " was added and cutting two
