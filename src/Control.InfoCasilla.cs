@@ -110,7 +110,7 @@ public partial class Control : MonoBehaviour
                         {
                             // The prefix is removed to get the building code, and that building's
                             // nHay gives the count shown against the target.
-                            Motor.ConstruClass constru = MotorSc.cidString2Constru(pod.Key.Replace("nConstrus_", ""), true);
+                            ConstruClass constru = MotorSc.cidString2Constru(pod.Key.Replace("nConstrus_", ""), true);
                             int globalNconstru = constru.nHay;
                             if (primera)
                             {
@@ -617,7 +617,7 @@ public partial class Control : MonoBehaviour
                                         }
                                         else
                                         {
-                                            Motor.ConstruClass constru = MotorSc.cidString2Constru(pod.Key.Replace("nConstrus_", ""), true);
+                                            ConstruClass constru = MotorSc.cidString2Constru(pod.Key.Replace("nConstrus_", ""), true);
                                             int globalNconstru = constru.nHay;
                                             panel6 = panel6 + " " + globalNconstru + " / " + pod.Value + " " + NombreConstru(constru.noCod) + ", ";
                                         }
@@ -718,8 +718,8 @@ public partial class Control : MonoBehaviour
             // misNaturalezaExplotada2.
             if (construClass2.extrae != null)
             {
-                Motor.Coordenadas coord = new Motor.Coordenadas(i, j);
-                Motor.RecursosExplotando rcEx = null;
+                Coordenadas coord = new Coordenadas(i, j);
+                RecursosExplotando rcEx = null;
                 panel10 = construClass2.cuantoExtrae + " " + Localization.Get("resources_" + construClass2.extrae.nombreCodificado) + " " + Remplazador(Localization.Get("ihasta"), construClass2.distanciaExtraccion.ToString(), "", "", "", "");
                 if (muestraCidPreConstruir)
                 {
@@ -730,7 +730,7 @@ public partial class Control : MonoBehaviour
                 }
                 else
                 {
-                    foreach (KeyValuePair<Motor.Coordenadas, Motor.RecursosExplotando> pod in MotorSc.misNaturalezaExplotada2)
+                    foreach (KeyValuePair<Coordenadas, RecursosExplotando> pod in MotorSc.misNaturalezaExplotada2)
                     {
                         if (coord.x == pod.Key.x && coord.y == pod.Key.y)
                         {
