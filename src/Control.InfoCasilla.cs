@@ -110,7 +110,7 @@ public partial class Control : MonoBehaviour
                         {
                             // The prefix is removed to get the building code, and that building's
                             // nHay gives the count shown against the target.
-                            Motor.ConstruClass constru = MotorSc.cidString2Constru(pod.Key.Replace("nConstrus_", ""), true);
+                            ConstruClass constru = MotorSc.cidString2Constru(pod.Key.Replace("nConstrus_", ""), true);
                             int globalNconstru = constru.nHay;
                             if (primera)
                             {
@@ -254,7 +254,7 @@ public partial class Control : MonoBehaviour
             }
             // When muestraConstruible is set, the name and description come from this building,
             // but every stat below is read from the building it names.
-            if (construClass2.muestraConstruible != null) { ConstruClass construClass0 = construClass2; construClass2 = MotorSc.ConstruccionesTodas[MotorSc.cidString2int(construClass2.muestraConstruible)]; panel0 = NombreConstru(construClass0.noCod); panel2 = TextoConstru(construClass0.cid); }
+            if (construClass2.muestraConstruible != null) { ConstruClass construMostrada = construClass2; construClass2 = MotorSc.ConstruccionesTodas[MotorSc.cidString2int(construClass2.muestraConstruible)]; panel0 = NombreConstru(construMostrada.noCod); panel2 = TextoConstru(construMostrada.cid); }
             else { panel0 = NombreConstru(construClass2.noCod); panel2 = TextoConstru(construClass2.cid); }
             // Opening the info of this building advances the matching tutorial step.
             if (construClass2.noCod == "poblaPobre")
@@ -327,7 +327,7 @@ public partial class Control : MonoBehaviour
                     iFilas++;
                     // When the first entry of a row makes panel7 longer than 21 characters, a
                     // newline is put at the very start of the whole text, not at the row.
-                    if (iFilas == 1 && panel7.Length > (20+1))
+                    if (iFilas == 1 && panel7.Length > 21)
                      { panel7 = "\n" + panel7;  }
                 }
                 // proVa is not empty here, so at least one ", " was added and cutting two
@@ -617,7 +617,7 @@ public partial class Control : MonoBehaviour
                                         }
                                         else
                                         {
-                                            Motor.ConstruClass constru = MotorSc.cidString2Constru(pod.Key.Replace("nConstrus_", ""), true);
+                                            ConstruClass constru = MotorSc.cidString2Constru(pod.Key.Replace("nConstrus_", ""), true);
                                             int globalNconstru = constru.nHay;
                                             panel6 = panel6 + " " + globalNconstru + " / " + pod.Value + " " + NombreConstru(constru.noCod) + ", ";
                                         }
@@ -718,8 +718,8 @@ public partial class Control : MonoBehaviour
             // misNaturalezaExplotada2.
             if (construClass2.extrae != null)
             {
-                Motor.Coordenadas coord = new Motor.Coordenadas(i, j);
-                Motor.RecursosExplotando rcEx = null;
+                Coordenadas coord = new Coordenadas(i, j);
+                RecursosExplotando rcEx = null;
                 panel10 = construClass2.cuantoExtrae + " " + Localization.Get("resources_" + construClass2.extrae.nombreCodificado) + " " + Remplazador(Localization.Get("ihasta"), construClass2.distanciaExtraccion.ToString(), "", "", "", "");
                 if (muestraCidPreConstruir)
                 {
@@ -730,7 +730,7 @@ public partial class Control : MonoBehaviour
                 }
                 else
                 {
-                    foreach (KeyValuePair<Motor.Coordenadas, Motor.RecursosExplotando> pod in MotorSc.misNaturalezaExplotada2)
+                    foreach (KeyValuePair<Coordenadas, RecursosExplotando> pod in MotorSc.misNaturalezaExplotada2)
                     {
                         if (coord.x == pod.Key.x && coord.y == pod.Key.y)
                         {
