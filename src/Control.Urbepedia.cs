@@ -136,16 +136,16 @@ public partial class Control : MonoBehaviour
             prePreConstru.transform.GetChild(2).GetComponent<TMP_Text>().text = "";
         }
         // Japanese and Korean characters count double when the panel width is estimated.
-        int remplazador = 1;
+        int pesoCaracter = 1;
         if (Localization.Language == SystemLanguage.Japanese || Localization.Language == SystemLanguage.Korean)
         {
-            remplazador = 2;
+            pesoCaracter = 2;
         }
         // The width is 215 plus 8 per weighted character beyond 10. For example, a 14-letter name
         // gives 215 + 8 × 4 = 247. A 7-character Japanese name weighs 14 and also gives 247.
-        if (NombreConstru(MotorSc.ConstruccionesTodas[cid].noCod).Length * remplazador > 10)
+        if (NombreConstru(MotorSc.ConstruccionesTodas[cid].noCod).Length * pesoCaracter > 10)
         {
-            prePreConstru.GetComponent<RectTransform>().sizeDelta = new Vector2(215 + 8 * (NombreConstru(MotorSc.ConstruccionesTodas[cid].noCod).Length * remplazador - 10), prePreConstru.GetComponent<RectTransform>().sizeDelta.y);
+            prePreConstru.GetComponent<RectTransform>().sizeDelta = new Vector2(215 + 8 * (NombreConstru(MotorSc.ConstruccionesTodas[cid].noCod).Length * pesoCaracter - 10), prePreConstru.GetComponent<RectTransform>().sizeDelta.y);
         }
         else
         {
@@ -210,14 +210,14 @@ public partial class Control : MonoBehaviour
         }
         else
         {
-            int ccuq = 0;
+            int indice = 0;
             foreach (KeyValuePair<Motor.VariableGlobalClass, float> elvg in MotorSc.misVariablesGlobales)
             {
-                if (ccuq == cual - 1)
+                if (indice == cual - 1)
                 {
                     filtroVG = elvg.Key;
                 }
-                ccuq++;
+                indice++;
             }
         }
 
@@ -231,7 +231,7 @@ public partial class Control : MonoBehaviour
     public void AgregaUrbepedia(bool filtros = false)
     {
         float xup = -27f;
-        bool dalir, dalir2, dalir3;
+        bool pasaFiltroVL, pasaFiltroVG, pasaFiltroRec;
 
         if (filtros)
         {
@@ -308,74 +308,74 @@ public partial class Control : MonoBehaviour
 
                 // The three filters are combined with AND, and a null filter passes everything.
                 // The local-variable filter matches any entry in proVa, whatever its value.
-                dalir = false;
+                pasaFiltroVL = false;
                 if (filtroVL!=null)
                 {
-                    foreach (KeyValuePair<Motor.VariablesLocalesClass, float> sdada in constru.proVa)
+                    foreach (KeyValuePair<Motor.VariablesLocalesClass, float> efectoVL in constru.proVa)
                     {
-                        if (sdada.Key.nombreCodificado == filtroVL.nombreCodificado)
+                        if (efectoVL.Key.nombreCodificado == filtroVL.nombreCodificado)
                         {
-                            dalir = true;
+                            pasaFiltroVL = true;
                         }
                     }
                 }
                 else
                 {
-                    dalir = true;
+                    pasaFiltroVL = true;
                 }
 
-                dalir2 = false;
+                pasaFiltroVG = false;
                 if (filtroVG != null)
                 {
                     // The global filter passes when any local variable the building affects feeds
                     // that global variable.
-                    foreach (KeyValuePair<Motor.VariablesLocalesClass, float> sdada in constru.proVa)
+                    foreach (KeyValuePair<Motor.VariablesLocalesClass, float> efectoVL in constru.proVa)
                     {
-                        if (VLinfluyeEnVG(sdada.Key, filtroVG))
+                        if (VLinfluyeEnVG(efectoVL.Key, filtroVG))
                         {
-                            dalir2 = true;
+                            pasaFiltroVG = true;
                         }
                     }
                 }
                 else
                 {
-                    dalir2 = true;
+                    pasaFiltroVG = true;
                 }
 
-                dalir3 = false;
+                pasaFiltroRec = false;
                 if (filtroRec != null)
                 {
                     // The resource filter needs a positive amount, either produced in proAc or
                     // stored in guarda.
-                    foreach (KeyValuePair<Motor.RecursosAcumulablesClass, float> sdada in constru.proAc)
+                    foreach (KeyValuePair<Motor.RecursosAcumulablesClass, float> cantidadRec in constru.proAc)
                     {
-                        if (sdada.Key.nombreCodificado == filtroRec.nombreCodificado && sdada.Value>0)
+                        if (cantidadRec.Key.nombreCodificado == filtroRec.nombreCodificado && cantidadRec.Value>0)
                         {
-                            dalir3 = true;
+                            pasaFiltroRec = true;
                         }
                     }
 
-                    if (!dalir3)
+                    if (!pasaFiltroRec)
                     {
-                        foreach (KeyValuePair<Motor.RecursosAcumulablesClass, float> sdada in constru.guarda)
+                        foreach (KeyValuePair<Motor.RecursosAcumulablesClass, float> cantidadRec in constru.guarda)
                         {
-                            if (sdada.Key.nombreCodificado == filtroRec.nombreCodificado && sdada.Value > 0)
+                            if (cantidadRec.Key.nombreCodificado == filtroRec.nombreCodificado && cantidadRec.Value > 0)
                             {
-                                dalir3 = true;
+                                pasaFiltroRec = true;
                             }
                         }
                     }
                 }
                 else
                 {
-                    dalir3 = true;
+                    pasaFiltroRec = true;
                 }
 
-                if (dalir)
+                if (pasaFiltroVL)
                 {
-                    if (dalir2)
+                    if (pasaFiltroVG)
                     {
-                        if (dalir3)
+                        if (pasaFiltroRec)
                         {
                             GameObject eseLogroPol = Instantiate(logroPrefab, new Vector3(0f, xup, 0f), Quaternion.identity, repereUrbepedia.transform);
                             eseLogroPol.GetComponent<RectTransform>().anchoredPosition = new Vector2(0f, xup);
@@ -427,9 +427,9 @@ public partial class Control : MonoBehaviour
 
     public void AgregaPaths()
     {
-        foreach (GameObject uuu in listaLogruitos)
+        foreach (GameObject logrito in listaLogruitos)
         {
-            Destroy(uuu);
+            Destroy(logrito);
         }
         // With zero stars, the player is prompted to pick a first path. Otherwise the text depends
         // on whether the run was scored.
@@ -550,12 +550,12 @@ public partial class Control : MonoBehaviour
                         }
                         else if (eln.isProduction)
                         {
-                            int losQueFaltan = MotorSc.recursoAcumulableString2int(eln.what);
-                            elnom = Mayuscula(Remplazador(Localization.Get("iprod"), Localization.Get("resources_" + MotorSc.RecursosAcumulablesX[losQueFaltan].nombreCodificado), "", "", "", ""));
+                            int queRecurso = MotorSc.recursoAcumulableString2int(eln.what);
+                            elnom = Mayuscula(Remplazador(Localization.Get("iprod"), Localization.Get("resources_" + MotorSc.RecursosAcumulablesX[queRecurso].nombreCodificado), "", "", "", ""));
                             // A resource with no rate entry counts as producing 0.
-                            if (MotorSc.misRecursosAcumulablesTasaBruta.ContainsKey(MotorSc.RecursosAcumulablesX[losQueFaltan]))
+                            if (MotorSc.misRecursosAcumulablesTasaBruta.ContainsKey(MotorSc.RecursosAcumulablesX[queRecurso]))
                             {
-                                heno = Mathf.Floor(MotorSc.misRecursosAcumulablesTasaBruta[MotorSc.RecursosAcumulablesX[losQueFaltan]]);
+                                heno = Mathf.Floor(MotorSc.misRecursosAcumulablesTasaBruta[MotorSc.RecursosAcumulablesX[queRecurso]]);
                             }
                             else
                             {
@@ -614,15 +614,15 @@ public partial class Control : MonoBehaviour
                         List<Sprite> cuantosDesbloquea = MotorSc.QueDesbloqueaPorEstrellitasModelo(logro.path, pathetoiles + 1);
                         int cuanto = cuantosDesbloquea.Count;
                         int cc = 0;
-                        foreach (Sprite ksad in cuantosDesbloquea)
+                        foreach (Sprite icono in cuantosDesbloquea)
                         {
                             GameObject vehi = Instantiate(vehiculoADesblo, new Vector3(0f, 0f, 0f), Quaternion.identity, eseLogroPol.transform);
                             // Icons are spaced 100 apart and start at -cuanto×50. For example,
                             // three icons sit at -150, -50 and 50.
                             vehi.GetComponent<RectTransform>().anchoredPosition = new Vector3(cc * 100 - cuanto * 50, 0 - 50f, 0f);
-                            vehi.GetComponent<Image>().sprite = ksad;
+                            vehi.GetComponent<Image>().sprite = icono;
                             // A null sprite keeps its slot in the spacing but is hidden.
-                            if (ksad == null)
+                            if (icono == null)
                             {
                                 vehi.SetActive(false);
                             }
