@@ -94,12 +94,12 @@ public partial class Control : MonoBehaviour
                 {
                     // The old done flag is kept so the sound and flash play only the first time a
                     // step completes, not again when it is shown again.
-                    var atacho = cachito.done;
+                    var yaEstabaHecho = cachito.done;
                     cachito.done = true; // pa que no me pite dos veces
 
                     if (fondoTutorial.activeSelf)
                     {
-                        if (!atacho)
+                        if (!yaEstabaHecho)
                         {
                             Sonar(9);
                             BrillarTutorial();
@@ -177,30 +177,30 @@ public partial class Control : MonoBehaviour
             flechaTutorial.SetActive(false);
             return;
         }
-        int looo = MotorSc.cidString2int(tuto.point);
-        print(looo);
-        if (looo >= 0)
+        int cidApuntado = MotorSc.cidString2int(tuto.point);
+        print(cidApuntado);
+        if (cidApuntado >= 0)
         {
             flechaTutorial.SetActive(true);
-                print(looo);
+                print(cidApuntado);
                 if (tipoSeleccionado != null)
                     print(tipoSeleccionado.nombreCodificado);
-                print(MotorSc.ConstruccionesTodas[looo].tipo == null);
-                print(MotorSc.ConstruccionesTodas[looo].tipo.nombreCodificado);
-                if (tipoSeleccionado != null && tipoSeleccionado.nombreCodificado == MotorSc.ConstruccionesTodas[looo].tipo.nombreCodificado)
+                print(MotorSc.ConstruccionesTodas[cidApuntado].tipo == null);
+                print(MotorSc.ConstruccionesTodas[cidApuntado].tipo.nombreCodificado);
+                if (tipoSeleccionado != null && tipoSeleccionado.nombreCodificado == MotorSc.ConstruccionesTodas[cidApuntado].tipo.nombreCodificado)
                 {
                     print("A");
-                    flechaTutorial.GetComponent<flechita>().posInicial = botonPosicion["b_" + MotorSc.ConstruccionesTodas[looo].noCod];
+                    flechaTutorial.GetComponent<flechita>().posInicial = botonPosicion["b_" + MotorSc.ConstruccionesTodas[cidApuntado].noCod];
                 }
                 else
                 {
                     print("B");
 
-                    if (botonPosicion.ContainsKey("bg_" + MotorSc.ConstruccionesTodas[looo].tipo.nombreCodificado))
+                    if (botonPosicion.ContainsKey("bg_" + MotorSc.ConstruccionesTodas[cidApuntado].tipo.nombreCodificado))
                     {
                         print("AC");
                         flechaTutorial.GetComponent<flechita>().posInicial =
-                            botonPosicion["bg_" + MotorSc.ConstruccionesTodas[looo].tipo.nombreCodificado];
+                            botonPosicion["bg_" + MotorSc.ConstruccionesTodas[cidApuntado].tipo.nombreCodificado];
                     }
                     else
                         print("BC");
