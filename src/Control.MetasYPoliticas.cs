@@ -72,7 +72,7 @@ public partial class Control : MonoBehaviour
                             necesitoCuanto = lon.n;
                         }else if(lon.isProduction){  // tasa de produccion
                             int queRecurso = MotorSc.recursoAcumulableString2int(lon.what);
-                            string nombreRec = Remplazador(SpiffyBit.Localization.Localization.Get("iprod"), SpiffyBit.Localization.Localization.Get("resources_" + MotorSc.RecursosAcumulablesX[queRecurso].nombreCodificado), "", "", "", "");
+                            string nombreRec = Remplazador(Localization.Get("iprod"), Localization.Get("resources_" + MotorSc.RecursosAcumulablesX[queRecurso].nombreCodificado), "", "", "", "");
                             if(MotorSc.misRecursosAcumulablesTasaBruta.ContainsKey(MotorSc.RecursosAcumulablesX[queRecurso])){
                                 hayCuanto = Mathf.Floor(MotorSc.misRecursosAcumulablesTasaBruta[MotorSc.RecursosAcumulablesX[queRecurso]]);
                             }else{
@@ -82,9 +82,9 @@ public partial class Control : MonoBehaviour
                         }
                         
                         if(hayCuanto >= necesitoCuanto){
-                            logroNow.GetComponent<UnityEngine.UI.Image>().color = new Color(0.1f,0.4f,0.1f);
+                            logroNow.GetComponent<Image>().color = new Color(0.1f,0.4f,0.1f);
                         }else{
-                            logroNow.GetComponent<UnityEngine.UI.Image>().color = new Color(0.4f,0.4f,0.4f);
+                            logroNow.GetComponent<Image>().color = new Color(0.4f,0.4f,0.4f);
                             if(MotorSc.pathEstrellas==0){
                                 // Before a path is chosen, a failure rules out only that path.
                                 // After one is chosen, any single failure blocks the advance to
@@ -130,10 +130,10 @@ public partial class Control : MonoBehaviour
 
                         string queDesbloquea = MotorSc.QueDesbloqueaPorEstrellitas(pathName,1);
                         if(queDesbloquea.Length>0){
-                            queDesbloquea = "\n" + SpiffyBit.Localization.Localization.Get("iunlockModels") + " " + queDesbloquea;
+                            queDesbloquea = "\n" + Localization.Get("iunlockModels") + " " + queDesbloquea;
                         }
                         AgregaPaths();
-                        AvisarLogrado("(" + 1.ToString() + "/" + 8.ToString() + ") " + SpiffyBit.Localization.Localization.Get("ipathChosen") + " <b>" + Mayuscula(SpiffyBit.Localization.Localization.Get("path_name_" + MotorSc.pathTipo)) + "</b>" + queDesbloquea);
+                        AvisarLogrado("(" + 1.ToString() + "/" + 8.ToString() + ") " + Localization.Get("ipathChosen") + " <b>" + Mayuscula(Localization.Get("path_name_" + MotorSc.pathTipo)) + "</b>" + queDesbloquea);
                         Sonar(7);
                         break;
                     }
@@ -150,7 +150,7 @@ public partial class Control : MonoBehaviour
                         MotorSc.DesbloqueaPorEstrellitas(false);
                         string queDesbloquea2 = MotorSc.QueDesbloqueaPorEstrellitas(MotorSc.pathTipo,MotorSc.pathEstrellas);
                         if(queDesbloquea2.Length>0){
-                            queDesbloquea2 = SpiffyBit.Localization.Localization.Get("iunlockModels") + " " + queDesbloquea2;
+                            queDesbloquea2 = Localization.Get("iunlockModels") + " " + queDesbloquea2;
                         }
                         // When no achievements exist for the next level, the path is finished, so
                         // the game moves to the victory screen instead of showing a level notice.
@@ -158,7 +158,7 @@ public partial class Control : MonoBehaviour
                         if(hayLogrosProximoNivel){
                             if(queDesbloquea2.Length>0){queDesbloquea2="\n"+queDesbloquea2;}
                             AgregaPaths();
-                            AvisarLogrado("(" + MotorSc.pathEstrellas.ToString() + "/" + 8.ToString() + ") " + Remplazador(SpiffyBit.Localization.Localization.Get("ireachedLevel"),MotorSc.pathEstrellas.ToString(),"<b>" + Mayuscula(SpiffyBit.Localization.Localization.Get("path_name_" + MotorSc.pathTipo)) + "</b>","","","") + queDesbloquea2);
+                            AvisarLogrado("(" + MotorSc.pathEstrellas.ToString() + "/" + 8.ToString() + ") " + Remplazador(Localization.Get("ireachedLevel"),MotorSc.pathEstrellas.ToString(),"<b>" + Mayuscula(Localization.Get("path_name_" + MotorSc.pathTipo)) + "</b>","","","") + queDesbloquea2);
                             Sonar(7);
                         }else{
                             if(queDesbloquea2.Length>0){
@@ -173,11 +173,11 @@ public partial class Control : MonoBehaviour
             }
         }
         if(MotorSc.pathEstrellas==0){
-            textoLogritos.GetComponent<TMP_Text>().text = "<b>" + SpiffyBit.Localization.Localization.Get("ichPath") + "</b><br>" + SpiffyBit.Localization.Localization.Get("ifirstPath");
+            textoLogritos.GetComponent<TMP_Text>().text = "<b>" + Localization.Get("ichPath") + "</b><br>" + Localization.Get("ifirstPath");
         }else if(DatosEternos.Instance.punteada){
-            textoLogritos.GetComponent<TMP_Text>().text = SpiffyBit.Localization.Localization.Get("iscored");
+            textoLogritos.GetComponent<TMP_Text>().text = Localization.Get("iscored");
         }else{
-            textoLogritos.GetComponent<TMP_Text>().text = SpiffyBit.Localization.Localization.Get("icomplete");
+            textoLogritos.GetComponent<TMP_Text>().text = Localization.Get("icomplete");
         }
         
     }
@@ -234,16 +234,16 @@ public partial class Control : MonoBehaviour
         dif = MotorSc.Dificultad(DatosEternos.Instance.biomaElecto, DatosEternos.Instance.LReal, DatosEternos.Instance.recIniciales, DatosEternos.Instance.marElecto, DatosEternos.Instance.rioElecto, DatosEternos.Instance.sinNieve, DatosEternos.Instance.sinDesierto, DatosEternos.Instance.sinLimo, DatosEternos.Instance.ruinasSize);
         int estrellasT = tiempo2Estrellas(contador);
         if(finPrologue){
-            logrosTime.GetComponent<TMP_Text>().text = Remplazador("<color=#C0C0C0>" + SpiffyBit.Localization.Localization.Get("iendPrologue"),MotorSc.poblacionLimite.ToString(),"<color=#FFB103><b>Urbek City Builder: Demo</b><color=#C0C0C0>.","","","") + " <color=#C0C0C0>" + SpiffyBit.Localization.Localization.Get("iendPrologue2") + ".";
+            logrosTime.GetComponent<TMP_Text>().text = Remplazador("<color=#C0C0C0>" + Localization.Get("iendPrologue"),MotorSc.poblacionLimite.ToString(),"<color=#FFB103><b>Urbek City Builder: Demo</b><color=#C0C0C0>.","","","") + " <color=#C0C0C0>" + Localization.Get("iendPrologue2") + ".";
             logrosTime.GetComponent<TMP_Text>().fontSize = 18;
         }else{
-            logrosTime.GetComponent<TMP_Text>().text = Remplazador(SpiffyBit.Localization.Localization.Get("ifinish"),Mayuscula(SpiffyBit.Localization.Localization.Get("path_name_" + MotorSc.pathTipo)),"","","","");
+            logrosTime.GetComponent<TMP_Text>().text = Remplazador(Localization.Get("ifinish"),Mayuscula(Localization.Get("path_name_" + MotorSc.pathTipo)),"","","","");
         }
         logrosTime2.GetComponent<TMP_Text>().text = MotorSc.Contador2Fecha(contador);
         logrosPob.GetComponent<TMP_Text>().text = pob.ToString() ?? "";
         logrosFel.GetComponent<TMP_Text>().text = feli.ToString() ?? "";
         logrosDif.GetComponent<TMP_Text>().text = (Mathf.Round(dif * 100)).ToString() + "%";
-        logrosPobRes.GetComponent<TMP_Text>().text = Mathf.Round(pob / 1000).ToString() + " " + SpiffyBit.Localization.Localization.Get("61").ToLower();
+        logrosPobRes.GetComponent<TMP_Text>().text = Mathf.Round(pob / 1000).ToString() + " " + Localization.Get("61").ToLower();
         logrosFelRes.GetComponent<TMP_Text>().text = "x " + feli.ToString();
         logrosDifRes.GetComponent<TMP_Text>().text = "x " + dif.ToString();
         logrosTime2Res.GetComponent<TMP_Text>().text = "x " + ((Mathf.Round(Time2Dificultad(contador) * 10)) / 10f).ToString();
@@ -251,7 +251,7 @@ public partial class Control : MonoBehaviour
         // then rounded to int. Example: pob 12400, feli 1.5, dif 0.8, factor 1.26 → 12 × 1.5 × 0.8
         // × 1.3 = 18.72 → 19.
         int puntos = (int)Mathf.Round(Mathf.Round(pob / 1000) * feli * dif * Mathf.Round(Time2Dificultad(contador) * 10) / 10f);
-        logrosPuntos.GetComponent<TMP_Text>().text = puntos.ToString() + " " + SpiffyBit.Localization.Localization.Get("61").ToLower();
+        logrosPuntos.GetComponent<TMP_Text>().text = puntos.ToString() + " " + Localization.Get("61").ToLower();
         if(!finPrologue){
             // colorPath must hold a key for every path name. An unknown pathTipo raises an
             // exception here, not in the print branch.
@@ -266,10 +266,10 @@ public partial class Control : MonoBehaviour
             int bioma = DatosEternos.Instance.biomaElecto;
             // Stars and points per biome keep only the best value. The time record keeps the
             // lowest counter, and 0 is treated as no record yet.
-            if (PlayerPrefs.GetInt("Estrellas_" + bioma.ToString(), 0) < estrellasT) { PlayerPrefs.SetInt("Estrellas_" + bioma.ToString(), (int)estrellasT); }
+            if (PlayerPrefs.GetInt("Estrellas_" + bioma.ToString(), 0) < estrellasT) { PlayerPrefs.SetInt("Estrellas_" + bioma.ToString(), estrellasT); }
             // The victory flag is stored per biome and path, and is only ever set to 1.
             if(PlayerPrefs.GetInt("Victoria_" + bioma.ToString() + "_" + MotorSc.pathTipo, 0) == 0) { PlayerPrefs.SetInt("Victoria_" + bioma.ToString() + "_" + MotorSc.pathTipo, 1); }
-            if (PlayerPrefs.GetInt("Puntos_" + bioma.ToString(), 0) < puntos) { PlayerPrefs.SetInt("Puntos_" + bioma.ToString(), (int)puntos); }
+            if (PlayerPrefs.GetInt("Puntos_" + bioma.ToString(), 0) < puntos) { PlayerPrefs.SetInt("Puntos_" + bioma.ToString(), puntos); }
             int tiempoPrevio = PlayerPrefs.GetInt("Tiempo_" + bioma.ToString(), 0);
             if (tiempoPrevio > contador || tiempoPrevio == 0) { PlayerPrefs.SetInt("Tiempo_" + bioma.ToString(), (int)contador); }
             // The ranking entry stores the time as DateTime.ToBinary text, so reading it back
@@ -277,7 +277,7 @@ public partial class Control : MonoBehaviour
             GuardaCarga.SaveCiudadRanking(new GameTerminado(bioma, (int)(contador), DatosEternos.Instance.nombreCiudad,DateTime.Now.ToBinary().ToString(),dif,pob,feli,estrellasT,puntos,MotorSc.pathTipo));
         }else{
             logrosEstrella1.gameObject.SetActive(false);
-            menuVictoria.transform.GetChild(0).gameObject.GetComponent<TMP_Text>().text = SpiffyBit.Localization.Localization.Get("igameOver").ToUpper();
+            menuVictoria.transform.GetChild(0).gameObject.GetComponent<TMP_Text>().text = Localization.Get("igameOver").ToUpper();
             menuVictoria.transform.GetChild(0).gameObject.GetComponent<TMP_Text>().fontSize = 25;
             botonTerminaPrologue.SetActive(true);
             botonFidbak.SetActive(true);
@@ -305,13 +305,13 @@ public partial class Control : MonoBehaviour
         if(listaLogros[cid]==null){return;}
         listaLogros[cid].transform.GetChild(1).GetComponent<TMP_Text>().text = MotorSc.ConstruccionesTodas[cid].nHay.ToString() + " / " + MotorSc.ConstruccionesTodas[cid].nObjetivo.ToString();
         if(MotorSc.ConstruccionesTodas[cid].nHay >= MotorSc.ConstruccionesTodas[cid].nObjetivo){
-            listaLogros[cid].GetComponent<UnityEngine.UI.Image>().color = new Color(0.1f,0.4f,0.1f);
+            listaLogros[cid].GetComponent<Image>().color = new Color(0.1f,0.4f,0.1f);
         }else{
-            listaLogros[cid].GetComponent<UnityEngine.UI.Image>().color = new Color(0.4f,0.4f,0.4f);
+            listaLogros[cid].GetComponent<Image>().color = new Color(0.4f,0.4f,0.4f);
         }
 
         if(DatosEternos.Instance.punteada){ // cambiar el texto de corners
-            textoLogros.GetComponent<TMP_Text>().text = SpiffyBit.Localization.Localization.Get("iscored");
+            textoLogros.GetComponent<TMP_Text>().text = Localization.Get("iscored");
             textoLogros.GetComponent<TMP_Text>().color = new Color(0.1f,0.8f,0.1f);
         }
         int objTotalNo0 = 0;
@@ -345,7 +345,7 @@ public partial class Control : MonoBehaviour
             logrosPob.GetComponent<TMP_Text>().text = pob.ToString() ?? "";
             logrosFel.GetComponent<TMP_Text>().text = feli.ToString() ?? "";
             logrosDif.GetComponent<TMP_Text>().text = (Mathf.Round(dif * 100)).ToString() + "%";
-            logrosPobRes.GetComponent<TMP_Text>().text = Mathf.Round(pob/1000).ToString() + " " + SpiffyBit.Localization.Localization.Get("61").ToLower();
+            logrosPobRes.GetComponent<TMP_Text>().text = Mathf.Round(pob/1000).ToString() + " " + Localization.Get("61").ToLower();
             logrosFelRes.GetComponent<TMP_Text>().text = "x " + feli.ToString();
             logrosDifRes.GetComponent<TMP_Text>().text = "x " + dif.ToString();
             logrosTime2Res.GetComponent<TMP_Text>().text = "x " + ((Mathf.Round(Time2Dificultad(contador) * 10))/10f).ToString();
@@ -353,13 +353,13 @@ public partial class Control : MonoBehaviour
             // whichever path ends the game. Example: pob 12400, feli 1.5, dif 0.8, factor 1.3 →
             // 12 × 1.5 × 0.8 × 1.3 = 18.72 → 19.
             int puntos = (int)Mathf.Round(Mathf.Round(pob/1000) * feli * dif * Mathf.Round(Time2Dificultad(contador) * 10)/10f);
-            logrosPuntos.GetComponent<TMP_Text>().text = puntos.ToString() + " " + SpiffyBit.Localization.Localization.Get("61").ToLower();
+            logrosPuntos.GetComponent<TMP_Text>().text = puntos.ToString() + " " + Localization.Get("61").ToLower();
             int bioma = DatosEternos.Instance.biomaElecto;
             if(estrellasT>=1){logrosEstrella3.GetComponent<Image>().sprite = estrellaBlanca;}
             if(estrellasT>=2){logrosEstrella2.GetComponent<Image>().sprite = estrellaBlanca;}
             if(estrellasT>=3){logrosEstrella1.GetComponent<Image>().sprite = estrellaBlanca;}
-            if(PlayerPrefs.GetInt("Estrellas_" + bioma.ToString(),0) < estrellasT){PlayerPrefs.SetInt("Estrellas_" + bioma.ToString(),(int)estrellasT);}
-            if(PlayerPrefs.GetInt("Puntos_" + bioma.ToString(),0) < puntos){PlayerPrefs.SetInt("Puntos_" + bioma.ToString(),(int)puntos);}
+            if(PlayerPrefs.GetInt("Estrellas_" + bioma.ToString(),0) < estrellasT){PlayerPrefs.SetInt("Estrellas_" + bioma.ToString(),estrellasT);}
+            if(PlayerPrefs.GetInt("Puntos_" + bioma.ToString(),0) < puntos){PlayerPrefs.SetInt("Puntos_" + bioma.ToString(),puntos);}
             int tiempoPrevio = PlayerPrefs.GetInt("Tiempo_" + bioma.ToString(),0);
             if(tiempoPrevio > contador || tiempoPrevio==0){PlayerPrefs.SetInt("Tiempo_" + bioma.ToString(),(int)contador);}
             GuardaCarga.SaveCiudadRanking(new GameTerminado(bioma,(int)(contador),DatosEternos.Instance.nombreCiudad,DateTime.Now.ToBinary().ToString(),dif,pob,feli,estrellasT,puntos,MotorSc.pathTipo));
@@ -396,7 +396,7 @@ public partial class Control : MonoBehaviour
             GameObject instance = Instantiate(politicaPrefab, new Vector3(0f,fila,0f),Quaternion.identity,reperePolitica.transform);
             titulosPolitica.Add(instance);
             instance.GetComponent<RectTransform>().anchoredPosition = new Vector3(0f,fila,0f);
-            instance.transform.GetChild(0).GetComponent<TMP_Text>().text = SpiffyBit.Localization.Localization.Get("ilevel") + " " + levelIter.ToString();
+            instance.transform.GetChild(0).GetComponent<TMP_Text>().text = Localization.Get("ilevel") + " " + levelIter.ToString();
             instance.transform.GetChild(0).GetComponent<TMP_Text>().color = new Color(1.0f,1.0f,1.0f);
             instance.transform.GetChild(1).gameObject.SetActive(false); /////// este es elboton. se esconde
             instance.GetComponent<Image>().enabled = false; /////// ocultar el marco verde
@@ -414,9 +414,9 @@ public partial class Control : MonoBehaviour
                         botonesPolitica.Add(instance2);
                         instance2.GetComponent<RectTransform>().anchoredPosition = new Vector3(0f,fila,0f);
 
-                        var politicaNombre = SpiffyBit.Localization.Localization.Get("policy_name_" + pol.codeName);
-                        var politicaTexto = SpiffyBit.Localization.Localization.Get("policy_text_" + pol.codeName);
-                        var politicaEfecto = SpiffyBit.Localization.Localization.Get("policy_effect_" + pol.codeName);
+                        var politicaNombre = Localization.Get("policy_name_" + pol.codeName);
+                        var politicaTexto = Localization.Get("policy_text_" + pol.codeName);
+                        var politicaEfecto = Localization.Get("policy_effect_" + pol.codeName);
                         // A missing translation comes back empty or starting with "[", so the
                         // built-in text is used and the key is added to extraOrf.
                         if(politicaNombre.Length == 0 || politicaNombre.Substring(0,1) == "["){
@@ -438,9 +438,9 @@ public partial class Control : MonoBehaviour
                         instance2.GetComponent<TooltipTrigger>().header = politicaNombre;
                         instance2.GetComponent<TooltipTrigger>().content = 
                         politicaTexto 
-                        + "\n<color=#FFB103><b>" + SpiffyBit.Localization.Localization.Get("ieffect") + ": </b>" + politicaEfecto + "</color>"
+                        + "\n<color=#FFB103><b>" + Localization.Get("ieffect") + ": </b>" + politicaEfecto + "</color>"
                         + politicaNesekariasStr + politicaRestriccionesStr;
-                        instance2.transform.GetChild(1).transform.GetChild(0).GetComponent<TMP_Text>().text = SpiffyBit.Localization.Localization.Get("iactivate").ToUpper();
+                        instance2.transform.GetChild(1).transform.GetChild(0).GetComponent<TMP_Text>().text = Localization.Get("iactivate").ToUpper();
                         instance2.transform.GetChild(1).GetComponent<Button>().onClick.AddListener(() => CambiarPolitica(pol.codeName));
                         // suma is the button index, so it lines up with botonesPolitica for the
                         // reapplied active state.
@@ -454,20 +454,20 @@ public partial class Control : MonoBehaviour
                 GameObject instance3 = Instantiate(politicaPrefab, new Vector3(0f,fila,0f),Quaternion.identity,reperePolitica.transform);
                 titulosPolitica.Add(instance3);
                 instance3.GetComponent<RectTransform>().anchoredPosition = new Vector3(0f,fila,0f);
-                instance3.transform.GetChild(0).GetComponent<TMP_Text>().text = SpiffyBit.Localization.Localization.Get("ilocked");
+                instance3.transform.GetChild(0).GetComponent<TMP_Text>().text = Localization.Get("ilocked");
                 if(levelIter==1){
-                    instance3.transform.GetChild(0).GetComponent<TMP_Text>().text+=". " + SpiffyBit.Localization.Localization.Get("ivecino");
+                    instance3.transform.GetChild(0).GetComponent<TMP_Text>().text+=". " + Localization.Get("ivecino");
                 }else if(levelIter==2){
                     if(DatosEternos.Instance.prologue){
-                        instance3.transform.GetChild(0).GetComponent<TMP_Text>().text+=". " + SpiffyBit.Localization.Localization.Get("52");
+                        instance3.transform.GetChild(0).GetComponent<TMP_Text>().text+=". " + Localization.Get("52");
                     }else{
-                        instance3.transform.GetChild(0).GetComponent<TMP_Text>().text+=". " + SpiffyBit.Localization.Localization.Get("icouncil");
+                        instance3.transform.GetChild(0).GetComponent<TMP_Text>().text+=". " + Localization.Get("icouncil");
                     }
                 }else{
                     if(DatosEternos.Instance.prologue){
-                        instance3.transform.GetChild(0).GetComponent<TMP_Text>().text+=". " + SpiffyBit.Localization.Localization.Get("52");
+                        instance3.transform.GetChild(0).GetComponent<TMP_Text>().text+=". " + Localization.Get("52");
                     }else{
-                        instance3.transform.GetChild(0).GetComponent<TMP_Text>().text+=". " + SpiffyBit.Localization.Localization.Get("ihall");
+                        instance3.transform.GetChild(0).GetComponent<TMP_Text>().text+=". " + Localization.Get("ihall");
                     }
                 }
 
@@ -499,7 +499,7 @@ public partial class Control : MonoBehaviour
         if(sumaCooldown){
             if(MotorSc.recargaPolitica > contador){
                 esperaUnPoco.SetActive(true);
-                esperaUnPoco.transform.GetChild(0).GetComponent<TMP_Text>().text = Remplazador(SpiffyBit.Localization.Localization.Get("iwait"),(MotorSc.recargaPolitica - contador).ToString() ,"","","","");
+                esperaUnPoco.transform.GetChild(0).GetComponent<TMP_Text>().text = Remplazador(Localization.Get("iwait"),(MotorSc.recargaPolitica - contador).ToString() ,"","","","");
                 return;
             }
         }
@@ -514,14 +514,14 @@ public partial class Control : MonoBehaviour
         InicSc.politicas[cual].activate = !InicSc.politicas[cual].activate;
         if(InicSc.politicas[cual].activate){ //// AGREGAR. NO ESTÁ
             if(botonesPolitica.Count > cual){
-                botonesPolitica[cual].transform.GetChild(1).transform.GetChild(0).GetComponent<TMP_Text>().text = SpiffyBit.Localization.Localization.Get("ideactivate").ToUpper();
+                botonesPolitica[cual].transform.GetChild(1).transform.GetChild(0).GetComponent<TMP_Text>().text = Localization.Get("ideactivate").ToUpper();
                 botonesPolitica[cual].transform.GetChild(2).gameObject.SetActive(true);
             }
             MotorSc.AgregaPoliticaATasas(cual,true);
             MotorSc.AgregaPoliticaAConstrus(cual,true);
         }else{ //// REMOVER AHORA. ESTÁ
             if(botonesPolitica.Count > cual){
-                botonesPolitica[cual].transform.GetChild(1).transform.GetChild(0).GetComponent<TMP_Text>().text = SpiffyBit.Localization.Localization.Get("iactivate").ToUpper();
+                botonesPolitica[cual].transform.GetChild(1).transform.GetChild(0).GetComponent<TMP_Text>().text = Localization.Get("iactivate").ToUpper();
                 botonesPolitica[cual].transform.GetChild(2).gameObject.SetActive(false);
             }
             MotorSc.AgregaPoliticaATasas(cual,false);
