@@ -316,11 +316,11 @@ public partial class Control : MonoBehaviour
         }
         int objTotalNo0 = 0;
         int cumplieron = 0;
-        foreach (var demo in MotorSc.ConstruccionesTodas)
+        foreach (var constru in MotorSc.ConstruccionesTodas)
         {
-            if(demo.nObjetivo>0){
+            if(constru.nObjetivo>0){
                 objTotalNo0++;
-                if(demo.nHay>=demo.nObjetivo){
+                if(constru.nHay>=constru.nObjetivo){
                     cumplieron++;
                 }
             }
