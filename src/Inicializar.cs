@@ -357,7 +357,7 @@ public class Inicializar : MonoBehaviour
                 // Model specs are "path,width,depth". ModelosTodos, Figuras3D and modeloI advance
                 // together, one entry each per registered model, so modeloI stays equal to the
                 // model's index.
-                motorSc.ModelosTodos.Add(new Motor.ModeloClass(recursina.codeName, modeloI, int.Parse(pedacitos[1]), int.Parse(pedacitos[2]), false, false, false, false, false, pedacitos[0].ToString(), 1f));
+                motorSc.ModelosTodos.Add(new Motor.ModeloClass(recursina.codeName, modeloI, int.Parse(pedacitos[1]), int.Parse(pedacitos[2]), false, false, false, false, false, pedacitos[0], 1f));
 
                 if(!modReemplaza.ContainsKey(pedacitos[0])) {
                     AgregarModelo(pedacitos[0]);
@@ -550,17 +550,17 @@ public class Inicializar : MonoBehaviour
                 // A replaced model takes its lights from files next to the replacement, ignoring
                 // any names written in the spec.
                 if(modReemplaza.ContainsKey(cualPedacitos)) {
-                    if(System.IO.File.Exists(Application.streamingAssetsPath + "/" + modReemplaza[cualPedacitos] + " luz.png")) {
-                        luces = Application.streamingAssetsPath + "/" + modReemplaza[cualPedacitos] + " luz";;
+                    if(File.Exists(Application.streamingAssetsPath + "/" + modReemplaza[cualPedacitos] + " luz.png")) {
+                        luces = Application.streamingAssetsPath + "/" + modReemplaza[cualPedacitos] + " luz";
                     }
-                    if(System.IO.File.Exists(Application.streamingAssetsPath + "/" + modReemplaza[cualPedacitos] + " luzRoja.png")) {
+                    if(File.Exists(Application.streamingAssetsPath + "/" + modReemplaza[cualPedacitos] + " luzRoja.png")) {
                         lucesRojas = Application.streamingAssetsPath + "/" + modReemplaza[cualPedacitos] + " luzRoja";
                     }
                 } else if(entra) {
-                    if(System.IO.File.Exists(Application.streamingAssetsPath + "/" + cualPedacitos + " luz.png")) {
-                        luces = Application.streamingAssetsPath + "/" + cualPedacitos + " luz";;
+                    if(File.Exists(Application.streamingAssetsPath + "/" + cualPedacitos + " luz.png")) {
+                        luces = Application.streamingAssetsPath + "/" + cualPedacitos + " luz";
                     }
-                    if(System.IO.File.Exists(Application.streamingAssetsPath + "/" + cualPedacitos + " luzRoja.png")) {
+                    if(File.Exists(Application.streamingAssetsPath + "/" + cualPedacitos + " luzRoja.png")) {
                         lucesRojas = Application.streamingAssetsPath + "/" + cualPedacitos + " luzRoja";
                     }
                 }else {
@@ -694,7 +694,7 @@ public class Inicializar : MonoBehaviour
                 {
                     luisito.Add(modeloI);
                     motorSc.ModelosTodos.Add(new Motor.ModeloClass(constru.codeName, modeloI, 1, 1, false, false, false, false, false, waterMod.ToString(), 1f));
-                    AgregarModelo(waterMod, "", (float)mulu);
+                    AgregarModelo(waterMod, "", mulu);
                     modeloI++;
                     ComiendoSQLdx += waterMod + "\n";
                 }
@@ -718,10 +718,10 @@ public class Inicializar : MonoBehaviour
                     // Each comma-separated variant becomes its own model, and the inner list keeps
                     // the indices of one road shape's variants.
                     foreach (string roadModelo in division) {
-                        motorSc.ModelosTodos.Add(new Motor.ModeloClass(constru.codeName, modeloI, 1, 1, false, false, false, false, false, roadModelo.ToString(), 1f));
+                        motorSc.ModelosTodos.Add(new Motor.ModeloClass(constru.codeName, modeloI, 1, 1, false, false, false, false, false, roadModelo, 1f));
 
                         if (!modReemplaza.ContainsKey(roadModelo) && !nodirectory) {
-                            AgregarModelo(roadModelo, "", (float)mulu);
+                            AgregarModelo(roadModelo, "", mulu);
                             ComiendoSQLdx += roadModelo + "\n";
                         } else if (nodirectory) {
                             AgregarModeloMod(roadModelo, "", 10f);
@@ -765,7 +765,7 @@ public class Inicializar : MonoBehaviour
                     + "/icons/" + constru.codeName + ".png";
 
 
-                if(System.IO.File.Exists(ruta))
+                if(File.Exists(ruta))
                 {
                     // The 2x2 size is only a placeholder, since LoadImage resizes the texture to
                     // the image it decodes.
