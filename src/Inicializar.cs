@@ -266,8 +266,8 @@ public class Inicializar : MonoBehaviour
         }
 
         foreach (string varX in datos.localVariables) {
-            string[] recursosAcum = varX.Split(',');
-            motorSc.VariablesLocalesX.Add(new Motor.VariablesLocalesClass(recursosAcum[1], recursosAcum[0]));
+            string[] pedacitos = varX.Split(',');
+            motorSc.VariablesLocalesX.Add(new Motor.VariablesLocalesClass(pedacitos[1], pedacitos[0]));
         }
         foreach (string nombrecico in datos.biomeNames) {
             motorSc.biomeNames.Add(nombrecico);
@@ -329,7 +329,7 @@ public class Inicializar : MonoBehaviour
         string ComiendoSQLdx = "";
         string figuris = "";
 
-        float L;
+        float frecuencia;
         float miurda;
 
         foreach (recursoNaturalCla recursina in datos.naturalResources)
@@ -337,17 +337,17 @@ public class Inicializar : MonoBehaviour
             // Scattered placement uses frequency, with 0 treated as 1, and a group size of 0.
             // Grouped placement passes the group count and group size instead.
             if(recursina.sparse || recursina.groups == 0) {
-                L = recursina.frequency == 0 ? 1 : recursina.frequency; //default is 1
+                frecuencia = recursina.frequency == 0 ? 1 : recursina.frequency; //default is 1
                 miurda = 0;
             } else {
-                L = recursina.groups;
+                frecuencia = recursina.groups;
                 miurda = recursina.groupSize;
             }
 
             motorSc.RecursosTodos.Add(new Motor.RecursosClass(recursina.name,
                                                               recursina.codeName,
                                                               string2recursoAcumulable(motorSc.RecursosAcumulablesX, recursina.resource),
-                                                              recursina.q, recursina.sparse, L, miurda, recursina.indestructible, recursina.ground, recursina.tile, recursina.regrow, recursina.biome, recursina.color, recursina.SE_list, recursina.SE_probability));
+                                                              recursina.q, recursina.sparse, frecuencia, miurda, recursina.indestructible, recursina.ground, recursina.tile, recursina.regrow, recursina.biome, recursina.color, recursina.SE_list, recursina.SE_probability));
 
 
             foreach (string modelitos in recursina.models)
@@ -380,7 +380,7 @@ public class Inicializar : MonoBehaviour
         Logros = datos.paths;
 
 
-        int document = 0;
+        int cid = 0;
 
         List<construsClases> total = datos.construs.ToList();
         // Base rules fill total up to separador. Entries from that index on are mod buildings
@@ -391,7 +391,7 @@ public class Inicializar : MonoBehaviour
         foreach (construsClases constru in total)
         {
             // mapUnable excludes a building on the chosen map, and a non-empty mapAble acts as a
-            // whitelist. Skipped buildings do not advance document.
+            // whitelist. Skipped buildings do not advance cid.
             if(constru.mapUnable.Contains(DatosEternos.Instance.biomaElecto) ||
                (constru.mapAble.Count > 0 && !constru.mapAble.Contains(DatosEternos.Instance.biomaElecto))) {
                 print(constru.name + " no va en " + DatosEternos.Instance.biomaElecto);
@@ -467,13 +467,13 @@ public class Inicializar : MonoBehaviour
                 preConstruidoRadioX.Add(precons.building, radin);
             }
             foreach(varsRadio varPrecons in constru.localVariablesNeeded) {
-                Motor.RadioClass radin2 = new Motor.RadioClass(varPrecons.radio, varPrecons.q, varPrecons.biggerThan, varPrecons.onlyUpdate, varPrecons.threshold);
-                varLocalesRadioX.Add(string2variableLocal(motorSc.VariablesLocalesX, varPrecons.localVariable), radin2);
+                Motor.RadioClass radin = new Motor.RadioClass(varPrecons.radio, varPrecons.q, varPrecons.biggerThan, varPrecons.onlyUpdate, varPrecons.threshold);
+                varLocalesRadioX.Add(string2variableLocal(motorSc.VariablesLocalesX, varPrecons.localVariable), radin);
             }
             foreach (recursosRadioClas recilla in constru.resourcesNeeded)
             {
-                Motor.RadioClass radin3 = new Motor.RadioClass(recilla.radio, recilla.q, recilla.biggerThan, false);
-                recursosRadioX.Add(string2recursoAcumulable(motorSc.RecursosAcumulablesX, recilla.resource), radin3);
+                Motor.RadioClass radin = new Motor.RadioClass(recilla.radio, recilla.q, recilla.biggerThan, false);
+                recursosRadioX.Add(string2recursoAcumulable(motorSc.RecursosAcumulablesX, recilla.resource), radin);
             }
 
             // An entry without a global variable is keyed as "nConstrus_<n>", which encodes a
@@ -782,7 +782,7 @@ public class Inicializar : MonoBehaviour
 
             motorSc.ConstruccionesTodas.Add(new Motor.ConstruClass(constru.name, constru.codeName, costoX, producidoX, servioHasta,preConstruidoRadioX,
                 varLocalesRadioX, varSuYOqQueTanSon, constru.buildable, upgradesX, upgradesVisualesX,
-                 constru.zone, constru.line, document, recursoX, consumoX, distanciaX,
+                 constru.zone, constru.line, cid, recursoX, consumoX, distanciaX,
                 constru.root, constru.distanceToRoad, constru.isRoad, constru.isBridge, storageX, sirve,
                 constru.byBuilding, constru.avoid1x1, tipoX,
                 bloqueCaminos, biomaSiX, biomaNoX, constru.coastal, constru.coastalDepth, constru.showBuildable,
@@ -792,9 +792,9 @@ public class Inicializar : MonoBehaviour
                 constru.maritime, constru.riverside, recursosRadioX, constru.SE_list, constru.SE_delay,
                 constru.SE_probability, constru.color, constru.policyLevel, constru.nGoal, constru.abandonedModel, constru.countsItself,
                 constru.facesSun, constru.noCars, constru.connectWith, constru.policyEffect, constru.mapAble, constru.mapUnable));
-            // document is the building's index in ConstruccionesTodas, and it only grows for
+            // cid is the building's index in ConstruccionesTodas, and it only grows for
             // buildings that were actually added.
-            document++;
+            cid++;
         }
         AgregarUpgradeFromesAExistentes(updgradesFromes);
 
@@ -900,7 +900,7 @@ public class Inicializar : MonoBehaviour
     {
 
 
-        string scenePath = Path.Combine(Application.streamingAssetsPath, dir + ".png");
+        string rutaTextura = Path.Combine(Application.streamingAssetsPath, dir + ".png");
         string obj = Path.Combine(Application.streamingAssetsPath, dir + ".obj");
 
         go = new GameObject();
@@ -909,7 +909,7 @@ public class Inicializar : MonoBehaviour
         go = loadedObject.transform.GetChild(0).gameObject;
 
         Texture2D theTexture = new Texture2D(2, 2);
-        byte[] fileData = File.ReadAllBytes(scenePath);
+        byte[] fileData = File.ReadAllBytes(rutaTextura);
         theTexture.LoadImage(fileData);
 
         go.GetComponent<Renderer>().material.mainTexture = theTexture;
