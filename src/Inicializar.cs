@@ -79,8 +79,7 @@ public class Inicializar : MonoBehaviour
                         // needs the prefix. For example, "a,b" in mod "m" becomes
                         // "m/3dModels/a,m/3dModels/b".
                         string vale = "," + modit + "/3dModels/"; 
-                        string arre = modit + "/3dModels/" + modelitoN.Replace(",", vale);
-                        nuevosR.Add(arre);
+                        nuevosR.Add(modit + "/3dModels/" + modelitoN.Replace(",", vale));
                     }
                     nuevo.models = nuevos;
                     nuevo.roadModels = nuevosR;
