@@ -79,8 +79,7 @@ public class Inicializar : MonoBehaviour
                         // needs the prefix. For example, "a,b" in mod "m" becomes
                         // "m/3dModels/a,m/3dModels/b".
                         string vale = "," + modit + "/3dModels/"; 
-                        string arre = modit + "/3dModels/" + modelitoN.Replace(",", vale);
-                        nuevosR.Add(arre);
+                        nuevosR.Add(modit + "/3dModels/" + modelitoN.Replace(",", vale));
                     }
                     nuevo.models = nuevos;
                     nuevo.roadModels = nuevosR;
@@ -266,8 +265,8 @@ public class Inicializar : MonoBehaviour
         }
 
         foreach (string varX in datos.localVariables) {
-            string[] recursosAcum = varX.Split(',');
-            motorSc.VariablesLocalesX.Add(new Motor.VariablesLocalesClass(recursosAcum[1], recursosAcum[0]));
+            string[] pedacitos = varX.Split(',');
+            motorSc.VariablesLocalesX.Add(new Motor.VariablesLocalesClass(pedacitos[1], pedacitos[0]));
         }
         foreach (string nombrecico in datos.biomeNames) {
             motorSc.biomeNames.Add(nombrecico);
@@ -329,7 +328,7 @@ public class Inicializar : MonoBehaviour
         string ComiendoSQLdx = "";
         string figuris = "";
 
-        float L;
+        float frecuencia;
         float miurda;
 
         foreach (recursoNaturalCla recursina in datos.naturalResources)
@@ -337,17 +336,17 @@ public class Inicializar : MonoBehaviour
             // Scattered placement uses frequency, with 0 treated as 1, and a group size of 0.
             // Grouped placement passes the group count and group size instead.
             if(recursina.sparse || recursina.groups == 0) {
-                L = recursina.frequency == 0 ? 1 : recursina.frequency; //default is 1
+                frecuencia = recursina.frequency == 0 ? 1 : recursina.frequency; //default is 1
                 miurda = 0;
             } else {
-                L = recursina.groups;
+                frecuencia = recursina.groups;
                 miurda = recursina.groupSize;
             }
 
             motorSc.RecursosTodos.Add(new Motor.RecursosClass(recursina.name,
                                                               recursina.codeName,
                                                               string2recursoAcumulable(motorSc.RecursosAcumulablesX, recursina.resource),
-                                                              recursina.q, recursina.sparse, L, miurda, recursina.indestructible, recursina.ground, recursina.tile, recursina.regrow, recursina.biome, recursina.color, recursina.SE_list, recursina.SE_probability));
+                                                              recursina.q, recursina.sparse, frecuencia, miurda, recursina.indestructible, recursina.ground, recursina.tile, recursina.regrow, recursina.biome, recursina.color, recursina.SE_list, recursina.SE_probability));
 
 
             foreach (string modelitos in recursina.models)
@@ -357,7 +356,7 @@ public class Inicializar : MonoBehaviour
                 // Model specs are "path,width,depth". ModelosTodos, Figuras3D and modeloI advance
                 // together, one entry each per registered model, so modeloI stays equal to the
                 // model's index.
-                motorSc.ModelosTodos.Add(new Motor.ModeloClass(recursina.codeName, modeloI, int.Parse(pedacitos[1]), int.Parse(pedacitos[2]), false, false, false, false, false, pedacitos[0].ToString(), 1f));
+                motorSc.ModelosTodos.Add(new Motor.ModeloClass(recursina.codeName, modeloI, int.Parse(pedacitos[1]), int.Parse(pedacitos[2]), false, false, false, false, false, pedacitos[0], 1f));
 
                 if(!modReemplaza.ContainsKey(pedacitos[0])) {
                     AgregarModelo(pedacitos[0]);
@@ -380,7 +379,7 @@ public class Inicializar : MonoBehaviour
         Logros = datos.paths;
 
 
-        int document = 0;
+        int cid = 0;
 
         List<construsClases> total = datos.construs.ToList();
         // Base rules fill total up to separador. Entries from that index on are mod buildings
@@ -391,7 +390,7 @@ public class Inicializar : MonoBehaviour
         foreach (construsClases constru in total)
         {
             // mapUnable excludes a building on the chosen map, and a non-empty mapAble acts as a
-            // whitelist. Skipped buildings do not advance document.
+            // whitelist. Skipped buildings do not advance cid.
             if(constru.mapUnable.Contains(DatosEternos.Instance.biomaElecto) ||
                (constru.mapAble.Count > 0 && !constru.mapAble.Contains(DatosEternos.Instance.biomaElecto))) {
                 print(constru.name + " no va en " + DatosEternos.Instance.biomaElecto);
@@ -467,13 +466,13 @@ public class Inicializar : MonoBehaviour
                 preConstruidoRadioX.Add(precons.building, radin);
             }
             foreach(varsRadio varPrecons in constru.localVariablesNeeded) {
-                Motor.RadioClass radin2 = new Motor.RadioClass(varPrecons.radio, varPrecons.q, varPrecons.biggerThan, varPrecons.onlyUpdate, varPrecons.threshold);
-                varLocalesRadioX.Add(string2variableLocal(motorSc.VariablesLocalesX, varPrecons.localVariable), radin2);
+                Motor.RadioClass radin = new Motor.RadioClass(varPrecons.radio, varPrecons.q, varPrecons.biggerThan, varPrecons.onlyUpdate, varPrecons.threshold);
+                varLocalesRadioX.Add(string2variableLocal(motorSc.VariablesLocalesX, varPrecons.localVariable), radin);
             }
             foreach (recursosRadioClas recilla in constru.resourcesNeeded)
             {
-                Motor.RadioClass radin3 = new Motor.RadioClass(recilla.radio, recilla.q, recilla.biggerThan, false);
-                recursosRadioX.Add(string2recursoAcumulable(motorSc.RecursosAcumulablesX, recilla.resource), radin3);
+                Motor.RadioClass radin = new Motor.RadioClass(recilla.radio, recilla.q, recilla.biggerThan, false);
+                recursosRadioX.Add(string2recursoAcumulable(motorSc.RecursosAcumulablesX, recilla.resource), radin);
             }
 
             // An entry without a global variable is keyed as "nConstrus_<n>", which encodes a
@@ -550,17 +549,17 @@ public class Inicializar : MonoBehaviour
                 // A replaced model takes its lights from files next to the replacement, ignoring
                 // any names written in the spec.
                 if(modReemplaza.ContainsKey(cualPedacitos)) {
-                    if(System.IO.File.Exists(Application.streamingAssetsPath + "/" + modReemplaza[cualPedacitos] + " luz.png")) {
-                        luces = Application.streamingAssetsPath + "/" + modReemplaza[cualPedacitos] + " luz";;
+                    if(File.Exists(Application.streamingAssetsPath + "/" + modReemplaza[cualPedacitos] + " luz.png")) {
+                        luces = Application.streamingAssetsPath + "/" + modReemplaza[cualPedacitos] + " luz";
                     }
-                    if(System.IO.File.Exists(Application.streamingAssetsPath + "/" + modReemplaza[cualPedacitos] + " luzRoja.png")) {
+                    if(File.Exists(Application.streamingAssetsPath + "/" + modReemplaza[cualPedacitos] + " luzRoja.png")) {
                         lucesRojas = Application.streamingAssetsPath + "/" + modReemplaza[cualPedacitos] + " luzRoja";
                     }
                 } else if(entra) {
-                    if(System.IO.File.Exists(Application.streamingAssetsPath + "/" + cualPedacitos + " luz.png")) {
-                        luces = Application.streamingAssetsPath + "/" + cualPedacitos + " luz";;
+                    if(File.Exists(Application.streamingAssetsPath + "/" + cualPedacitos + " luz.png")) {
+                        luces = Application.streamingAssetsPath + "/" + cualPedacitos + " luz";
                     }
-                    if(System.IO.File.Exists(Application.streamingAssetsPath + "/" + cualPedacitos + " luzRoja.png")) {
+                    if(File.Exists(Application.streamingAssetsPath + "/" + cualPedacitos + " luzRoja.png")) {
                         lucesRojas = Application.streamingAssetsPath + "/" + cualPedacitos + " luzRoja";
                     }
                 }else {
@@ -694,7 +693,7 @@ public class Inicializar : MonoBehaviour
                 {
                     luisito.Add(modeloI);
                     motorSc.ModelosTodos.Add(new Motor.ModeloClass(constru.codeName, modeloI, 1, 1, false, false, false, false, false, waterMod.ToString(), 1f));
-                    AgregarModelo(waterMod, "", (float)mulu);
+                    AgregarModelo(waterMod, "", mulu);
                     modeloI++;
                     ComiendoSQLdx += waterMod + "\n";
                 }
@@ -718,10 +717,10 @@ public class Inicializar : MonoBehaviour
                     // Each comma-separated variant becomes its own model, and the inner list keeps
                     // the indices of one road shape's variants.
                     foreach (string roadModelo in division) {
-                        motorSc.ModelosTodos.Add(new Motor.ModeloClass(constru.codeName, modeloI, 1, 1, false, false, false, false, false, roadModelo.ToString(), 1f));
+                        motorSc.ModelosTodos.Add(new Motor.ModeloClass(constru.codeName, modeloI, 1, 1, false, false, false, false, false, roadModelo, 1f));
 
                         if (!modReemplaza.ContainsKey(roadModelo) && !nodirectory) {
-                            AgregarModelo(roadModelo, "", (float)mulu);
+                            AgregarModelo(roadModelo, "", mulu);
                             ComiendoSQLdx += roadModelo + "\n";
                         } else if (nodirectory) {
                             AgregarModeloMod(roadModelo, "", 10f);
@@ -765,7 +764,7 @@ public class Inicializar : MonoBehaviour
                     + "/icons/" + constru.codeName + ".png";
 
 
-                if(System.IO.File.Exists(ruta))
+                if(File.Exists(ruta))
                 {
                     // The 2x2 size is only a placeholder, since LoadImage resizes the texture to
                     // the image it decodes.
@@ -782,7 +781,7 @@ public class Inicializar : MonoBehaviour
 
             motorSc.ConstruccionesTodas.Add(new Motor.ConstruClass(constru.name, constru.codeName, costoX, producidoX, servioHasta,preConstruidoRadioX,
                 varLocalesRadioX, varSuYOqQueTanSon, constru.buildable, upgradesX, upgradesVisualesX,
-                 constru.zone, constru.line, document, recursoX, consumoX, distanciaX,
+                 constru.zone, constru.line, cid, recursoX, consumoX, distanciaX,
                 constru.root, constru.distanceToRoad, constru.isRoad, constru.isBridge, storageX, sirve,
                 constru.byBuilding, constru.avoid1x1, tipoX,
                 bloqueCaminos, biomaSiX, biomaNoX, constru.coastal, constru.coastalDepth, constru.showBuildable,
@@ -792,9 +791,9 @@ public class Inicializar : MonoBehaviour
                 constru.maritime, constru.riverside, recursosRadioX, constru.SE_list, constru.SE_delay,
                 constru.SE_probability, constru.color, constru.policyLevel, constru.nGoal, constru.abandonedModel, constru.countsItself,
                 constru.facesSun, constru.noCars, constru.connectWith, constru.policyEffect, constru.mapAble, constru.mapUnable));
-            // document is the building's index in ConstruccionesTodas, and it only grows for
+            // cid is the building's index in ConstruccionesTodas, and it only grows for
             // buildings that were actually added.
-            document++;
+            cid++;
         }
         AgregarUpgradeFromesAExistentes(updgradesFromes);
 
@@ -900,7 +899,7 @@ public class Inicializar : MonoBehaviour
     {
 
 
-        string scenePath = Path.Combine(Application.streamingAssetsPath, dir + ".png");
+        string rutaTextura = Path.Combine(Application.streamingAssetsPath, dir + ".png");
         string obj = Path.Combine(Application.streamingAssetsPath, dir + ".obj");
 
         go = new GameObject();
@@ -909,7 +908,7 @@ public class Inicializar : MonoBehaviour
         go = loadedObject.transform.GetChild(0).gameObject;
 
         Texture2D theTexture = new Texture2D(2, 2);
-        byte[] fileData = File.ReadAllBytes(scenePath);
+        byte[] fileData = File.ReadAllBytes(rutaTextura);
         theTexture.LoadImage(fileData);
 
         go.GetComponent<Renderer>().material.mainTexture = theTexture;
