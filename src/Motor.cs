@@ -60,23 +60,23 @@ public partial class Motor : MonoBehaviour
 
         //MODIFICA SONIDOS AMBIENTE
 
-        float horasPuntas = VariablesEnUnRadio(ControlSc.xtoi(Listeneros.transform.position.x), ControlSc.xtoi(Listeneros.transform.position.z), VariableLocalStrging2VL("densidad"), 5, 0, 0, false);
+        float densidadCerca = VariablesEnUnRadio(ControlSc.xtoi(Listeneros.transform.position.x), ControlSc.xtoi(Listeneros.transform.position.z), VariableLocalStrging2VL("densidad"), 5, 0, 0, false);
         // Only zoom beyond an orthographic size of 35 counts as height; closer views add nothing
         // to the terrain share.
         float alto = Mathf.Max(0, Camera.main.orthographicSize - 35);
         float agualess = MaresEnUnRadio(ControlSc.xtoi(Listeneros.transform.position.x), ControlSc.xtoi(Listeneros.transform.position.z), 6);
         // Density is capped at 300 before smoothing so one dense block cannot swamp the mix.
-        horasPuntas = Mathf.Min(300, horasPuntas);
+        densidadCerca = Mathf.Min(300, densidadCerca);
         // Moves the smoothed density only 5% of the way toward the new sample each frame, e.g.
         // previous 100 and sample 300 gives 110, so the ambient mix fades instead of jumping.
-        horasPuntas = poblacionAntes + (horasPuntas - poblacionAntes) * 0.05f;
+        densidadCerca = poblacionAntes + (densidadCerca - poblacionAntes) * 0.05f;
         // Same 5% easing for camera height, e.g. previous 0 and new 20 gives 1.
         alto = alturaAntes + (alto - alturaAntes) * 0.05f;
         float terr = alto;
         float despob;
         // Density above 20 maps linearly to 0..2.8, e.g. 120 gives 1.0; at or below 20 the city
         // sound is silent.
-        if (horasPuntas > 20) { despob = Mathf.Min(300, horasPuntas - 20) / 100; } else { despob = 0; }
+        if (densidadCerca > 20) { despob = Mathf.Min(300, densidadCerca - 20) / 100; } else { despob = 0; }
 
         // The nature share falls as the city share rises: despob 0 gives 1, despob 1.5 gives 0.5.
         float arboles = (3 - despob) / 3;
@@ -96,7 +96,7 @@ public partial class Motor : MonoBehaviour
 
         // Stores the smoothed values, not the raw samples, so the easing above compounds frame to
         // frame.
-        poblacionAntes = horasPuntas;
+        poblacionAntes = densidadCerca;
         alturaAntes = alto;
 
         if (Time.time - stepChincol > nextActionChincol)
@@ -239,9 +239,9 @@ public partial class Motor : MonoBehaviour
     }
     public void ExplodeBomb(int i, int j, int radio)
     {
-        GameObject isPrefab = bombs[UnityEngine.Random.Range(0, bombs.Length)];
+        GameObject bomba = bombs[UnityEngine.Random.Range(0, bombs.Length)];
 
-        Instantiate(isPrefab, new Vector3(itox(i), 0.1f, itox(j)), Quaternion.Euler(0, 0, 0));
+        Instantiate(bomba, new Vector3(itox(i), 0.1f, itox(j)), Quaternion.Euler(0, 0, 0));
     }
 
     public void AlgunLogroSimulacion(){
@@ -321,11 +321,11 @@ public partial class Motor : MonoBehaviour
         // cell order equal chance.
         for (int i = 0; i < ordenPrevio.Count; i++)
         {
-            int[] temporary2 = ordenPrevio[i];
+            int[] temporal = ordenPrevio[i];
             // Random.Range with ints excludes the upper bound, so the index stays inside the list.
-            int randomIndex2 = Random.Range(i, ordenPrevio.Count);
-            ordenPrevio[i] = ordenPrevio[randomIndex2];
-            ordenPrevio[randomIndex2] = temporary2;
+            int indiceAzar = Random.Range(i, ordenPrevio.Count);
+            ordenPrevio[i] = ordenPrevio[indiceAzar];
+            ordenPrevio[indiceAzar] = temporal;
         }
         return ordenPrevio;
     }
