@@ -230,16 +230,16 @@ public partial class Motor : MonoBehaviour
 
     public void DropBomb() {
 		int bombingX = ControlSc.xInforma;
-        int randomizedBombingX = UnityEngine.Random.Range(-2, 3);
+        int randomizedBombingX = Random.Range(-2, 3);
         int finalBombingX = bombingX + 0;
 		int bombingY = ControlSc.yInforma;
-        int randomizedBombingY = UnityEngine.Random.Range(-2, 3);
+        int randomizedBombingY = Random.Range(-2, 3);
         int finalBombingY = bombingY + 0;
         ExplodeBomb(finalBombingX, finalBombingY, 2);
     }
     public void ExplodeBomb(int i, int j, int radio)
     {
-        GameObject bomba = bombs[UnityEngine.Random.Range(0, bombs.Length)];
+        GameObject bomba = bombs[Random.Range(0, bombs.Length)];
 
         Instantiate(bomba, new Vector3(itox(i), 0.1f, itox(j)), Quaternion.Euler(0, 0, 0));
     }
@@ -553,12 +553,12 @@ public partial class Motor : MonoBehaviour
 
         // Defaults for sea mode 3; higher modes lower the height threshold and frequency, changing
         // how much of the map becomes sea.
-        float multi = 6f, limite = (float)0.6;
+        float multi = 6f, limite = 0.6f;
         if (DatosEternos.Instance.marElecto >= 3)
         {
-            if (DatosEternos.Instance.marElecto == 4) { multi = 4.5f; limite = (float)0.55; }
-            if (DatosEternos.Instance.marElecto == 5) { multi = 3; limite = (float)0.52; }
-            if (DatosEternos.Instance.marElecto == 6) { multi = 2; limite = (float)0.43; }
+            if (DatosEternos.Instance.marElecto == 4) { multi = 4.5f; limite = 0.55f; }
+            if (DatosEternos.Instance.marElecto == 5) { multi = 3; limite = 0.52f; }
+            if (DatosEternos.Instance.marElecto == 6) { multi = 2; limite = 0.43f; }
             if (DatosEternos.Instance.marElecto == 7) { multi = 2; limite = 0.42f; }
             for (int i = 0; i < L; i++)
             {
