@@ -442,7 +442,7 @@ public partial class Motor : MonoBehaviour
         int sesgoArriba, sesgoAbajo;
         // No river is drawn when river choice is 0 or 4, or for sea modes above 2; zero bias makes
         // the loop below exit at once.
-        if (DatosEternos.Instance.rioElecto == 0 || DatosEternos.Instance.marElecto > 2 || DatosEternos.Instance.rioElecto == 4)
+        if (DatosEternos.Instance.rioElecto == misRios.sinRio || DatosEternos.Instance.marElecto > 2 || DatosEternos.Instance.rioElecto == misRios.puente)
         {
             sesgoArriba = 0; sesgoAbajo = 0;
         }
@@ -540,7 +540,7 @@ public partial class Motor : MonoBehaviour
         }
 
         //AGUA INICIAL-------
-        if (DatosEternos.Instance.rioElecto == 4)
+        if (DatosEternos.Instance.rioElecto == misRios.puente)
         {
             for (int i = 0; i < L; i++)
             {
