@@ -367,24 +367,24 @@ public partial class Motor : MonoBehaviour
     {
         // The ground type is built from "pasto" plus the biome name, so every biome must have a
         // matching resource and model entry.
-        string asd = "pasto"+mapa[i, j].bioma.ToString(); //Para ser más "genérico", después menos hermoso
-        EmplazamientoClass figura = cid2figura(asd, i, j);
+        string nombrePasto = "pasto"+mapa[i, j].bioma.ToString(); //Para ser más "genérico", después menos hermoso
+        EmplazamientoClass figura = cid2figura(nombrePasto, i, j);
         mapa[i, j].Objeto = Instantiate(Figuras3D[figura.figura], new Vector3(itox(i), -0.02f * escala, itox(j)), Quaternion.Euler(0, 0, 0));
         // Ground resources flagged fondo make the tile empty (nada); any other resource makes it
         // naturaleza.
-        if (!RecursosTodos[recursoString2int(asd)].fondo) mapa[i, j].tipoEsc = TipoEscaque.naturaleza;
+        if (!RecursosTodos[recursoString2int(nombrePasto)].fondo) mapa[i, j].tipoEsc = TipoEscaque.naturaleza;
         else mapa[i, j].tipoEsc= TipoEscaque.nada;
         mapa[i, j].emplazamiento = figura;
         mapa[i, j].constru = null;
         // Each tile gets its own copy and keeps its own coordinates, so changing cantidad on one
         // tile leaves the shared template alone.
-        mapa[i, j].recurso = CopiarRecursoClass(RecursosTodos[recursoString2int(asd)]);
+        mapa[i, j].recurso = CopiarRecursoClass(RecursosTodos[recursoString2int(nombrePasto)]);
         mapa[i, j].recurso.xo = i;
         mapa[i, j].recurso.yo = j;
         GameObject Cuadro = Instantiate(cuadroMiniMapa, mapa[i, j].Objeto.transform.position, Quaternion.Euler(90, figura.rotacion, 0));
         Cuadro.transform.parent = mapa[i, j].Objeto.transform;
         Color miColor;
-        if (ColorUtility.TryParseHtmlString("#"+RecursosTodos[recursoString2int(asd)].color, out miColor))
+        if (ColorUtility.TryParseHtmlString("#"+RecursosTodos[recursoString2int(nombrePasto)].color, out miColor))
         {
             Cuadro.GetComponent<SpriteRenderer>().color = miColor;
         }
