@@ -160,7 +160,7 @@ public class SteamTest : MonoBehaviour{
     /// Awards achievements from current city statistics and building counts, then stores stats
     /// once.
     /// </summary>
-    public void AlgunLogro(){	// logros que deben pasarse despues de terminar el juego
+    public void AlgunLogro(){	// logros que se revisan durante el juego
     	if( !SteamManager.Initialized)
     		return;
 
