@@ -60,23 +60,23 @@ public partial class Motor : MonoBehaviour
 
         //MODIFICA SONIDOS AMBIENTE
 
-        float horasPuntas = VariablesEnUnRadio(ControlSc.xtoi(Listeneros.transform.position.x), ControlSc.xtoi(Listeneros.transform.position.z), VariableLocalStrging2VL("densidad"), 5, 0, 0, false);
+        float densidadCerca = VariablesEnUnRadio(ControlSc.xtoi(Listeneros.transform.position.x), ControlSc.xtoi(Listeneros.transform.position.z), VariableLocalStrging2VL("densidad"), 5, 0, 0, false);
         // Only zoom beyond an orthographic size of 35 counts as height; closer views add nothing
         // to the terrain share.
         float alto = Mathf.Max(0, Camera.main.orthographicSize - 35);
         float agualess = MaresEnUnRadio(ControlSc.xtoi(Listeneros.transform.position.x), ControlSc.xtoi(Listeneros.transform.position.z), 6);
         // Density is capped at 300 before smoothing so one dense block cannot swamp the mix.
-        horasPuntas = Mathf.Min(300, horasPuntas);
+        densidadCerca = Mathf.Min(300, densidadCerca);
         // Moves the smoothed density only 5% of the way toward the new sample each frame, e.g.
         // previous 100 and sample 300 gives 110, so the ambient mix fades instead of jumping.
-        horasPuntas = poblacionAntes + (horasPuntas - poblacionAntes) * 0.05f;
+        densidadCerca = poblacionAntes + (densidadCerca - poblacionAntes) * 0.05f;
         // Same 5% easing for camera height, e.g. previous 0 and new 20 gives 1.
         alto = alturaAntes + (alto - alturaAntes) * 0.05f;
         float terr = alto;
         float despob;
         // Density above 20 maps linearly to 0..2.8, e.g. 120 gives 1.0; at or below 20 the city
         // sound is silent.
-        if (horasPuntas > 20) { despob = Mathf.Min(300, horasPuntas - 20) / 100; } else { despob = 0; }
+        if (densidadCerca > 20) { despob = Mathf.Min(300, densidadCerca - 20) / 100; } else { despob = 0; }
 
         // The nature share falls as the city share rises: despob 0 gives 1, despob 1.5 gives 0.5.
         float arboles = (3 - despob) / 3;
@@ -96,7 +96,7 @@ public partial class Motor : MonoBehaviour
 
         // Stores the smoothed values, not the raw samples, so the easing above compounds frame to
         // frame.
-        poblacionAntes = horasPuntas;
+        poblacionAntes = densidadCerca;
         alturaAntes = alto;
 
         if (Time.time - stepChincol > nextActionChincol)
@@ -230,18 +230,18 @@ public partial class Motor : MonoBehaviour
 
     public void DropBomb() {
 		int bombingX = ControlSc.xInforma;
-        int randomizedBombingX = UnityEngine.Random.Range(-2, 3);
+        int randomizedBombingX = Random.Range(-2, 3);
         int finalBombingX = bombingX + 0;
 		int bombingY = ControlSc.yInforma;
-        int randomizedBombingY = UnityEngine.Random.Range(-2, 3);
+        int randomizedBombingY = Random.Range(-2, 3);
         int finalBombingY = bombingY + 0;
         ExplodeBomb(finalBombingX, finalBombingY, 2);
     }
     public void ExplodeBomb(int i, int j, int radio)
     {
-        GameObject isPrefab = bombs[UnityEngine.Random.Range(0, bombs.Length)];
+        GameObject bomba = bombs[Random.Range(0, bombs.Length)];
 
-        Instantiate(isPrefab, new Vector3(itox(i), 0.1f, itox(j)), Quaternion.Euler(0, 0, 0));
+        Instantiate(bomba, new Vector3(itox(i), 0.1f, itox(j)), Quaternion.Euler(0, 0, 0));
     }
 
     public void AlgunLogroSimulacion(){
@@ -321,11 +321,11 @@ public partial class Motor : MonoBehaviour
         // cell order equal chance.
         for (int i = 0; i < ordenPrevio.Count; i++)
         {
-            int[] temporary2 = ordenPrevio[i];
+            int[] temporal = ordenPrevio[i];
             // Random.Range with ints excludes the upper bound, so the index stays inside the list.
-            int randomIndex2 = Random.Range(i, ordenPrevio.Count);
-            ordenPrevio[i] = ordenPrevio[randomIndex2];
-            ordenPrevio[randomIndex2] = temporary2;
+            int indiceAzar = Random.Range(i, ordenPrevio.Count);
+            ordenPrevio[i] = ordenPrevio[indiceAzar];
+            ordenPrevio[indiceAzar] = temporal;
         }
         return ordenPrevio;
     }
@@ -442,7 +442,7 @@ public partial class Motor : MonoBehaviour
         int sesgoArriba, sesgoAbajo;
         // No river is drawn when river choice is 0 or 4, or for sea modes above 2; zero bias makes
         // the loop below exit at once.
-        if (DatosEternos.Instance.rioElecto == 0 || DatosEternos.Instance.marElecto > 2 || DatosEternos.Instance.rioElecto == 4)
+        if (DatosEternos.Instance.rioElecto == misRios.sinRio || DatosEternos.Instance.marElecto > 2 || DatosEternos.Instance.rioElecto == misRios.puente)
         {
             sesgoArriba = 0; sesgoAbajo = 0;
         }
@@ -540,7 +540,7 @@ public partial class Motor : MonoBehaviour
         }
 
         //AGUA INICIAL-------
-        if (DatosEternos.Instance.rioElecto == 4)
+        if (DatosEternos.Instance.rioElecto == misRios.puente)
         {
             for (int i = 0; i < L; i++)
             {
@@ -553,12 +553,12 @@ public partial class Motor : MonoBehaviour
 
         // Defaults for sea mode 3; higher modes lower the height threshold and frequency, changing
         // how much of the map becomes sea.
-        float multi = 6f, limite = (float)0.6;
+        float multi = 6f, limite = 0.6f;
         if (DatosEternos.Instance.marElecto >= 3)
         {
-            if (DatosEternos.Instance.marElecto == 4) { multi = 4.5f; limite = (float)0.55; }
-            if (DatosEternos.Instance.marElecto == 5) { multi = 3; limite = (float)0.52; }
-            if (DatosEternos.Instance.marElecto == 6) { multi = 2; limite = (float)0.43; }
+            if (DatosEternos.Instance.marElecto == 4) { multi = 4.5f; limite = 0.55f; }
+            if (DatosEternos.Instance.marElecto == 5) { multi = 3; limite = 0.52f; }
+            if (DatosEternos.Instance.marElecto == 6) { multi = 2; limite = 0.43f; }
             if (DatosEternos.Instance.marElecto == 7) { multi = 2; limite = 0.42f; }
             for (int i = 0; i < L; i++)
             {
