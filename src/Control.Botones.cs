@@ -509,29 +509,11 @@ public partial class Control : MonoBehaviour
 					{
 						if (variableGlobal.Value < requisito.Value)
 						{
-							string[] array = new string[8];
-							array[0] = text;
-							array[1] = " <color=red>";
-							array[2] = variableGlobal.Value.ToString();
-							array[3] = " / ";
-							array[4] = requisito.Value.ToString();
-							array[5] = " ";
-							array[6] = variableGlobal.Key.nombre;
-							array[7] = "</color>\n";
-							text = string.Concat(array);
+							text = text + " <color=red>" + variableGlobal.Value.ToString() + " / " + requisito.Value.ToString() + " " + variableGlobal.Key.nombre + "</color>\n";
 						}
 						else
 						{
-							string[] array2 = new string[8];
-							array2[0] = text;
-							array2[1] = " ";
-							array2[2] = variableGlobal.Value.ToString();
-							array2[3] = " / ";
-							array2[4] = requisito.Value.ToString();
-							array2[5] = " ";
-							array2[6] = variableGlobal.Key.nombre;
-							array2[7] = "\n";
-							text = string.Concat(array2);
+							text = text + " " + variableGlobal.Value.ToString() + " / " + requisito.Value.ToString() + " " + variableGlobal.Key.nombre + "\n";
 						}
 					}
 				}
@@ -540,15 +522,9 @@ public partial class Control : MonoBehaviour
 		if (construClass2.pre.Count > 0)
 		{
 			text += "Cost: ";
-			foreach (KeyValuePair<Motor.RecursosAcumulablesClass, float> keyValuePair3 in construClass2.pre)
+			foreach (KeyValuePair<Motor.RecursosAcumulablesClass, float> costo in construClass2.pre)
 			{
-				string[] array3 = new string[5];
-				array3[0] = text;
-				array3[1] = keyValuePair3.Value.ToString();
-				array3[2] = " <sprite name=\"";
-				array3[3] = keyValuePair3.Key.nombreIcono;
-				array3[4] = "\"> ";
-				text = string.Concat(array3);
+				text = text + costo.Value.ToString() + " <sprite name=\"" + costo.Key.nombreIcono + "\"> ";
 			}
 		}
 		// Consumption lists negative entries of proAc as positive numbers; Production lists
@@ -557,63 +533,39 @@ public partial class Control : MonoBehaviour
 		if (construClass.proAc.Count > 0)
 		{
 			text += "\nConsumption: ";
-			foreach (KeyValuePair<Motor.RecursosAcumulablesClass, float> keyValuePair4 in construClass.proAc)
+			foreach (KeyValuePair<Motor.RecursosAcumulablesClass, float> consumo in construClass.proAc)
 			{
-				if (keyValuePair4.Value < 0f)
+				if (consumo.Value < 0f)
 				{
-					string[] array4 = new string[5];
-					array4[0] = text;
-					array4[1] = (-keyValuePair4.Value).ToString();
-					array4[2] = " <sprite name=\"";
-					array4[3] = keyValuePair4.Key.nombreIcono;
-					array4[4] = "\"> ";
-					text = string.Concat(array4);
+					text = text + (-consumo.Value).ToString() + " <sprite name=\"" + consumo.Key.nombreIcono + "\"> ";
 				}
 			}
 		}
 		if (construClass.proAc.Count > 0)
 		{
 			text += "\nProduction: ";
-			foreach (KeyValuePair<Motor.RecursosAcumulablesClass, float> keyValuePair5 in construClass.proAc)
+			foreach (KeyValuePair<Motor.RecursosAcumulablesClass, float> produccion in construClass.proAc)
 			{
-				if (keyValuePair5.Value > 0f)
+				if (produccion.Value > 0f)
 				{
-					string[] array5 = new string[5];
-					array5[0] = text;
-					array5[1] = keyValuePair5.Value.ToString();
-					array5[2] = "<sprite name=\"";
-					array5[3] = keyValuePair5.Key.nombreIcono;
-					array5[4] = "\"> ";
-					text = string.Concat(array5);
+					text = text + produccion.Value.ToString() + "<sprite name=\"" + produccion.Key.nombreIcono + "\"> ";
 				}
 			}
 		}
 		if (construClass.guarda.Count > 0)
 		{
 			text += "\nStorage: ";
-			foreach (KeyValuePair<Motor.RecursosAcumulablesClass, float> keyValuePair6 in construClass.guarda)
+			foreach (KeyValuePair<Motor.RecursosAcumulablesClass, float> almacenaje in construClass.guarda)
 			{
-				string[] array6 = new string[5];
-				array6[0] = text;
-				array6[1] = keyValuePair6.Value.ToString();
-				array6[2] = "<sprite name=\"";
-				array6[3] = keyValuePair6.Key.nombreIcono;
-				array6[4] = "\"> ";
-				text = string.Concat(array6);
+				text = text + almacenaje.Value.ToString() + "<sprite name=\"" + almacenaje.Key.nombreIcono + "\"> ";
 			}
 		}
 		if (construClass.proVa.Count > 0)
 		{
 			text += "\nHas: ";
-			foreach (KeyValuePair<Motor.VariablesLocalesClass, float> keyValuePair7 in construClass.proVa)
+			foreach (KeyValuePair<Motor.VariablesLocalesClass, float> variableLocal in construClass.proVa)
 			{
-				string[] array7 = new string[5];
-				array7[0] = text;
-				array7[1] = keyValuePair7.Value.ToString();
-				array7[2] = " ";
-				array7[3] = keyValuePair7.Key.nombre;
-				array7[4] = ", ";
-				text = string.Concat(array7);
+				text = text + variableLocal.Value.ToString() + " " + variableLocal.Key.nombre + ", ";
 			}
 			// Drops the trailing ", " from the last entry.
 			text = text.Substring(0, text.Length - 2);
@@ -621,10 +573,10 @@ public partial class Control : MonoBehaviour
 		if (construClass.necVa.Count > 0)
 		{
 			text += "\nNeeds: \n";
-			foreach (KeyValuePair<Motor.VariablesLocalesClass, Motor.RadioClass> keyValuePair8 in construClass.necVa)
+			foreach (KeyValuePair<Motor.VariablesLocalesClass, Motor.RadioClass> necesidad in construClass.necVa)
 			{
 				string comparacion;
-				if (keyValuePair8.Value.masQue)
+				if (necesidad.Value.masQue)
 				{
 					comparacion = "at least ";
 				}
@@ -634,48 +586,19 @@ public partial class Control : MonoBehaviour
 				}
 				// A positive umbral counts squares that reach that level; otherwise the amount
 				// itself is stated.
-				if (keyValuePair8.Value.umbral > 0f)
+				if (necesidad.Value.umbral > 0f)
 				{
-					text = string.Concat(new string[]
-					{
-						text,
-						comparacion,
-						" ",
-						keyValuePair8.Value.cuanto.ToString(),
-						" squares with at least ",
-						keyValuePair8.Value.umbral.ToString(),
-						" ",
-						keyValuePair8.Key.nombre,
-						" in a ",
-						keyValuePair8.Value.radio.ToString(),
-						" radius\n"
-					});
+					text = text + comparacion + " " + necesidad.Value.cuanto.ToString() + " squares with at least " + necesidad.Value.umbral.ToString() + " " + necesidad.Key.nombre + " in a " + necesidad.Value.radio.ToString() + " radius\n";
 				}
 				else
 				{
-					text = string.Concat(new string[]
-					{
-						text,
-						comparacion,
-						" ",
-						keyValuePair8.Value.cuanto.ToString(),
-						" ",
-						keyValuePair8.Key.nombre,
-						" in a ",
-						keyValuePair8.Value.radio.ToString(),
-						" radius\n"
-					});
+					text = text + comparacion + " " + necesidad.Value.cuanto.ToString() + " " + necesidad.Key.nombre + " in a " + necesidad.Value.radio.ToString() + " radius\n";
 				}
 			}
 		}
 		if (construClass.extrae != null)
 		{
-			text = string.Concat(new string[]
-			{
-				text,
-				"\nExtracts: ",
-				construClass.extrae.nombre
-			});
+			text = text + "\nExtracts: " + construClass.extrae.nombre;
 		}
 		if (construClass.conexion > 0 || construClass.construRadio.Count > 0)
 		{
@@ -687,25 +610,17 @@ public partial class Control : MonoBehaviour
 		}
 		if (construClass.construRadio.Count > 0)
 		{
-			foreach (KeyValuePair<string, Motor.RadioClass> keyValuePair9 in construClass.construRadio)
+			foreach (KeyValuePair<string, Motor.RadioClass> construCerca in construClass.construRadio)
 			{
 				// A limit of at most 0 reads as "No X in a radius".
-				if (keyValuePair9.Value.cuanto == 0f && !keyValuePair9.Value.masQue)
+				if (construCerca.Value.cuanto == 0f && !construCerca.Value.masQue)
 				{
-					text = string.Concat(new string[]
-					{
-						text,
-						"\nNo <b>",
-						this.NombreConstru(this.MotorSc.ConstruccionesTodas[this.MotorSc.cidString2int(keyValuePair9.Key)].noCod),
-						"</b> in a ",
-						keyValuePair9.Value.radio.ToString(),
-						" radius"
-					});
+					text = text + "\nNo <b>" + this.NombreConstru(this.MotorSc.ConstruccionesTodas[this.MotorSc.cidString2int(construCerca.Key)].noCod) + "</b> in a " + construCerca.Value.radio.ToString() + " radius";
 				}
 				else
 				{
 					string comparacion;
-					if (keyValuePair9.Value.masQue)
+					if (construCerca.Value.masQue)
 					{
 						comparacion = "At least ";
 					}
@@ -713,19 +628,7 @@ public partial class Control : MonoBehaviour
 					{
 						comparacion = "At most ";
 					}
-					text = string.Concat(new string[]
-					{
-						text,
-						"\n",
-						comparacion,
-						" ",
-						keyValuePair9.Value.cuanto.ToString(),
-						" <b>",
-						this.NombreConstru(this.MotorSc.ConstruccionesTodas[this.MotorSc.cidString2int(keyValuePair9.Key)].noCod),
-						"</b> in a ",
-						keyValuePair9.Value.radio.ToString(),
-						" radius"
-					});
+					text = text + "\n" + comparacion + " " + construCerca.Value.cuanto.ToString() + " <b>" + this.NombreConstru(this.MotorSc.ConstruccionesTodas[this.MotorSc.cidString2int(construCerca.Key)].noCod) + "</b> in a " + construCerca.Value.radio.ToString() + " radius";
 				}
 			}
 		}
