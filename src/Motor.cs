@@ -388,7 +388,7 @@ public partial class Motor : MonoBehaviour
                     // Scattered resources: each empty cell gets one with probability
                     // valorFrecuencia1, tried in list order so earlier resources can fill a cell
                     // first.
-                    if (!(mapa[i, j].tipoEsc != TipoEscaque.vacio) && rcl.frecuenteOBolas && Random.value < rcl.valorFrecuencia1)
+                    if (mapa[i, j].tipoEsc == TipoEscaque.vacio && rcl.frecuenteOBolas && Random.value < rcl.valorFrecuencia1)
                     {
                         PonerRecurso(rcl.nombreCodigo, i, j);
                     }
@@ -403,7 +403,7 @@ public partial class Motor : MonoBehaviour
                 {
                     // Background resource fills every cell still empty; break keeps it to the
                     // first background entry.
-                    if (!(mapa[i, j].tipoEsc != TipoEscaque.vacio) && rcl.fondo) { PonerRecurso(rcl.nombreCodigo, i, j); break; }
+                    if (mapa[i, j].tipoEsc == TipoEscaque.vacio && rcl.fondo) { PonerRecurso(rcl.nombreCodigo, i, j); break; }
 
                 }
             }
