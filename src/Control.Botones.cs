@@ -461,7 +461,7 @@ public partial class Control : MonoBehaviour
 		return result;
 	}
 	/// <summary>
-	/// Builds the rich-text description. When muestraConstruible is set, construClass2 keeps the
+	/// Builds the rich-text description. When muestraConstruible is set, construReal keeps the
 	/// real building for its text and cost, while construClass points to the shown building for
 	/// everything else.
 	/// </summary>
@@ -476,14 +476,14 @@ public partial class Control : MonoBehaviour
 		{
 			construClass = this.MotorSc.ConstruccionesTodas[cualCidInforma];
 		}
-		Motor.ConstruClass construClass2;
+		Motor.ConstruClass construReal;
 		if (construClass.muestraConstruible == null)
 		{
-			construClass2 = construClass;
+			construReal = construClass;
 		}
 		else
 		{
-			construClass2 = construClass;
+			construReal = construClass;
 			construClass = this.MotorSc.ConstruccionesTodas[this.MotorSc.cidString2int(construClass.muestraConstruible)];
 		}
 		string text = "";
@@ -495,7 +495,7 @@ public partial class Control : MonoBehaviour
 		{
 			return text + "<color=red>" + Localization.Get("52", null, null) + "</color>";
 		}
-		text = text + "<size=15>" + construClass2.texto + "</size>" + "\n";
+		text = text + "<size=15>" + construReal.texto + "</size>" + "\n";
 		// Lists each unlock requirement as current / required, red while not met. Requirements
 		// with no matching global variable are left out.
 		if (this.MotorSc.Bloqueado(construClass.desbloquea, construClass.cid, false))
@@ -519,10 +519,10 @@ public partial class Control : MonoBehaviour
 				}
 			}
 		}
-		if (construClass2.pre.Count > 0)
+		if (construReal.pre.Count > 0)
 		{
 			text += "Cost: ";
-			foreach (KeyValuePair<Motor.RecursosAcumulablesClass, float> costo in construClass2.pre)
+			foreach (KeyValuePair<Motor.RecursosAcumulablesClass, float> costo in construReal.pre)
 			{
 				text = text + costo.Value.ToString() + " <sprite name=\"" + costo.Key.nombreIcono + "\"> ";
 			}

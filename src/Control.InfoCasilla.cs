@@ -39,7 +39,7 @@ public partial class Control : MonoBehaviour
         string panel12 = "";
         string panel13 = "";
         // Cleared when the tile has no building and when it is base water; in that case
-        // construClass2 stays null and only the title, icon and the tile panels are filled.
+        // construInformada stays null and only the title, icon and the tile panels are filled.
         bool justMostraArriba = true;
         // Cleared only for unavailable buildings, which hides every section except the description
         // (panel2) and the unlock text (panel8).
@@ -232,7 +232,7 @@ public partial class Control : MonoBehaviour
         }
 
 
-        ConstruClass construClass2 = null;
+        ConstruClass construInformada = null;
         if (justMostraArriba)
         {
             if (MotorSc.mostrarProbando)
@@ -245,28 +245,28 @@ public partial class Control : MonoBehaviour
             if (cidPreConstruir >= 0)
             {
                 cidInforma = cidPreConstruir;
-                construClass2 = MotorSc.ConstruccionesTodas[cidInforma];
+                construInformada = MotorSc.ConstruccionesTodas[cidInforma];
             }
             else
             {
                 cidInforma = MotorSc.mapa[i, j].constru.cid;
-                construClass2 = MotorSc.ConstruccionesTodas[cidInforma];
+                construInformada = MotorSc.ConstruccionesTodas[cidInforma];
             }
             // When muestraConstruible is set, the name and description come from this building,
             // but every stat below is read from the building it names.
-            if (construClass2.muestraConstruible != null) { ConstruClass construMostrada = construClass2; construClass2 = MotorSc.ConstruccionesTodas[MotorSc.cidString2int(construClass2.muestraConstruible)]; panel0 = NombreConstru(construMostrada.noCod); panel2 = TextoConstru(construMostrada.cid); }
-            else { panel0 = NombreConstru(construClass2.noCod); panel2 = TextoConstru(construClass2.cid); }
+            if (construInformada.muestraConstruible != null) { ConstruClass construMostrada = construInformada; construInformada = MotorSc.ConstruccionesTodas[MotorSc.cidString2int(construInformada.muestraConstruible)]; panel0 = NombreConstru(construMostrada.noCod); panel2 = TextoConstru(construMostrada.cid); }
+            else { panel0 = NombreConstru(construInformada.noCod); panel2 = TextoConstru(construInformada.cid); }
             // Opening the info of this building advances the matching tutorial step.
-            if (construClass2.noCod == "poblaPobre")
+            if (construInformada.noCod == "poblaPobre")
             {
                 PasaTutorial("clickPobla");
             }
-            cidObservo = construClass2.cid;
+            cidObservo = construInformada.cid;
 
 
             // Production: only non-negative proAc entries, three per row, joined with ", ".
             int iFilas = 0;
-            foreach (KeyValuePair<RecursosAcumulablesClass, float> rpp in construClass2.proAc)
+            foreach (KeyValuePair<RecursosAcumulablesClass, float> rpp in construInformada.proAc)
             {
                 if (iFilas > 2)
                 {
@@ -284,7 +284,7 @@ public partial class Control : MonoBehaviour
             // being cut.
             if (panel3.Length > 3) { panel3 = panel3.Substring(0, panel3.Length - 2); }
             iFilas = 0;
-            foreach (KeyValuePair<RecursosAcumulablesClass, float> rpp in construClass2.proAc)
+            foreach (KeyValuePair<RecursosAcumulablesClass, float> rpp in construInformada.proAc)
             {
                 if (iFilas > 2)
                 {
@@ -313,10 +313,10 @@ public partial class Control : MonoBehaviour
             iFilas = 0;
             // Local variables the building produces, two per row, added after any tile text
             // already in panel7.
-            if (construClass2.proVa.Count > 0)
+            if (construInformada.proVa.Count > 0)
             {
 
-                foreach (KeyValuePair<VariablesLocalesClass, float> rpp in construClass2.proVa)
+                foreach (KeyValuePair<VariablesLocalesClass, float> rpp in construInformada.proVa)
                 {
                     if (iFilas > 1)
                     {
@@ -338,9 +338,9 @@ public partial class Control : MonoBehaviour
             // Each local-variable condition is checked in its radius around (i, j). The line is
             // red when the condition fails: below cuanto for "more than", above cuanto for "less
             // than".
-            if (construClass2.necVa.Count > 0)
+            if (construInformada.necVa.Count > 0)
             {
-                foreach (KeyValuePair<VariablesLocalesClass, RadioClass> rpp in construClass2.necVa)
+                foreach (KeyValuePair<VariablesLocalesClass, RadioClass> rpp in construInformada.necVa)
                 {
                     string inicioCol = masRojo;
                     string masMenos;
@@ -353,7 +353,7 @@ public partial class Control : MonoBehaviour
                         masMenos = " " + Localization.Get("ioMenos");
                     }
                     float unRadio;
-                    unRadio = MotorSc.VariablesEnUnRadio(i, j, rpp.Key, rpp.Value.radio, rpp.Value.umbral, construClass2.cid, true);
+                    unRadio = MotorSc.VariablesEnUnRadio(i, j, rpp.Key, rpp.Value.radio, rpp.Value.umbral, construInformada.cid, true);
                     string cambioIzq;
                     string cambioDer;
                     if (rpp.Value.masQue == true && unRadio < rpp.Value.cuanto)
@@ -372,12 +372,12 @@ public partial class Control : MonoBehaviour
                     string cambDerRange;
                     // The radius text is blue when it equals alcance2 and orange when it equals
                     // alcance; alcance2 wins when both match.
-                    if (construClass2.alcance2 == rpp.Value.radio)
+                    if (construInformada.alcance2 == rpp.Value.radio)
                     {
                         iniColRange = "<color=#00B5FF>"; cambDerRange = "</color>";
                     }
                     else
-                    if (construClass2.alcance == rpp.Value.radio)
+                    if (construInformada.alcance == rpp.Value.radio)
                     {
                         iniColRange = "<color=#FFAA00>"; cambDerRange = "</color>";
                     }
@@ -408,19 +408,19 @@ public partial class Control : MonoBehaviour
                 }
             }
             // Coastal buildings list the water types they accept, joined with the localized "or".
-            if (construClass2.costero)
+            if (construInformada.costero)
             {
                 List<string> acumu = new List<string>();
 
-                if (construClass2.canWaterSea)
+                if (construInformada.canWaterSea)
                 {
                     acumu.Add(Localization.Get("isea"));
                 }
-                if (construClass2.canWaterRiver)
+                if (construInformada.canWaterRiver)
                 {
                     acumu.Add(Localization.Get("iriver"));
                 }
-                if (construClass2.canWaterArtificial)
+                if (construInformada.canWaterArtificial)
                 {
                     acumu.Add(Localization.Get("iartif"));
                 }
@@ -429,11 +429,11 @@ public partial class Control : MonoBehaviour
             // Conditions on other buildings counted within the radius. cuanto 0 with "less than"
             // reads as "no such building". A radius of 0 or less uses the city-wide texts with no
             // radius part.
-            if (construClass2.construRadio.Count > 0)
+            if (construInformada.construRadio.Count > 0)
             {
-                foreach (KeyValuePair<string, RadioClass> rpp in construClass2.construRadio)
+                foreach (KeyValuePair<string, RadioClass> rpp in construInformada.construRadio)
                 {
-                    float enUnRadio = MotorSc.ConstrusEnUnRadio(i, j, construClass2.noCod, rpp.Key, rpp.Value.radio);
+                    float enUnRadio = MotorSc.ConstrusEnUnRadio(i, j, construInformada.noCod, rpp.Key, rpp.Value.radio);
                     string cambioIzq;
                     string cambioDer;
                     if (enUnRadio < rpp.Value.cuanto && rpp.Value.masQue == true || enUnRadio > rpp.Value.cuanto && rpp.Value.masQue == false)
@@ -455,12 +455,12 @@ public partial class Control : MonoBehaviour
                     }
                     string iniColRange;
                     string cambDerRange;
-                    if (construClass2.alcance2 == rpp.Value.radio)
+                    if (construInformada.alcance2 == rpp.Value.radio)
                     {
                         iniColRange = "<color=#00B5FF>"; cambDerRange = "</color>";
                     }
                     else
-                    if (construClass2.alcance == rpp.Value.radio)
+                    if (construInformada.alcance == rpp.Value.radio)
                     {
                         iniColRange = "<color=#FFAA00>"; cambDerRange = "</color>";
                     }
@@ -498,11 +498,11 @@ public partial class Control : MonoBehaviour
             }
             // Resource conditions in the radius, laid out like the building ones. The "no
             // resource" wording is used when cuanto is 0 and masQue is false.
-            if (construClass2.necRec.Count > 0)
+            if (construInformada.necRec.Count > 0)
             {
-                foreach (KeyValuePair<RecursosAcumulablesClass, RadioClass> rpp in construClass2.necRec)
+                foreach (KeyValuePair<RecursosAcumulablesClass, RadioClass> rpp in construInformada.necRec)
                 {
-                    float enUnRadio = MotorSc.RecursosEnUnRadio(i, j, rpp.Key, rpp.Value.radio, construClass2.cid);
+                    float enUnRadio = MotorSc.RecursosEnUnRadio(i, j, rpp.Key, rpp.Value.radio, construInformada.cid);
                     string cambioIzq;
                     string cambioDer;
                     if (enUnRadio < rpp.Value.cuanto && rpp.Value.masQue == true || enUnRadio > rpp.Value.cuanto && rpp.Value.masQue == false)
@@ -524,11 +524,11 @@ public partial class Control : MonoBehaviour
                     }
                     string iniColRange;
                     string cambDerRange;
-                    if (construClass2.alcance2 == rpp.Value.radio)
+                    if (construInformada.alcance2 == rpp.Value.radio)
                     {
                         iniColRange = "<color=#00B5FF>"; cambDerRange = "</color>";
                     }
-                    else if (construClass2.alcance == rpp.Value.radio)
+                    else if (construInformada.alcance == rpp.Value.radio)
                     {
                         iniColRange = "<color=#FFAA00>"; cambDerRange = "</color>";
                     }
@@ -567,9 +567,9 @@ public partial class Control : MonoBehaviour
 
             // Possible upgrades, listed in the reverse of evolucionaVisual order. The list is
             // copied first so the stored one is not reversed in place.
-            if (construClass2.evoluciona.Count > 0)
+            if (construInformada.evoluciona.Count > 0)
             {
-                List<string> evolucionaVisual = new List<string>(construClass2.evolucionaVisual);
+                List<string> evolucionaVisual = new List<string>(construInformada.evolucionaVisual);
                 evolucionaVisual.Reverse();
                 foreach (string rpp in evolucionaVisual)
                 {
@@ -660,7 +660,7 @@ public partial class Control : MonoBehaviour
                                 }
                                 // No readiness is shown when the described building is not the one
                                 // on the tile.
-                                if (MotorSc.mapa[i, j].tipoEsc == TipoEscaque.construccion && construClass2.cid != MotorSc.mapa[i, j].constru.cid)
+                                if (MotorSc.mapa[i, j].tipoEsc == TipoEscaque.construccion && construInformada.cid != MotorSc.mapa[i, j].constru.cid)
                                 {
                                     unColorCar = "";
                                 }
@@ -678,15 +678,15 @@ public partial class Control : MonoBehaviour
                     }
                     // Reaching the building itself in the list wipes what was collected before it,
                     // so only entries after it in the reversed order stay.
-                    if (rpp == construClass2.noCod) { panel6 = ""; }
+                    if (rpp == construInformada.noCod) { panel6 = ""; }
                 }
             }
 
-            List<int> arbol = ComoLlegarA(construClass2.cid);
+            List<int> arbol = ComoLlegarA(construInformada.cid);
 
             // The unlock path is listed only for buildings without a muestraConstruible
             // substitute.
-            if (construClass2.muestraConstruible == null)
+            if (construInformada.muestraConstruible == null)
             {
                 foreach (int idPre in arbol)
                 {
@@ -701,14 +701,14 @@ public partial class Control : MonoBehaviour
                     }
                 }
             }
-            if (construClass2.construible == true)
+            if (construInformada.construible == true)
             {
-                panel13 = panel13 + Localization.Get("ion") + " <b>" + Localization.Get("bg_" + construClass2.tipo.nombreCodificado) + "</b>";
+                panel13 = panel13 + Localization.Get("ion") + " <b>" + Localization.Get("bg_" + construInformada.tipo.nombreCodificado) + "</b>";
             }
-            if (construClass2.guarda.Count > 0)
+            if (construInformada.guarda.Count > 0)
             {
 
-                foreach (KeyValuePair<RecursosAcumulablesClass, float> rpp in construClass2.guarda)
+                foreach (KeyValuePair<RecursosAcumulablesClass, float> rpp in construInformada.guarda)
                 {
                     panel5 = panel5 + rpp.Value + " <sprite name=" + rpp.Key.nombreIcono + ">\n";
                 }
@@ -716,14 +716,14 @@ public partial class Control : MonoBehaviour
             // Extraction warns in red when nothing can be extracted. In preview the possible
             // target is checked; otherwise a current entry for this tile is looked up in
             // misNaturalezaExplotada2.
-            if (construClass2.extrae != null)
+            if (construInformada.extrae != null)
             {
                 Coordenadas coord = new Coordenadas(i, j);
                 RecursosExplotando rcEx = null;
-                panel10 = construClass2.cuantoExtrae + " " + Localization.Get("resources_" + construClass2.extrae.nombreCodificado) + " " + Remplazador(Localization.Get("ihasta"), construClass2.distanciaExtraccion.ToString(), "", "", "", "");
+                panel10 = construInformada.cuantoExtrae + " " + Localization.Get("resources_" + construInformada.extrae.nombreCodificado) + " " + Remplazador(Localization.Get("ihasta"), construInformada.distanciaExtraccion.ToString(), "", "", "", "");
                 if (muestraCidPreConstruir)
                 {
-                    if (MotorSc.RecursoAExplotar(i, j, construClass2) == null&& muestraIJ)
+                    if (MotorSc.RecursoAExplotar(i, j, construInformada) == null&& muestraIJ)
                     {
                         panel10 = panel10 + "\n" + masRojo + Localization.Get("inoRes") + "</color>";
                     }
@@ -743,13 +743,13 @@ public partial class Control : MonoBehaviour
                     }
                 }
             }
-            if (construClass2.conexion > 0)
+            if (construInformada.conexion > 0)
             {
 
                 // The road distance is red when no road lies within conexion squares. When
                 // muestraIJ is false the plain text is always used.
-                if (MotorSc.CaminosEnUnRadio(i, j, construClass2.conexion, MotorSc.mapa[i, j].emplazamiento, construClass2.cid) || !muestraIJ) { panel11 = construClass2.conexion.ToString() + " " + Localization.Get("isquares"); }
-                else { panel11 = masRojo + construClass2.conexion.ToString() + " " + Localization.Get("isquares") + "</color>"; }
+                if (MotorSc.CaminosEnUnRadio(i, j, construInformada.conexion, MotorSc.mapa[i, j].emplazamiento, construInformada.cid) || !muestraIJ) { panel11 = construInformada.conexion.ToString() + " " + Localization.Get("isquares"); }
+                else { panel11 = masRojo + construInformada.conexion.ToString() + " " + Localization.Get("isquares") + "</color>"; }
 
             }
             // A road tile on the map with conectividad 0 gets a red warning.
@@ -761,17 +761,17 @@ public partial class Control : MonoBehaviour
 
         // The icon falls back to the raiz building's preview, then to iconoVacio.
         Sprite iCono = iconoVacio;
-        if (construClass2 != null && construClass2.preview != null)
+        if (construInformada != null && construInformada.preview != null)
         {
-            iCono = construClass2.preview;
+            iCono = construInformada.preview;
         }
         else
         {
-            if (construClass2 != null && construClass2.raiz != null)
+            if (construInformada != null && construInformada.raiz != null)
             {
-                if (MotorSc.cidString2Constru(construClass2.raiz, true).preview != null)
+                if (MotorSc.cidString2Constru(construInformada.raiz, true).preview != null)
                 {
-                    iCono = MotorSc.cidString2Constru(construClass2.raiz, true).preview;
+                    iCono = MotorSc.cidString2Constru(construInformada.raiz, true).preview;
                 }
             }
         }
@@ -792,9 +792,9 @@ public partial class Control : MonoBehaviour
         fondoInfoYeyuna.transform.GetChild(0).GetChild(1).GetComponent<Image>().sprite = iCono;
         bool algunMuestra = false;
 
-        if (construClass2 != null && construClass2.policyEffect != null)
+        if (construInformada != null && construInformada.policyEffect != null)
         {
-            int index = MotorSc.string2Polint(construClass2.policyEffect);
+            int index = MotorSc.string2Polint(construInformada.policyEffect);
             var policyData = InicSc.politicas[index];
             string capEffect = Localization.Get("policy_text_" + policyData.codeName);
             string capMainEffect = Localization.Get("policy_effect_" + policyData.codeName);
